@@ -1,0 +1,24 @@
+using System.Web.Mvc;
+
+namespace WelnoMex.Areas.Housing
+{
+    public class HousingAreaRegistration : AreaRegistration
+    {
+        public override string AreaName
+        {
+            get
+            {
+                return "Housing";
+            }
+        }
+
+        public override void RegisterArea(AreaRegistrationContext context)
+        {
+            context.MapRoute(
+                "Housing_default",
+                "Housing/{controller}/{action}/{id}",
+                new { action = "Index", id = UrlParameter.Optional }
+            );
+        }
+    }
+}
