@@ -1,4 +1,3 @@
-using WelnoMex.Classes;
 using WelnoMex.Areas.Master.Models;
 using System;
 using System.Web;
