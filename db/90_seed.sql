@@ -1,0 +1,18 @@
+-- A small seed, so that a new user can sign in and work: one company, two sites, houses of each
+-- type the code uses (A mating, B farrowing, C nursery, F finishing, R replacement, RB replacement
+-- breeders, AI boar stud), one user (id 1) with access to both sites.
+SET search_path = dbo, public;
+
+INSERT INTO mas_company (co_id, co_nm_th, co_nm_en, crt_usr_id, crt_dt) VALUES ('C01', 'บริษัท เวลโน จำกัด', 'Welno Co., Ltd.', 1, getdate());
+
+INSERT INTO mas_site (site_id, site_nm_th, site_nm_en, co_code, co_nm, site_nm_abr, f_brdr, f_pig, crt_usr_id, crt_dt) VALUES
+    ('S01', 'ฟาร์ม 1', 'Farm 1', 'C01', 'Welno Co., Ltd.', 'F1', 1, 1, 1, getdate()),
+    ('S02', 'ฟาร์ม 2', 'Farm 2', 'C01', 'Welno Co., Ltd.', 'F2', 1, 1, 1, getdate());
+
+INSERT INTO mas_hsg (hsg_id, hsg_code, hsg_dsc, site_id, hsg_tp_code, hsg_tp_nm, zon, seq, cost_grp, cost_grp_dsc, crt_usr_id, crt_dt)
+SELECT s.site_id || '-' || t.code || '1', t.code || '1', t.nm || ' 1', s.site_id, t.code, t.nm, 'Z1', t.seq, t.code, t.nm, 1, getdate()
+FROM (VALUES ('S01'), ('S02')) AS s(site_id),
+     (VALUES ('A', 'Mating', '1'), ('B', 'Farrowing', '2'), ('C', 'Nursery', '3'), ('F', 'Finishing', '4'),
+             ('R', 'Replacement', '5'), ('RB', 'Replacement breeder', '6'), ('AI', 'Boar stud', '7')) AS t(code, nm, seq);
+
+INSERT INTO mas_usr (usr_id, site_id) VALUES (1, 'S01'), (1, 'S02');

@@ -1,0 +1,26 @@
+using Xunit;
+
+namespace WelnoMex.Tests
+{
+    public class AuthenTests
+    {
+        [Fact]
+        public void SignInShowsTheSignedInHomePageAndSignOutEndsTheSession()
+        {
+            var site = new Site();
+            Assert.Contains("User 1", site.Post("Authen/Login", ("user_id", "1")));
+            Assert.Contains("User 1", site.Get(""));
+            Assert.Contains("name=\"user_id\"", site.Get("Authen/Logout"));
+            Assert.DoesNotContain("User 1", site.Get(""));
+        }
+
+        [Fact]
+        public void UnknownOrEmptyUserIdIsRefused()
+        {
+            var site = new Site();
+            Assert.Contains("Unknown user id", site.Post("Authen/Login", ("user_id", "999999")));
+            Assert.Contains("Unknown user id", site.Post("Authen/Login", ("user_id", "")));
+            Assert.DoesNotContain("User ", site.Get(""));
+        }
+    }
+}
