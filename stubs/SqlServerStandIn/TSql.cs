@@ -35,6 +35,8 @@ namespace SqlServerStandIn
                     return "\"" + name.ToLowerInvariant() + "\" AS \"" + name + "\"";
                 })), I);
             sql = Regex.Replace(sql, @"\bINSERT\s+(?!INTO\b)", "INSERT INTO ", I);
+            // EF writes DELETE [dbo].[X] WHERE ...; PostgreSQL needs DELETE FROM.
+            sql = Regex.Replace(sql, @"\bDELETE\s+(?!FROM\b)", "DELETE FROM ", I);
 
             // Types of CAST and CONVERT.
             sql = Regex.Replace(sql, @"(?<![\[\w""])n?varchar\s*\(\s*max\s*\)", "text", I);

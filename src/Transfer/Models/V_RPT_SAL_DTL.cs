@@ -1,0 +1,18 @@
+using System;
+
+namespace WelnoMex.Areas.Transfer.Models
+{
+    /// <summary>
+    /// Lines of a printed sales delivery note (key AVY_SALE_DTL_SK).
+    /// </summary>
+    public class V_RPT_SAL_DTL
+    {
+        public int AVY_SALE_DTL_SK { get; set; }
+        public string SITE_ID { get; set; }
+        /// <summary>
+        /// The sales document's SALE_DOC_ID and SALE_DT, under the names the report filter uses.
+        /// </summary>
+        public string DOC_CODE { get; set; }
+        public System.DateTime MVMT_DT { get; set; }
+    }
+}

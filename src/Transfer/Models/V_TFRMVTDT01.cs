@@ -1,0 +1,14 @@
+using System;
+
+namespace WelnoMex.Areas.Transfer.Models
+{
+    /// <summary>
+    /// Transfer document list: one row per document (key DOC_CODE).
+    /// </summary>
+    public class V_TFRMVTDT01
+    {
+        public string DOC_CODE { get; set; }
+        public string SITE_ID { get; set; }
+        public System.DateTime MVMT_DT { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace WelnoMex.Areas.Transfer.Models
+{
+    /// <summary>
+    /// Sales document list: one row per document (key SALE_DOC_ID).
+    /// </summary>
+    public class V_TFRSALDT01
+    {
+        public string SALE_DOC_ID { get; set; }
+        public string SITE_ID { get; set; }
+        public System.DateTime SALE_DT { get; set; }
+        public int PD_TP { get; set; }
+    }
+}
