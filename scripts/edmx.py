@@ -176,17 +176,28 @@ for name, params in procs:
 out = os.path.join(top, "src", "WelnoMex", "Metadata")
 os.makedirs(out, exist_ok=True)
 head = "<!-- %s: database-first model, written by scripts/edmx.py from the context and its classes. -->\n" % ctx
-with open(os.path.join(out, ctx + ".csdl"), "w") as f:
+class Out:
+    """An output file, indented one space a level."""
+    def __init__(self, path):
+        self.f = open(path, "w")
+    def __enter__(self):
+        return self
+    def __exit__(self, *a):
+        self.f.close()
+    def write(self, text):
+        self.f.write(re.sub(r"(?m)^( +)", lambda m: " " * (len(m.group(1)) // 2), text))
+
+with Out(os.path.join(out, ctx + ".csdl")) as f:
     f.write('<?xml version="1.0" encoding="utf-8"?>\n' + head +
             '<Schema Namespace="%s" Alias="Self" annotation:UseStrongSpatialTypes="false" xmlns:annotation="http://schemas.microsoft.com/ado/2009/02/edm/annotation" xmlns="http://schemas.microsoft.com/ado/2009/11/edm">\n'
             '  <EntityContainer Name="%s" annotation:LazyLoadingEnabled="true">\n%s\n%s\n  </EntityContainer>\n%s\n</Schema>\n'
             % (model, ctx, "\n".join("   " + c for c in container), "\n".join(fimports), "\n".join(csdl)))
-with open(os.path.join(out, ctx + ".ssdl"), "w") as f:
+with Out(os.path.join(out, ctx + ".ssdl")) as f:
     f.write('<?xml version="1.0" encoding="utf-8"?>\n' + head +
             '<Schema Namespace="%s.Store" Provider="System.Data.SqlClient" ProviderManifestToken="2012" Alias="Self" xmlns:store="http://schemas.microsoft.com/ado/2007/12/edm/EntityStoreSchemaGenerator" xmlns="http://schemas.microsoft.com/ado/2009/11/edm/ssdl">\n'
             '  <EntityContainer Name="%sStoreContainer">\n%s\n  </EntityContainer>\n%s\n</Schema>\n'
             % (model, model, "\n".join('    <EntitySet Name="%s" EntityType="Self.%s" Schema="dbo" Table="%s" store:Type="%s" />' % (c, c, c, "Views" if is_view(c) else "Tables") for c, s in sets), "\n".join(ssdl)))
-with open(os.path.join(out, ctx + ".msl"), "w") as f:
+with Out(os.path.join(out, ctx + ".msl")) as f:
     f.write('<?xml version="1.0" encoding="utf-8"?>\n' + head +
             '<Mapping Space="C-S" xmlns="http://schemas.microsoft.com/ado/2009/11/mapping/cs">\n  <EntityContainerMapping StorageEntityContainer="%sStoreContainer" CdmEntityContainer="%s">\n%s\n  </EntityContainerMapping>\n</Mapping>\n'
             % (model, ctx, "\n".join(msl)))
