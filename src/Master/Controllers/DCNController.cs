@@ -55,9 +55,10 @@ namespace WelnoMex.Areas.Master.Controllers
             MAS_DCN_CUST maxDiscountId = mas_db.MAS_DCN_CUST
             .GroupBy(r => r.DCN_CUST_ID)
             .OrderByDescending(g => g.Key)
-            .First().First();
+            .FirstOrDefault()?.First();
 
-            ViewBag.maxDiscountId = maxDiscountId.DCN_CUST_ID + 1;
+            // With no discount yet the first id is 1.
+            ViewBag.maxDiscountId = (maxDiscountId?.DCN_CUST_ID ?? 0) + 1;
 
             return View();
         }

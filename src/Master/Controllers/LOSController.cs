@@ -9,7 +9,6 @@ using WelnoMex.Models;
 using System.Data;
 using System.Data.SqlClient;
 using WelnoMex.Controllers;
-using Microsoft.Reporting.WebForms;
 
 namespace WelnoMex.Areas.Master.Controllers
 {
@@ -55,11 +54,12 @@ namespace WelnoMex.Areas.Master.Controllers
         public ActionResult MASLOSDT02(string[] searchLostTypeId)
         {
             ViewBag.searchLostTypeId = searchLostTypeId;
-            MAS_LOST_TP MAS_LOST_TP = mas_db.MAS_LOST_TP.GroupBy(r => r.LOST_TP_ID).OrderByDescending(g => g.Key).First().First();
+            // Longer ids first, so that numeric ids compare as numbers ("10" above "9"); none yet on an empty table.
+            MAS_LOST_TP MAS_LOST_TP = mas_db.MAS_LOST_TP.GroupBy(r => r.LOST_TP_ID).OrderByDescending(g => g.Key.Length).ThenByDescending(g => g.Key).FirstOrDefault()?.First();
 
             int MAS_LOST_TP_Num = 0;
 
-            if (Int32.TryParse(MAS_LOST_TP.LOST_TP_ID, out MAS_LOST_TP_Num))
+            if (MAS_LOST_TP != null && Int32.TryParse(MAS_LOST_TP.LOST_TP_ID, out MAS_LOST_TP_Num))
             {
                 ViewBag.maxLostType = int.Parse(MAS_LOST_TP.LOST_TP_ID) + 1;
             }

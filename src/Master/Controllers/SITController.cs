@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.UI.WebControls;
 
-using Microsoft.Reporting.WebForms;
 using System.Data;
 
 namespace WelnoMex.Areas.Master.Controllers
