@@ -99,7 +99,7 @@ namespace WelnoMex.Areas.Depreciation.Controllers
                 {
                     if(searchStatus == "N")
                     {
-                        sqlCmd += " AND ST = @searchStatus OR ((ST = 'A' AND DATEDIFF(DAY, CRT_DT, GETDATE()) = 0) AND (DATEPART(hour, GETDATE()) <= 23 AND DATEPART(MINUTE, GETDATE()) <= 59))";
+                        sqlCmd += " AND (ST = @searchStatus OR ((ST = 'A' AND DATEDIFF(DAY, CRT_DT, GETDATE()) = 0) AND (DATEPART(hour, GETDATE()) <= 23 AND DATEPART(MINUTE, GETDATE()) <= 59)))";
                     }
                     else
                     {
