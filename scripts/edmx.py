@@ -4,22 +4,26 @@ reads the context class (its DbSets, composable table functions and function imp
 entity classes it names, and writes src/WelnoMex/Metadata/<Context>.csdl|.ssdl|.msl (SQL Server's
 store model). With --ddl it prints PostgreSQL tables for the sets that are not views (V_*).
 
-  scripts/edmx.py <path of the context .cs> [--key Entity=COL,COL ...] [--view Entity ...] [--ddl]
+  scripts/edmx.py <path of the context .cs> [--key Entity=COL,COL ...] [--identity Entity=COL ...] [--view Entity ...] [--ddl]
 
-Keys: --key, else the class's <...>_SK (an identity on a table), else UK_KEY, else every
-non-nullable column."""
+Keys: --key, else --identity (one key column that the store generates, not named <...>_SK), else
+the class's <...>_SK (an identity on a table), else UK_KEY, else every non-nullable column."""
 import glob, os, re, sys
 from xml.sax.saxutils import escape
 
 top = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 args = sys.argv[1:]
 ctx_path = args.pop(0)
-keys, views, ddl = {}, set(), False
+keys, identities, views, ddl = {}, set(), set(), False
 while args:
     a = args.pop(0)
     if a == "--key":
         e, cols = args.pop(0).split("=")
         keys[e] = cols.split(",")
+    elif a == "--identity":
+        e, col = args.pop(0).split("=")
+        keys[e] = [col]
+        identities.add(e)
     elif a == "--view":
         views.add(args.pop(0))
     elif a == "--ddl":
@@ -80,7 +84,7 @@ def is_view(e):
 
 def key_of(e, ps):
     if e in keys:
-        return keys[e], False
+        return keys[e], e in identities
     names = [p[0] for p in ps]
     sk = [n for n in names if n.endswith("_SK")]
     if sk and not is_view(e):

@@ -803,7 +803,7 @@ namespace WelnoMex.Areas.Breeding.Controllers
                         alertPS_Chk.Add(new MES_UPLOAD
                         {
                             BRDR_NO = "-",
-                            BRDR_ID = BRDR_ID_Chk,
+                            BRDR_ID = g.Select(a => a.BRDR_ID).FirstOrDefault(),
                             REV_DATE = null,
                             ACTION = "N",
                             REMARK = "เบอร์หู. is duplication in excel file.",
@@ -977,6 +977,7 @@ namespace WelnoMex.Areas.Breeding.Controllers
                         }
                         else
                         {
+                            BRDR_PS = new STG_BRDR_PS();
                             BRDR_PS.GENE = g.Select(a => a.GENE).FirstOrDefault();
                             BRDR_PS.BRDR_ID = g.Select(a => a.BRDR_ID).FirstOrDefault();
                             BRDR_PS.BLOOD_LVL = g.Select(a => a.BLOOD_LVL).FirstOrDefault();
