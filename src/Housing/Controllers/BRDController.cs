@@ -1,6 +1,5 @@
 using WelnoMex.Areas.Housing.Models;
 using WelnoMex.Areas.Master.Models;
-using WelnoMex.Areas.Security.Models;
 using WelnoMex.Areas.Transfer.Models;
 using System;
 using System.Data.Entity;
@@ -44,9 +43,19 @@ namespace WelnoMex.Areas.Housing.Controllers
         {
             try
             {
-                // The search parameters are never applied here: every row of TXN_HSG_BRDR_M is
-                // read and returned, so the result grows with the whole table.
-                var model = hsg_db.TXN_HSG_BRDR_M
+                // The rows of TXN_HSG_BRDR_M on the chosen sites and houses (all when none is
+                // chosen) for the day of searchDate (every day when no date is sent).
+                var rows = hsg_db.TXN_HSG_BRDR_M.AsQueryable();
+                if (searchSiteId != null && searchSiteId.Length > 0)
+                    rows = rows.Where(s => searchSiteId.Contains(s.SITE_ID));
+                if (searchHousingId != null && searchHousingId.Length > 0)
+                    rows = rows.Where(s => searchHousingId.Contains(s.HSG_ID));
+                if (searchDate != null)
+                {
+                    DateTime day = searchDate.Value.Date, next = day.AddDays(1);
+                    rows = rows.Where(s => s.TXN_DT >= day && s.TXN_DT < next);
+                }
+                var model = rows
                     .Select(data => new
                     {
                         UK_KEY = "",

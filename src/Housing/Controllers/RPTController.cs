@@ -450,9 +450,9 @@ namespace WelnoMex.Areas.Housing.Controllers {
             // result.
             renderedBytes = lr.Render(reportType, deviceInfo, out mimeType, out encoding, out fileNameExtension, out streams, out warnings);
 
-            // The download name is fixed for this report. The extension that Render reports is not
-            // used.
-            fileNameExtension = "Housing_Replacement.xls";
+            // The download name is fixed for this report; its extension is the one Render reports
+            // for what it wrote.
+            fileNameExtension = "Housing_Replacement." + fileNameExtension;
 
             return File(renderedBytes, mimeType, fileNameExtension);
         }
@@ -512,8 +512,8 @@ namespace WelnoMex.Areas.Housing.Controllers {
 
             renderedBytes = lr.Render(reportType, deviceInfo, out mimeType, out encoding, out fileNameExtension, out streams, out warnings);
 
-            // The download name is fixed; the extension returned by Render is discarded.
-            fileNameExtension = "Housing_BreederMale.xls";
+            // The download name is fixed; its extension is the one Render returns.
+            fileNameExtension = "Housing_BreederMale." + fileNameExtension;
 
             return File(renderedBytes, mimeType, fileNameExtension);
         }
@@ -572,7 +572,7 @@ namespace WelnoMex.Areas.Housing.Controllers {
 
                 renderedBytes = lr.Render(reportType, deviceInfo, out mimeType, out encoding, out fileNameExtension, out streams, out warnings);
 
-                fileNameExtension = "Housing_Mate.xls";
+                fileNameExtension = "Housing_Mate." + fileNameExtension;
 
                 return File(renderedBytes, mimeType, fileNameExtension);
             }
@@ -637,7 +637,7 @@ namespace WelnoMex.Areas.Housing.Controllers {
 
                 renderedBytes = lr.Render(reportType, deviceInfo, out mimeType, out encoding, out fileNameExtension, out streams, out warnings);
 
-                fileNameExtension = "Housing_Farrow.xls";
+                fileNameExtension = "Housing_Farrow." + fileNameExtension;
 
                 return File(renderedBytes, mimeType, fileNameExtension);
             }
@@ -702,7 +702,7 @@ namespace WelnoMex.Areas.Housing.Controllers {
 
                 renderedBytes = lr.Render(reportType, deviceInfo, out mimeType, out encoding, out fileNameExtension, out streams, out warnings);
 
-                fileNameExtension = "Housing_Breeder_Nursery.xls";
+                fileNameExtension = "Housing_Breeder_Nursery." + fileNameExtension;
 
                 return File(renderedBytes, mimeType, fileNameExtension);
             }
@@ -755,12 +755,10 @@ namespace WelnoMex.Areas.Housing.Controllers {
             var query_param = mas_db.MAS_SITE.Where(s => s.SITE_ID == searchSiteId);
             List<MAS_SITE> param = query_param.ToList();
 
-            // Only element 0 is filled in below. The other two entries keep their initial values.
+            // One row, filled in below.
             List<Parameter> newParam = new List<Parameter>
             {
-                new Parameter{DATE_FROM= System.DateTime.Now},
-                new Parameter{DATE_TO= System.DateTime.Now},
-                new Parameter{SITE_NM = null}
+                new Parameter{DATE_FROM= System.DateTime.Now, DATE_TO= System.DateTime.Now, SITE_NM = null}
             };
             // These casts throw InvalidOperationException when the matching date is null. In
             // practice, both dates must be supplied for this export.
@@ -798,8 +796,8 @@ namespace WelnoMex.Areas.Housing.Controllers {
 
             renderedBytes = lr.Render(reportType, deviceInfo, out mimeType, out encoding, out fileNameExtension, out streams, out warnings);
 
-            // The download name is fixed; the extension returned by Render is discarded.
-            fileNameExtension = "Housing_Nursery.xls";
+            // The download name is fixed; its extension is the one Render returns.
+            fileNameExtension = "Housing_Nursery." + fileNameExtension;
 
             return File(renderedBytes, mimeType, fileNameExtension);
         }
@@ -857,7 +855,7 @@ namespace WelnoMex.Areas.Housing.Controllers {
 
             renderedBytes = lr.Render(reportType, deviceInfo, out mimeType, out encoding, out fileNameExtension, out streams, out warnings);
 
-            fileNameExtension = "Housing_Piggery.xls";
+            fileNameExtension = "Housing_Piggery." + fileNameExtension;
 
             return File(renderedBytes, mimeType, fileNameExtension);
         }

@@ -94,6 +94,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         data.WGHT_RNG_AMT_4 = field.WGHT_RNG_AMT_4;
                         data.WGHT_RNG_AMT_5 = field.WGHT_RNG_AMT_5;
                         data.WGHT_RNG_AMT_6 = field.WGHT_RNG_AMT_6;
+                        data.WGHT_RNG_AMT_7 = field.WGHT_RNG_AMT_7;
                         data.TOT_AMT = field.TOT_AMT;
                         data.NOT_QUL_CAUS_AMT_1 = field.NOT_QUL_CAUS_AMT_1;
                         data.NOT_QUL_CAUS_AMT_2 = field.NOT_QUL_CAUS_AMT_2;
@@ -148,6 +149,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         getRowOrFirst.WGHT_RNG_AMT_4 = field.WGHT_RNG_AMT_4;
                         getRowOrFirst.WGHT_RNG_AMT_5 = field.WGHT_RNG_AMT_5;
                         getRowOrFirst.WGHT_RNG_AMT_6 = field.WGHT_RNG_AMT_6;
+                        getRowOrFirst.WGHT_RNG_AMT_7 = field.WGHT_RNG_AMT_7;
                         getRowOrFirst.TOT_AMT = field.TOT_AMT;
                         getRowOrFirst.NOT_QUL_CAUS_AMT_1 = field.NOT_QUL_CAUS_AMT_1;
                         getRowOrFirst.NOT_QUL_CAUS_AMT_2 = field.NOT_QUL_CAUS_AMT_2;
