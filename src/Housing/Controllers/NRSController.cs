@@ -81,7 +81,8 @@ namespace WelnoMex.Areas.Housing.Controllers
                     HSG_ID = string.Join(",", searchHsgid);
                 }
 
-                var db = hsg_db.TXN_HSG_NRSRY.Where(nrs => nrs.SITE_ID == searchSiteid).Where(nrs => nrs.TXN_DT == searchDate).Where(nrs => HSG_ID.Contains(nrs.HSG_ID));
+                string[] HSG_IDS = HSG_ID.Split(',');
+                var db = hsg_db.TXN_HSG_NRSRY.Where(nrs => nrs.SITE_ID == searchSiteid).Where(nrs => nrs.TXN_DT == searchDate).Where(nrs => HSG_IDS.Contains(nrs.HSG_ID));
 
                 var result = db.Select(nrs => new { UK_KEY = nrs.SITE_ID.ToString() + nrs.HSG_ID.ToString() + nrs.TXN_DT.ToString() + nrs.GEN , nrs.TXN_DT, nrs.SITE_ID, nrs.HSG_ID, nrs.GEN, nrs.NEW_ARRV_QTY }).ToList();
 
@@ -243,6 +244,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                         check_duplicate.DIED_TOT = field.DIED_TOT;
                         check_duplicate.DSCRD_TOT = field.DSCRD_TOT;
+                        check_duplicate.SALE_TOT = field.SALE_TOT;
                         check_duplicate.NET_AMT = field.NET_AMT;
 
                         check_duplicate.DIED_1_BRT = field.DIED_1_BRT;
