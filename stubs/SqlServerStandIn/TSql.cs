@@ -19,6 +19,9 @@ namespace SqlServerStandIn
 
         public static string Translate(string sql)
         {
+            // EF joins a string parameter into text as CASE WHEN (@p IS NULL) THEN N'' ELSE @p END; PostgreSQL
+            // cannot type a parameter that is only tested for NULL, so it is read as text.
+            sql = Regex.Replace(sql, @"CASE\s+WHEN\s+\((@\w+)\s+IS\s+NULL\)\s+THEN\s+N?''\s+ELSE\s+\1\s+END", "COALESCE(CAST($1 AS text), '')", I);
             // String literals are set aside, so that nothing below touches their text.
             var literals = new List<string>();
             sql = Regex.Replace(sql, @"(?<![\w@])N?'((?:[^']|'')*)'", m =>

@@ -560,7 +560,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
             try
             {
                 var _DCN = tfr_db.AVY_SALES_FOTR_DCN.Where(s => s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID).ToList();
-                var _DDCN = _DCN.Where(a => !AVY_SALES_FOTR_DCN.Any(s => s.DCN_CUST_ID == a.DCN_CUST_ID)).ToList();
+                var _DDCN = _DCN.Where(a => !(AVY_SALES_FOTR_DCN != null && AVY_SALES_FOTR_DCN.Any(s => s.DCN_CUST_ID == a.DCN_CUST_ID))).ToList();
                 if (_DDCN.Count() > 0)
                 {
                     foreach (var del in _DDCN)
@@ -571,7 +571,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 }
 
                 var _BIN = tfr_db.AVY_SALES_DTL.Where(s => s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID).ToList();
-                var _DBIN = _BIN.Where(a => !AVY_SALES_DTL.Any(s => s.SEQ == a.SEQ)).ToList();
+                var _DBIN = _BIN.Where(a => !(AVY_SALES_DTL != null && AVY_SALES_DTL.Any(s => s.SEQ == a.SEQ))).ToList();
 
                 if (_DBIN.Count() > 0)
                 {
@@ -706,7 +706,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
             try
             {
                 var _DCN = tfr_db.AVY_SALES_FOTR_DCN.Where(s => s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID).ToList();
-                var _DDCN = _DCN.Where(a => !AVY_SALES_FOTR_DCN.Any(s => s.DCN_CUST_ID == a.DCN_CUST_ID)).ToList();
+                var _DDCN = _DCN.Where(a => !(AVY_SALES_FOTR_DCN != null && AVY_SALES_FOTR_DCN.Any(s => s.DCN_CUST_ID == a.DCN_CUST_ID))).ToList();
                 if (_DDCN.Count() > 0)
                 {
                     foreach (var del in _DDCN)
@@ -717,7 +717,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 }
 
                 var _BIN = tfr_db.AVY_SALES_DTL.Where(s => s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID).ToList();
-                var _DBIN = _BIN.Where(a => !AVY_SALES_DTL.Any(s => s.SEQ == a.SEQ)).ToList();
+                var _DBIN = _BIN.Where(a => !(AVY_SALES_DTL != null && AVY_SALES_DTL.Any(s => s.SEQ == a.SEQ))).ToList();
 
                 if (_DBIN.Count() > 0)
                 {

@@ -14,5 +14,13 @@ namespace WelnoMex.Areas.Transfer.Models
         /// </summary>
         public string DOC_CODE { get; set; }
         public System.DateTime MVMT_DT { get; set; }
+        public int SEQ { get; set; }
+        public string HSG_ID { get; set; }
+        public string BRDR_ID { get; set; }
+        public string GND { get; set; }
+        public string BRDR_F { get; set; }
+        public Nullable<int> PD_AMT { get; set; }
+        public Nullable<int> PD_WGHT { get; set; }
+        public Nullable<int> PD_WGHT_AV { get; set; }
     }
 }

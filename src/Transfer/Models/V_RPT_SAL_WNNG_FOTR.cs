@@ -14,6 +14,23 @@ namespace WelnoMex.Areas.Transfer.Models
         /// </summary>
         public string DOC_CODE { get; set; }
         public System.DateTime MVMT_DT { get; set; }
+        public string PD_DESC { get; set; }
+        public Nullable<int> PD_TOT_QTY { get; set; }
+        public Nullable<decimal> PD_PER_UNIT { get; set; }
+        public string VCNE_DESC { get; set; }
+        public Nullable<decimal> VCNE_PER_UNIT { get; set; }
+        public string LGST_DESC { get; set; }
+        public Nullable<decimal> LGST_PER_UNIT { get; set; }
+        public string OTHR_PLS_DESC { get; set; }
+        public Nullable<decimal> OTHR_PLS_PER_UNIT { get; set; }
+        public string OTHR_MNS_1_DESC { get; set; }
+        public Nullable<decimal> OTHR_MNS_1_PER_UNIT { get; set; }
+        public string OTHR_MNS_2_DESC { get; set; }
+        public Nullable<decimal> OTHR_MNS_2_PER_UNIT { get; set; }
+        public Nullable<decimal> AV_WGHT { get; set; }
+        public Nullable<decimal> NET_WGHT { get; set; }
+        public Nullable<decimal> TOT_AMT { get; set; }
+        public Nullable<decimal> DIS_AMT { get; set; }
         public Nullable<decimal> NET_AMT { get; set; }
     }
 }

@@ -29,14 +29,14 @@ namespace WelnoMex_Web.Controllers
 
         /// <summary>
         /// A whole number in words, by groups of six digits joined with "ล้าน". A one in the units
-        /// after a higher digit reads "เอ็ด", a one in the tens "สิบ" and a two in the tens "ยี่สิบ".
+        /// after a higher digit (also after "ล้าน") reads "เอ็ด", a one in the tens "สิบ" and a two in the tens "ยี่สิบ".
         /// </summary>
         private static string Words(long number)
         {
             if (number >= 1000000)
             {
                 long rest = number % 1000000;
-                return Words(number / 1000000) + "ล้าน" + (rest == 0 ? "" : Words(rest));
+                return Words(number / 1000000) + "ล้าน" + (rest == 0 ? "" : rest == 1 ? "เอ็ด" : Words(rest));
             }
             string digits = number.ToString();
             string text = "";
