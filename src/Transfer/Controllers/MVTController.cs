@@ -123,7 +123,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
             else
             {
                 int rundocno = 1;
-                docs = "TRS" + SessionTimeoutAttribute.SITE_ID_ACCESS + DateTime.Now.ToString("yy") + "-" + rundocno.ToString("D4");
+                docs = "TRS" + SessionTimeoutAttribute.SITE_ID_ACCESS[0] + DateTime.Now.ToString("yy") + "-" + rundocno.ToString("D4");
             }
 
             ViewBag.DOC_CODE = docs;
@@ -241,10 +241,14 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 {
                     {
                         var MAS_BRDR_ALL = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == field.BRDR_ID).FirstOrDefault();
+                        // The gender before the move: the farrowing branch below writes "P" on this same tracked breeder.
+                        var GND = MAS_BRDR_ALL.GND;
+                        var GND_A = GND == "B" ? "X" : GND;
+                        var GND_B = GND == "X" ? "P" : GND;
                         if (TO_HSG_TP == "R")
                         {
                             var DATA_R = hsg_db.TXN_HSG_RPLCMT
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT)
+                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT == field.MVMT_DT)
                                 .FirstOrDefault();
                             if (DATA_R == null)
                             {
@@ -277,7 +281,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                         if (TO_HSG_TP == "A")
                         {
                             var DATA_A = hsg_db.TXN_HSG_MATE
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == MAS_BRDR_ALL.GND)
+                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == GND_A && s.TXN_DT == field.MVMT_DT)
                                 .FirstOrDefault();
                             if (DATA_A == null)
                             {
@@ -308,7 +312,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                         if (TO_HSG_TP == "B")
                         {
                             var DATA_B = hsg_db.TXN_HSG_FRRW
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == MAS_BRDR_ALL.GND)
+                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == GND_B && s.TXN_DT == field.MVMT_DT)
                                 .FirstOrDefault();
                             if (DATA_B == null)
                             {
@@ -346,7 +350,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                         if (FORM_HSG_TP == "R")
                         {
                             var DATA_R = hsg_db.TXN_HSG_RPLCMT
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT)
+                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT == field.MVMT_DT)
                                 .FirstOrDefault();
 
                             if (DATA_R != null)
@@ -364,7 +368,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                         if (FORM_HSG_TP == "A")
                         {
                             var DATA_A = hsg_db.TXN_HSG_MATE
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == MAS_BRDR_ALL.GND)
+                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.TXN_DT == field.MVMT_DT)
                                 .FirstOrDefault();
 
                             if (DATA_A != null)
@@ -380,7 +384,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                         if (FORM_HSG_TP == "B")
                         {
                             var DATA_B = hsg_db.TXN_HSG_FRRW
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == MAS_BRDR_ALL.GND)
+                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.TXN_DT == field.MVMT_DT)
                                 .FirstOrDefault();
                             if (DATA_B != null)
                             {
@@ -397,7 +401,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                     if (TO_HSG_TP == "AI")
                     {
                         var DATA_AI_BRDR_M = hsg_db.TXN_HSG_BRDR_M
-                            .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID)
+                            .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.TXN_DT == field.MVMT_DT)
                             .FirstOrDefault();
                         if (DATA_AI_BRDR_M == null)
                         {
@@ -407,8 +411,8 @@ namespace WelnoMex.Areas.Transfer.Controllers
                             DATA_TXN.TXN_DT = field.MVMT_DT;
                             DATA_TXN.RCRD_DT = field.MVMT_DT;
                             DATA_TXN.BRDR_TP = "";
-                            DATA_TXN.SITE_ID = field.DEST_HSG_ID;
-                            DATA_TXN.HSG_ID = field.HSG_ID;
+                            DATA_TXN.SITE_ID = field.SITE_ID;
+                            DATA_TXN.HSG_ID = field.DEST_HSG_ID;
                             DATA_TXN.NEW_ARRV_QTY = 1;
                             DATA_TXN.NEW_ARRV_DT = field.MVMT_DT;
                             DATA_TXN.NET_QTY = 1;
@@ -418,7 +422,6 @@ namespace WelnoMex.Areas.Transfer.Controllers
                         }
                         else
                         {
-                            DATA_AI_BRDR_M.HSG_ID = field.DEST_HSG_ID;
                             DATA_AI_BRDR_M.NEW_ARRV_QTY = Convert.ToInt32(DATA_AI_BRDR_M.NEW_ARRV_QTY) + 1;
                             DATA_AI_BRDR_M.NET_QTY = Convert.ToInt32(DATA_AI_BRDR_M.NET_QTY) + 1;
 
@@ -524,7 +527,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                         NET_COST_AMT = 0,
                         BRD_DPRC_SUM = 0,
                         DEST_HSG_ID = data.data.HSG_ID,
-                        DEST_HSG_DT = data.data.DEST_HSG_DT,//transfer dt
+                        DEST_HSG_DT = data.data2.DEST_HSG_DT,//transfer dt
                         DEST_HSG_ID_CHILD = data.data.DEST_HSG_ID_CHILD,
                         CHILD_TOT = data.data.CHILD_TOT
                     }).ToList();
@@ -592,10 +595,12 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
                 foreach (var field in BRDR_MVMT)
                 {
+                    // A breeder already on the document was counted when it was saved first.
+                    if (!brdrList.Contains(field.BRDR_ID)) continue;
                     var MAS_BRDR_ALL = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == field.BRDR_ID).FirstOrDefault();
 
                     var IN_FROM_R = hsg_db.TXN_HSG_RPLCMT
-                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT)
+                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT == field.MVMT_DT)
                         .FirstOrDefault();
                     if (IN_FROM_R == null)
                     {
@@ -631,7 +636,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                     }
 
                     var OUT_TO = hsg_db.TXN_HSG_RPLCMT
-                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT)
+                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT == field.MVMT_DT)
                         .FirstOrDefault();
 
                     if (OUT_TO != null)
@@ -646,7 +651,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                     }
 
                     TXN_HSG_BRDR_M IN_FROM_BRDR_M = hsg_db.TXN_HSG_BRDR_M
-                           .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID)
+                           .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.TXN_DT == field.MVMT_DT)
                            .FirstOrDefault();
                     if (IN_FROM_BRDR_M == null)
                     {
@@ -656,8 +661,8 @@ namespace WelnoMex.Areas.Transfer.Controllers
                         DATA_TXN.TXN_DT = field.MVMT_DT;
                         DATA_TXN.RCRD_DT = field.MVMT_DT;
                         DATA_TXN.BRDR_TP = "";
-                        DATA_TXN.SITE_ID = field.DEST_HSG_ID;
-                        DATA_TXN.HSG_ID = field.HSG_ID;
+                        DATA_TXN.SITE_ID = field.SITE_ID;
+                        DATA_TXN.HSG_ID = field.DEST_HSG_ID;
                         DATA_TXN.NEW_ARRV_QTY = 1;
                         DATA_TXN.NEW_ARRV_DT = field.MVMT_DT;
                         DATA_TXN.NET_QTY = 1;
@@ -667,7 +672,6 @@ namespace WelnoMex.Areas.Transfer.Controllers
                     }
                     else
                     {
-                        IN_FROM_BRDR_M.HSG_ID = field.DEST_HSG_ID;
                         IN_FROM_BRDR_M.NEW_ARRV_QTY = Convert.ToInt32(IN_FROM_BRDR_M.NEW_ARRV_QTY) + 1;
                         IN_FROM_BRDR_M.NET_QTY = Convert.ToInt32(IN_FROM_BRDR_M.NET_QTY) + 1;
 
@@ -691,7 +695,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
         {
             Microsoft.Reporting.WebForms.LocalReport report = new Microsoft.Reporting.WebForms.LocalReport();
 
-            string reportPath = HostingEnvironment.MapPath("~/Areas/Trading/Reports/");
+            string reportPath = HostingEnvironment.MapPath("~/Areas/Transfer/Reports/TFRMVTRT01.rdlc");
 
             if (System.IO.File.Exists(reportPath))
             {

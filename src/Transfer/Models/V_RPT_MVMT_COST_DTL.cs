@@ -11,5 +11,15 @@ namespace WelnoMex.Areas.Transfer.Models
         public string SITE_ID { get; set; }
         public string DOC_CODE { get; set; }
         public System.DateTime MVMT_DT { get; set; }
+        public string BRDR_ID { get; set; }
+        public string BRDR_TP { get; set; }
+        public string FROM_HSG_ID { get; set; }
+        public string HSG_ID { get; set; }
+        /// <summary>
+        /// The breeder's saved depreciation: cost, depreciation booked so far, and the net cost (book value) moved.
+        /// </summary>
+        public decimal COST_AMT { get; set; }
+        public decimal BRD_DPRC_SUM { get; set; }
+        public decimal NET_COST_AMT { get; set; }
     }
 }
