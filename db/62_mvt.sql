@@ -52,10 +52,3 @@ SELECT doc_code, min(site_id) AS site_id, min(mvmt_dt) AS mvmt_dt, min(from_hsg_
        sum(brd_dprc_sum) AS brd_dprc_sum, sum(net_cost_amt) AS net_cost_amt
 FROM v_rpt_mvmt_cost_dtl
 GROUP BY doc_code;
-
--- The company block of the printed reports, one row per site (also written by the sales file,
--- db/61_sal.sql: one definition is kept at the merge).
-CREATE OR REPLACE VIEW v_rpt_com_adr AS
-SELECT s.site_id, c.co_nm_th, c.co_nm_en, s.adr
-FROM mas_site s
-LEFT JOIN mas_company c ON c.co_id = s.co_code;

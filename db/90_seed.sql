@@ -5,9 +5,10 @@ SET search_path = dbo, public;
 
 INSERT INTO mas_company (co_id, co_nm_th, co_nm_en, crt_usr_id, crt_dt) VALUES ('C01', 'บริษัท เวลโน จำกัด', 'Welno Co., Ltd.', 1, getdate());
 
-INSERT INTO mas_site (site_id, site_nm_th, site_nm_en, co_code, co_nm, site_nm_abr, f_brdr, f_pig, crt_usr_id, crt_dt) VALUES
-    ('S01', 'ฟาร์ม 1', 'Farm 1', 'C01', 'Welno Co., Ltd.', 'F1', 1, 1, 1, getdate()),
-    ('S02', 'ฟาร์ม 2', 'Farm 2', 'C01', 'Welno Co., Ltd.', 'F2', 1, 1, 1, getdate());
+-- SITE_ID_DIGITS: the length of the site id, by which the next sales and transfer document numbers are cut.
+INSERT INTO mas_site (site_id, site_nm_th, site_nm_en, co_code, co_nm, site_nm_abr, f_brdr, f_pig, site_id_digits, crt_usr_id, crt_dt) VALUES
+    ('S01', 'ฟาร์ม 1', 'Farm 1', 'C01', 'Welno Co., Ltd.', 'F1', 1, 1, 3, 1, getdate()),
+    ('S02', 'ฟาร์ม 2', 'Farm 2', 'C01', 'Welno Co., Ltd.', 'F2', 1, 1, 3, 1, getdate());
 
 INSERT INTO mas_hsg (hsg_id, hsg_code, hsg_dsc, site_id, hsg_tp_code, hsg_tp_nm, zon, seq, cost_grp, cost_grp_dsc, crt_usr_id, crt_dt)
 SELECT s.site_id || '-' || t.code || '1', t.code || '1', t.nm || ' 1', s.site_id, t.code, t.nm, 'Z1', t.seq, t.code, t.nm, 1, getdate()

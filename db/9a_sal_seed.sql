@@ -1,9 +1,6 @@
 -- Transfer sales: what the sales page needs on a new database and no job of the program writes.
 SET search_path = dbo, public;
 
--- The next document number is cut from the last one by the length of its site id ("DO" + site + yy + "-" + NNNN).
-UPDATE mas_site SET site_id_digits = length(site_id) WHERE site_id IN ('S01', 'S02') AND site_id_digits IS NULL;
-
 -- Standard sale prices per pig type (PG_TP_ID as the page's product type: 1 breeders, 2 weaning, 3 nursery).
 INSERT INTO std_sale_price (site_id, pg_tp, pg_tp_id, fm_dt, to_dt, actv_st, pd_nm, unit, prc_amt, crt_usr_id, crt_dt) VALUES
     ('S01', 'Breeder', 1, '2020-01-01', '2099-12-31', 'A', 'Breeder', 'Head', 8000, 1, getdate()),

@@ -4,6 +4,10 @@ using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Web.Script.Serialization;
+using Xunit;
+
+// The tests share one program and one database, and some read totals over all sites: one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace WelnoMex.Tests
 {
