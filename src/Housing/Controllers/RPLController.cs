@@ -620,14 +620,14 @@ namespace WelnoMex.Areas.Housing.Controllers
                                 var REVERT_TXN_HSG_RPLCMT = hsg_db.TXN_HSG_RPLCMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == GND.GND && s.TXN_DT == item.LOST_DT && s.NEW_ARRV_DT == BRDR_LOST_DEL.NEW_ARRV_DT).FirstOrDefault();
 
                                 REVERT_TXN_HSG_RPLCMT.DIED_TOT -= 1;
-                                REVERT_TXN_HSG_RPLCMT.NET_QTY -= 1;
+                                REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
                                 hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
                             }
                             else if (item.LOST_TP == 1)
                             {
                                 var REVERT_TXN_HSG_RPLCMT = hsg_db.TXN_HSG_RPLCMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == GND.GND && s.TXN_DT == item.LOST_DT && s.NEW_ARRV_DT == BRDR_LOST_DEL.NEW_ARRV_DT).FirstOrDefault();
                                 REVERT_TXN_HSG_RPLCMT.DSCRD_TOT -= 1;
-                                REVERT_TXN_HSG_RPLCMT.NET_QTY -= 1;
+                                REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
                                 hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
                             }
 
@@ -770,7 +770,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                             }
                         }
 
-                        var chk2 = tfr_db.BRDR_LOST.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.LOST_DT == item.LOST_DT).FirstOrDefault();
+                        var chk2 = tfr_db.BRDR_LOST.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.LOST_DT == item.LOST_DT && s.BRDR_ID == item.BRDR_ID).FirstOrDefault();
                         if (chk2 == null)
                         {
                             BRDR_LOST chk2_2 = new BRDR_LOST();
@@ -779,6 +779,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                             chk2_2.HSG_ID = item.HSG_ID;
                             chk2_2.RCRD_DT = DateTime.Now;
                             chk2_2.LOST_DT = item.LOST_DT;
+                            chk2_2.NEW_ARRV_DT = item.NEW_ARRV_DT;
                             chk2_2.BRDR_ID = item.BRDR_ID;
                             chk2_2.LOST_TP = item.LOST_TP;
                             chk2_2.CAUS_1 = item.CAUS_1;
@@ -790,6 +791,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         else
                         {
                             chk2.RCRD_DT = DateTime.Now;
+                            chk2.NEW_ARRV_DT = item.NEW_ARRV_DT;
                             chk2.BRDR_ID = item.BRDR_ID;
                             chk2.LOST_TP = item.LOST_TP;
                             chk2.CAUS_1 = item.CAUS_1;
