@@ -5,11 +5,8 @@ using Xunit;
 
 namespace WelnoMex.Tests
 {
-    /// <summary>
-    /// The replacement houses (Housing/RPL): daily sheet, receipt, movement, loss. Each test works on a batch of its own
-    /// (a far day of its own as arrival date) in the seed's houses S01-R1 and S01-R2, with breeders it writes into
-    /// MAS_BRDR_ALL (as the Depreciation tests do) and, for the receipt, sale rows (the Transfer sales job is not here).
-    /// </summary>
+    /// <summary>Replacement houses S01-R1/R2: each test has a batch (far arrival day) and breeders of its own, and writes
+    /// the receipt's sale rows itself (no sales job here).</summary>
     public class RplTests
     {
         readonly Site site = new Site().SignIn();
@@ -36,9 +33,11 @@ namespace WelnoMex.Tests
         }
 
         dynamic Post(string action, params (string, string)[] fields) => Site.Parse(site.Post(R + action, fields));
+        dynamic Check(string action, params (string, string)[] fields) =>
+            Post("HSGRPLDT01_" + action, new[] { ("SITE_ID", "S01"), ("HSG_ID", "S01-R1"), ("GND", "F") }.Concat(fields).ToArray());
         string Json(string action, object body) => site.PostJson(R + action, body);
 
-        /// <summary>The batch's sheet row in a house on day (null: none), and its figures, a missing one as 0.</summary>
+        /// <summary>The batch's sheet row in a house on day (null: none), and its figures (a missing one as 0).</summary>
         dynamic Row(string house, DateTime arrv, DateTime day) =>
             ((object[])Post("HSGRPLDT01_SELECT", ("searchSiteId", "S01"), ("searchHousingId", house), ("searchDate", D(day)))["data"])
                 .Cast<dynamic>().SingleOrDefault(r => r["UK_KEY"] == "S01|" + house + "|F|" + D(arrv));
@@ -60,11 +59,9 @@ namespace WelnoMex.Tests
             return ids;
         }
 
-        dynamic Movement(DateTime arrv, DateTime day) => Post("HSGRPLDT01_SELECT_BRDR_MVMT", ("UK_KEY", "k"), ("SITE_ID", "S01"),
-            ("HSG_ID", "S01-R1"), ("MVMT_DT", D(day)), ("GND", "F"), ("NEW_DT", D(arrv)));
-        dynamic Losses(DateTime arrv, DateTime day) => Post("HSGRPLDT01_SELECT_BRDRLOST", ("UK_KEY", "k"), ("SITE_ID", "S01"),
-            ("HSG_ID", "S01-R1"), ("LOST_DT", D(day)), ("GND", "F"), ("NEW_DT", D(arrv)));
-        static string[] Ids(dynamic list, string key = "BRDR_ID") => ((object[])list).Cast<dynamic>().Select(b => (string)b[key]).OrderBy(b => b).ToArray();
+        dynamic Movement(DateTime arrv, DateTime day) => Check("SELECT_BRDR_MVMT", ("MVMT_DT", D(day)), ("NEW_DT", D(arrv)));
+        dynamic Losses(DateTime arrv, DateTime day) => Check("SELECT_BRDRLOST", ("LOST_DT", D(day)), ("NEW_DT", D(arrv)));
+        static string[] Ids(dynamic list) => ((object[])list).Cast<dynamic>().Select(b => (string)b["BRDR_ID"]).OrderBy(b => b).ToArray();
 
         void Move(DateTime arrv, DateTime day, string[] ids, params object[] totals) => Assert.Equal("\"\"", Json("HSGRPLDT01_MVMT_INSERT", new
         {
@@ -134,7 +131,7 @@ namespace WelnoMex.Tests
             var arrv = NewDay();
             var day = arrv.AddDays(1);
             var ids = Receive(arrv, 3);
-            Assert.True(Post("HSGRPLDT01_ADD_CHECK_MVMT", ("SITE_ID", "S01"), ("HSG_ID", "S01-R1"), ("GND", "F"), ("TXN_DT", D(day)), ("NEW_ARRV_DT", D(arrv))));
+            Assert.True(Check("ADD_CHECK_MVMT", ("TXN_DT", D(day)), ("NEW_ARRV_DT", D(arrv))));
             Assert.Equal(ids, Ids(Movement(arrv, day)["data4"]));
             Move(arrv, day, ids.Take(1).ToArray(), Txn("S01-R1", arrv, day, ("TFR_QTY", 1), ("NET_QTY", 2)), Txn("S01-R2", arrv, day, ("RCV_QTY", 1), ("NET_QTY", 1)));
             var moved = Movement(arrv, day);
@@ -142,9 +139,9 @@ namespace WelnoMex.Tests
             Assert.Equal("S01-R2", moved["brdr_info"][0]["DEST_HSG_ID"]);
             Assert.Equal("3,0,1,0,0,0,2", Sheet("S01-R1", arrv, day));
             Assert.Equal("0,0,0,1,0,0,1", Sheet("S01-R2", arrv, day));
-            Assert.True(Post("HSGRPLDT01_REVERT_CHECK_MVMT", ("SITE_ID", "S01"), ("HSG_ID", "S01-R1"), ("GND", "F"), ("MVMT_DT", D(day)), ("NEW_ARRV_DT", D(arrv)), ("BRDR_ID", ids[0])));
-            Assert.False(Post("HSGRPLDT01_REVERT_CHECK_MVMT", ("SITE_ID", "S01"), ("HSG_ID", "S01-R1"), ("GND", "F"), ("MVMT_DT", D(arrv)), ("NEW_ARRV_DT", D(arrv)), ("BRDR_ID", ids[0])));
-            Assert.False(Post("HSGRPLDT01_ADD_CHECK_MVMT", ("SITE_ID", "S01"), ("HSG_ID", "S01-R1"), ("GND", "F"), ("TXN_DT", D(arrv)), ("NEW_ARRV_DT", D(arrv))));
+            Assert.True(Check("REVERT_CHECK_MVMT", ("MVMT_DT", D(day)), ("NEW_ARRV_DT", D(arrv)), ("BRDR_ID", ids[0])));
+            Assert.False(Check("REVERT_CHECK_MVMT", ("MVMT_DT", D(arrv)), ("NEW_ARRV_DT", D(arrv)), ("BRDR_ID", ids[0])));
+            Assert.False(Check("ADD_CHECK_MVMT", ("TXN_DT", D(arrv)), ("NEW_ARRV_DT", D(arrv))));
         }
 
         [Fact]
@@ -172,7 +169,7 @@ namespace WelnoMex.Tests
             var arrv = NewDay();
             var day = arrv.AddDays(1);
             var ids = Receive(arrv, 3);
-            Assert.True(Post("HSGRPLDT01_ADD_CHECK_LOST", ("SITE_ID", "S01"), ("HSG_ID", "S01-R1"), ("GND", "F"), ("MVMT_DT", D(day)), ("NEW_ARRV_DT", D(arrv))));
+            Assert.True(Check("ADD_CHECK_LOST", ("MVMT_DT", D(day)), ("NEW_ARRV_DT", D(arrv))));
             Assert.Equal(ids, Ids(Losses(arrv, day)["data4"]));
             Lose(arrv, day, new[] { (ids[0], 0), (ids[1], 1) }, Txn("S01-R1", arrv, day, ("DIED_TOT", 1), ("DSCRD_TOT", 1), ("NET_QTY", 1)));
             var lost = ((object[])Losses(arrv, day)["lost"]).Cast<dynamic>().OrderBy(l => (string)l["BRDR_ID"]).ToArray();
@@ -180,13 +177,13 @@ namespace WelnoMex.Tests
             Assert.Equal(new object[] { 0, 1 }, lost.Select(l => l["LOST_TP"]));
             Assert.Equal("cause 1", lost[1]["CAUS_1"]);
             Assert.Equal("3,0,0,0,1,1,1", Sheet("S01-R1", arrv, day));
-            Func<string, bool> revertable = id => Post("HSGRPLDT01_REVERT_CHECK_LOST", ("SITE_ID", "S01"), ("HSG_ID", "S01-R1"), ("GND", "F"), ("MVMT_DT", D(day)),
+            Func<string, bool> revertable = id => Check("REVERT_CHECK_LOST", ("MVMT_DT", D(day)),
                 ("BRDR_ID", id), ("LOST_TP", "0"), ("NEW_ARRV_DT", D(arrv)));
             Assert.True(revertable(ids[0]));
             Json("HSGRPLDT01_INSERT", new { TXN_HSG_RPLCMT = new[] { Txn("S01-R1", arrv, day.AddDays(1), ("NET_QTY", 1)) },
                 HSG_TEMP_HMD = new[] { new { SITE_ID = "S01", HSG_ID = "S01-R1", TXN_DT = D(day.AddDays(1)) } } });
             Assert.False(revertable(ids[0]));
-            Assert.False(Post("HSGRPLDT01_ADD_CHECK_LOST", ("SITE_ID", "S01"), ("HSG_ID", "S01-R1"), ("GND", "F"), ("MVMT_DT", D(day)), ("NEW_ARRV_DT", D(arrv))));
+            Assert.False(Check("ADD_CHECK_LOST", ("MVMT_DT", D(day)), ("NEW_ARRV_DT", D(arrv))));
         }
 
         [Fact]
