@@ -106,10 +106,14 @@ namespace WelnoMex.Tests
             var sale = NewDay();
             var arrv = sale.AddDays(1);
             var ids = NewBreeders(2);
-            var doc = "SAL" + ids[0];
-            Db.Execute("INSERT INTO avy_sales_hdr (sale_doc_id, site_id, usr_id, rcrd_dt, sale_dt, pd_tp) VALUES (@p0, 'S02', 1, now(), @p1::timestamp, 1)", doc, D(sale));
+            // The sale is made by the Transfer sales job, on the number its new-document page proposes.
+            var doc = System.Text.RegularExpressions.Regex.Match(site.Get("Transfer/SAL/TFRSALDT02"), "name=\"AVY_SALES_HDR.SALE_DOC_ID\" value=\"([^\"]+)\"").Groups[1].Value;
+            var sell = new List<(string, string)> { ("AVY_SALES_HDR.SALE_DOC_ID", doc), ("AVY_SALES_HDR.SITE_ID", "S02"), ("AVY_SALES_HDR.SALE_DT", D(sale)), ("AVY_SALES_HDR.PD_TP", "1") };
             for (var i = 0; i < ids.Length; i++)
-                Db.Execute("INSERT INTO avy_sales_dtl (sale_doc_id, seq, brdr_f, gnd, brdr_id, pd_amt, pd_wght, pd_wght_av, hsg_id) VALUES (@p0, @p1, 'PS', 'F', @p2, 1, 90, 90, 'S02-R1')", doc, i + 1, ids[i]);
+                sell.AddRange(new[] { ("AVY_SALES_DTL[" + i + "].SALE_DOC_ID", doc), ("AVY_SALES_DTL[" + i + "].SEQ", (i + 1).ToString()), ("AVY_SALES_DTL[" + i + "].BRDR_F", "PS"),
+                    ("AVY_SALES_DTL[" + i + "].GND", "F"), ("AVY_SALES_DTL[" + i + "].BRDR_ID", ids[i]), ("AVY_SALES_DTL[" + i + "].PD_AMT", "1"),
+                    ("AVY_SALES_DTL[" + i + "].PD_WGHT", "90"), ("AVY_SALES_DTL[" + i + "].PD_WGHT_AV", "90"), ("AVY_SALES_DTL[" + i + "].HSG_ID", "S02-R1") });
+            site.Post("Transfer/SAL/TFRSALDT02_INSERT_BRDR", sell.ToArray());
             Func<dynamic[]> sold = () => ((object[])Post("HSGRPLDT01_RECIVE", ("CO_ID", "C01"), ("SITE_ID", "S02"), ("SALE_DT", D(sale)), ("SITE_ID_RC", "S01"),
                 ("HSG_ID_RC", "S01-R1"), ("NEW_ARRV_DT_RC", D(arrv)), ("GND_RC", "F"), ("TXN_DT", D(arrv)))).Cast<dynamic>().ToArray();
             var rows = sold();
