@@ -7,13 +7,8 @@ using System.Web.Mvc;
 
 namespace WelnoMex.Areas.Housing.Controllers
 {
-    [SessionTimeout]
-    public class MATController : Controller
+    public partial class MATController : Controller
     {
-        /// <summary>
-        /// One context per controller instance; it is never disposed here.
-        /// </summary>
-        FIS_HSG_DBEntities hsg_db = new FIS_HSG_DBEntities();
         public ActionResult HSGMATDT01_SELECT_BRDR_MVMT(string UK_KEY, string SITE_ID, string HSG_ID, DateTime MVMT_DT, string GND)
         {
             try

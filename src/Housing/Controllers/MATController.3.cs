@@ -8,14 +8,8 @@ namespace WelnoMex.Areas.Housing.Controllers
     using System.Web;
     using System.Web.Mvc;
 
-    [SessionTimeout]
-    public class MATController : Controller
+    public partial class MATController : Controller
     {
-        /// <summary>
-        /// The context is created per controller instance and is not disposed here.
-        /// </summary>
-        FIS_HSG_DBEntities hsg_db = new FIS_HSG_DBEntities();
-
         /// <summary>
         /// INSMN_DT is matched exactly against stored dates, so a time part other than the stored
         /// one returns no saved entries.

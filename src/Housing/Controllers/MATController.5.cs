@@ -8,8 +8,6 @@ using WelnoMex.App_Start;
 using System.Data;
 using System.Data.Entity;
 using System.Data.SqlClient;
-using WelnoMex.Areas.Common.Controllers;
-using WelnoMex.Areas.System.Controllers;
 using WelnoMex.Areas.Housing.Models;
 using WelnoMex.Areas.Transfer.Controllers;
 using WelnoMex.Areas.Master.Models;

@@ -12,6 +12,45 @@ namespace WelnoMex.Areas.Housing.Controllers
 {
     public partial class MATController : Controller
     {
+        /// <summary>
+        /// Opens the loss dialog of a mating house, as HSGFRRDT01_SELECT_BRDRLOST does for farrowing houses:
+        /// the residents of that GND on LOST_DT with the breeders already lost that day, and the day's losses.
+        /// UK_KEY is only echoed back on each loss row.
+        /// </summary>
+        public ActionResult HSGMATDT01_SELECT_BRDRLOST(string UK_KEY, string SITE_ID, string HSG_ID, DateTime LOST_DT, string GND)
+        {
+            var residents = hsg_db.V_HSGMATDT01_BRDR_LIST.Where(data => data.SITE_ID == SITE_ID && data.HSG_ID == HSG_ID
+                                                                && data.MVMT_DT <= LOST_DT && data.GND == GND && data.ACTV_ST == 0)
+                                                         .Select(data => new { BRDR_ID = data.BRDR_ID })
+                                                         .ToList();
+
+            var lost = hsg_db.V_HSGMATDT01_BRDR_LOST.Where(data => data.SITE_ID == SITE_ID && data.HSG_ID == HSG_ID
+                                                           && data.LOST_DT == LOST_DT && data.GND == GND)
+                                                    .Select(data => new
+                                                    {
+                                                        UK_KEY = UK_KEY,
+                                                        BRDR_LOST_SK = data.BRDR_LOST_SK,
+                                                        USR_ID = data.USR_ID,
+                                                        SITE_ID = data.SITE_ID,
+                                                        HSG_ID = data.HSG_ID,
+                                                        GND = data.GND,
+                                                        RCRD_DT = data.RCRD_DT,
+                                                        LOST_DT = data.LOST_DT,
+                                                        BRDR_ID = data.BRDR_ID,
+                                                        LOST_TP = data.LOST_TP,
+                                                        CAUS_1 = data.CAUS_1,
+                                                        CAUS_2 = data.CAUS_2,
+                                                        CAUS_3 = data.CAUS_3,
+                                                    })
+                                                    .ToList();
+
+            return Json(new
+            {
+                get_new_data = residents.Union(lost.Select(l => new { BRDR_ID = l.BRDR_ID })).ToList(),
+                get_brdr_lost = lost
+            }, JsonRequestBehavior.AllowGet);
+        }
+
            public ActionResult HSGMATDT01_LOST_INSERT(List<TXN_HSG_MATE> TXN_HSG_MATE, List<BRDR_LOST> BRDR_LOST, List<TXN_HSG_MATE> TXN_HSG_MATE_REDUCE , BRDR_LOST BRDR_LOST_DEL)
 
         {
@@ -42,7 +81,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 
 
                                 db.DIED_TOT = db.DIED_TOT - 1;
-                                db.NET_QTY = db.NET_QTY - 1;
+                                db.NET_QTY = db.NET_QTY + 1;
                                 hsg_db.Entry(db).State = System.Data.Entity.EntityState.Modified;
                             }
                             else
@@ -53,7 +92,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                          && s.TXN_DT == item.LOST_DT).FirstOrDefault();
 
                                     db.DSCRD_TOT = db.DSCRD_TOT - 1;
-                                    db.NET_QTY = db.NET_QTY - 1;
+                                    db.NET_QTY = db.NET_QTY + 1;
                                     hsg_db.Entry(db).State = System.Data.Entity.EntityState.Modified;
                                 }
 

@@ -25,6 +25,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         foreach (var item in New_AVY_BRDR_INSMN_DELS)
                         {
                             hsg_db.AVY_BRDR_INSMN.Remove(item);
+                            RevertSowGnd(item.BRDR_FML_ID);
                         }
                         hsg_db.SaveChanges();
                     }
@@ -37,6 +38,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         foreach (var item in AVY_BRDR_INSMN_DELS)
                         {
                             hsg_db.AVY_BRDR_INSMN.Remove(item);
+                            RevertSowGnd(item.BRDR_FML_ID);
                         }
                         hsg_db.SaveChanges();
                     }
@@ -45,7 +47,9 @@ namespace WelnoMex.Areas.Housing.Controllers
                 {
                     foreach (var item in TXN_HSG_MATE)
                     {
-                        if (item.NET_QTY > 0)
+                        // The day's X row is updated even when its net falls to 0 (a reverted insemination);
+                        // only a new row needs a net above 0.
+                        if (item.NET_QTY > 0 || hsg_db.TXN_HSG_MATE.Any(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == "X" && s.TXN_DT == item.TXN_DT))
                         {
                             var MATS = hsg_db.TXN_HSG_MATE.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == "X" && s.TXN_DT == item.TXN_DT).FirstOrDefault();
                             if (MATS == null)
@@ -85,7 +89,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                 {
                     foreach (var item in AVY_BRDR_INSMN)
                     {
-                        var SN = hsg_db.AVY_BRDR_INSMN.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.INSMN_DT == item.INSMN_DT).FirstOrDefault();
+                        var SN = hsg_db.AVY_BRDR_INSMN.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.BRDR_FML_ID == item.BRDR_FML_ID && s.INSMN_DT == item.INSMN_DT).FirstOrDefault();
                         if (SN == null)
                         {
                             AVY_BRDR_INSMN SNS = new AVY_BRDR_INSMN();
@@ -146,6 +150,20 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        /// <summary>
+        /// A reverted insemination gives the sow back the GND "F" that the insemination turned into "X".
+        /// </summary>
+        void RevertSowGnd(string BRDR_FML_ID)
+        {
+            var BRDRs = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == BRDR_FML_ID && s.GND == "X").FirstOrDefault();
+            if (BRDRs != null)
+            {
+                BRDRs.GND = "F";
+                mas_db.Entry(BRDRs).State = EntityState.Modified;
+                mas_db.SaveChanges();
+            }
+        }
+
         public ActionResult HSGMATDT01_INSMNST_INSERT(List<TXN_HSG_MATE> TXN_HSG_MATE, List<AVY_BRDR_INSMN> AVY_BRDR_INSMN, AVY_BRDR_INSMN AVY_BRDR_INSMN_DEL)
         {
             try
@@ -153,23 +171,36 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                 if (AVY_BRDR_INSMN != null && AVY_BRDR_INSMN_DEL != null)
                 {
-                    var AVY_BRDR_INSMN_DELS = hsg_db.AVY_BRDR_INSMN.Where(s => s.SITE_ID == AVY_BRDR_INSMN_DEL.SITE_ID && s.HSG_ID == AVY_BRDR_INSMN_DEL.HSG_ID && s.INSMN_DT == AVY_BRDR_INSMN_DEL.INSMN_DT).ToList();
+                    // The day's status changes are the inseminations whose status changed on that day
+                    // (AVY_BRDR_INSMN_DEL.INSMN_DT is the dialog's day); a dropped one goes back to the
+                    // status an insemination is saved with.
+                    var AVY_BRDR_INSMN_DELS = hsg_db.AVY_BRDR_INSMN.Where(s => s.SITE_ID == AVY_BRDR_INSMN_DEL.SITE_ID && s.HSG_ID == AVY_BRDR_INSMN_DEL.HSG_ID && s.BRDR_ST_CHG_DATE == AVY_BRDR_INSMN_DEL.INSMN_DT).ToList();
                     var New_AVY_BRDR_INSMN_DELS = AVY_BRDR_INSMN_DELS.Where(a => !AVY_BRDR_INSMN.Any(s => s.BRDR_FML_ID == a.BRDR_FML_ID)).ToList();
                     if (New_AVY_BRDR_INSMN_DELS.Count() > 0)
                     {
                         foreach (var item in New_AVY_BRDR_INSMN_DELS)
                         {
+                            item.RCRD_DT = DateTime.Now;
+                            item.BRDR_ST = 6;
+                            item.BRDR_ST_CHG_DATE = null;
+                            hsg_db.Entry(item).State = EntityState.Modified;
                         }
+                        hsg_db.SaveChanges();
                     }
                 }
                 else if (AVY_BRDR_INSMN == null && AVY_BRDR_INSMN_DEL != null)
                 {
-                    var AVY_BRDR_INSMN_DELS = hsg_db.AVY_BRDR_INSMN.Where(s => s.SITE_ID == AVY_BRDR_INSMN_DEL.SITE_ID && s.HSG_ID == AVY_BRDR_INSMN_DEL.HSG_ID && s.INSMN_DT == AVY_BRDR_INSMN_DEL.INSMN_DT).ToList();
+                    var AVY_BRDR_INSMN_DELS = hsg_db.AVY_BRDR_INSMN.Where(s => s.SITE_ID == AVY_BRDR_INSMN_DEL.SITE_ID && s.HSG_ID == AVY_BRDR_INSMN_DEL.HSG_ID && s.BRDR_ST_CHG_DATE == AVY_BRDR_INSMN_DEL.INSMN_DT).ToList();
                     if (AVY_BRDR_INSMN_DELS.Count() > 0)
                     {
                         foreach (var item in AVY_BRDR_INSMN_DELS)
                         {
+                            item.RCRD_DT = DateTime.Now;
+                            item.BRDR_ST = 6;
+                            item.BRDR_ST_CHG_DATE = null;
+                            hsg_db.Entry(item).State = EntityState.Modified;
                         }
+                        hsg_db.SaveChanges();
                     }
                 }
                 if (TXN_HSG_MATE != null)
@@ -213,7 +244,8 @@ namespace WelnoMex.Areas.Housing.Controllers
                 {
                     foreach (var item in AVY_BRDR_INSMN)
                     {
-                        var BRDRC = hsg_db.AVY_BRDR_INSMN.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID).FirstOrDefault();
+                        // The sow's latest insemination in the house takes the new status.
+                        var BRDRC = hsg_db.AVY_BRDR_INSMN.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.BRDR_FML_ID == item.BRDR_FML_ID).OrderByDescending(s => s.INSMN_DT).FirstOrDefault();
                         if (BRDRC != null)
                         {
                             BRDRC.RCRD_DT = DateTime.Now;

@@ -7,10 +7,7 @@ using System.Web;
 using System.Web.Mvc;
 using WelnoMex.App_Start;
 using WelnoMex.Areas.Housing.Models;
-using WelnoMex.Areas.Housing.ViewModel;
 using WelnoMex.Areas.Master.Models;
-using WelnoMex.App_Helpers;
-using WelnoMex.Areas.Housing.Reports;
 
 namespace WelnoMex.Areas.Housing.Controllers
 {
