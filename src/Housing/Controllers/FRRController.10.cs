@@ -2,10 +2,6 @@ using WelnoMex.App_Start;
 using WelnoMex.Areas.Housing.Models;
 using WelnoMex.Areas.Master.Models;
 using WelnoMex.Areas.Transfer.Models;
-using WelnoMex.ExtensionModel;
-using WelnoMex.ExtensionModel.model.config;
-using WelnoMex.ExtensionModel.service;
-using WelnoMex.ExtensionModel.services;
 using Microsoft.Reporting.WebForms;
 using System;
 using System.Data;
@@ -16,7 +12,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Web;
 using System.Web.Mvc;
-using static WelnoMex.ExtensionModel.IFisService;
 
 namespace WelnoMex.Areas.Housing.Controllers
 {

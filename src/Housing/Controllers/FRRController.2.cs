@@ -2,11 +2,7 @@ using System.Linq;
 using System.Web.Mvc;
 using System;
 using WelnoMex.Areas.Housing.Models;
-using WelnoMex.Areas.Housing.ViewModels;
 using WelnoMex.App_Start;
-using Microsoft.Data.SqlClient;
-using static WelnoMex.Areas.Housing.Controllers.MHController;
-using WelnoMex.Areas.Housing.BusinessLogic;
 
 namespace WelnoMex.Areas.Housing.Controllers
 {

@@ -1,8 +1,5 @@
 using WelnoMex.App_Start;
 using WelnoMex.Areas.Housing.Models;
-using WelnoMex.Areas.Payroll.Models;
-using WelnoMex.Scripts.Classes;
-using Microsoft.Data.SqlClient;
 using System;
 using System.Data;
 using System.Linq;
@@ -13,10 +10,8 @@ using System.Web.Util;
 
 namespace WelnoMex.Areas.Housing.Controllers
 {
-    [SessionTimeout]
-    public class FRRController : Controller
+    public partial class FRRController : Controller
     {
-        FIS_HSG_DBEntities hsg_db = new FIS_HSG_DBEntities();
         /// <summary>
         /// Returns, for one site, house and gender, the residents moved in by LOST_DT together with
         /// the losses recorded on exactly that date. UK_KEY is not used for filtering; it is only

@@ -6,7 +6,6 @@ using WelnoMex.App_Start;
 
 namespace WelnoMex.Areas.Housing.Controllers
 {
-    [SessionTimeout]
     public partial class FRRController : Controller
     {
         public ActionResult HSGFRRDT01_SELECT_BRDR_FRRW(string UK_KEY, string SITE_ID, string HSG_ID, DateTime FRRW_DT, string GND)

@@ -6,11 +6,8 @@ using System.Web.Mvc;
 using WelnoMex.Areas.Housing.Models;
 using WelnoMex.Areas.Master.Models;
 using Microsoft.Reporting.WebForms;
-using WelnoMex.Areas.Barging.Models;
 using System.Data.Entity;
 using System.Data.SqlClient;
-using Microsoft.Data.SqlClient;
-using WelnoMex.Areas.Farm.Controllers;
 using WelnoMex.App_Start;
 using WelnoMex.Areas.Transfer.Models;
 

@@ -41,7 +41,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                 var db = hsg_db.TXN_HSG_FRRW.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == GND.GND && s.TXN_DT == item.LOST_DT).FirstOrDefault();
 
                                 db.DIED_TOT = db.DIED_TOT - 1;
-                                db.NET_QTY = db.NET_QTY - 1;
+                                db.NET_QTY = db.NET_QTY + 1;
 
                                 hsg_db.Entry(db).State = System.Data.Entity.EntityState.Modified;
                             }
@@ -50,7 +50,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                 var db = hsg_db.TXN_HSG_FRRW.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == GND.GND && s.TXN_DT == item.LOST_DT).FirstOrDefault();
 
                                 db.DSCRD_TOT = db.DSCRD_TOT - 1;
-                                db.NET_QTY = db.NET_QTY - 1;
+                                db.NET_QTY = db.NET_QTY + 1;
 
                                 hsg_db.Entry(db).State = System.Data.Entity.EntityState.Modified;
                             }
@@ -200,7 +200,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                             tfr_db.SaveChanges();
                         }
 
-                        var brdlst = tfr_db.BRDR_LOST.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.LOST_DT == item.LOST_DT).FirstOrDefault();
+                        var brdlst = tfr_db.BRDR_LOST.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.BRDR_ID == item.BRDR_ID && s.LOST_DT == item.LOST_DT).FirstOrDefault();
                         if (brdlst == null)
                         {
                             brdlst = new BRDR_LOST();

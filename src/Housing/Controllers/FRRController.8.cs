@@ -1,9 +1,5 @@
 using WelnoMex.App_Start;
-using WelnoMex.Areas.CommonView.Controllers;
-using WelnoMex.Areas.General.Models.ViewModels;
 using WelnoMex.Areas.Housing.Models;
-using WelnoMex.Areas.Housing.Models.ViewModels;
-using WelnoMex.Areas.Login.Models.ViewModels;
 using WelnoMex.Areas.Master.Models;
 using System;
 using System.Collections.Generic;
@@ -12,7 +8,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using static WelnoMex.Areas.UserRights.Models.ViewModels.Ur03AccessGrpViewModels;
 
 namespace WelnoMex.Areas.Housing.Controllers
 {
@@ -166,7 +161,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                 {
                     foreach (var item in AVY_BRDR_FRRW)
                     {
-                        var avy_brdr_frrw_obj = hsg_db.AVY_BRDR_FRRW.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.FRRW_DT == item.FRRW_DT).FirstOrDefault();
+                        var avy_brdr_frrw_obj = hsg_db.AVY_BRDR_FRRW.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.BRDR_FML_ID == item.BRDR_FML_ID && s.FRRW_DT == item.FRRW_DT).FirstOrDefault();
 
                         if (avy_brdr_frrw_obj == null)
                         {

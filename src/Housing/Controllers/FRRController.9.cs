@@ -105,7 +105,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                     foreach (var f in BRDR_FRRW_HIST)
                     {
-                        var hist = hsg_db.BRDR_FRRW_HIST.Where(s => s.SITE_ID == f.SITE_ID && s.HSG_ID == f.HSG_ID).FirstOrDefault();
+                        var hist = hsg_db.BRDR_FRRW_HIST.Where(s => s.SITE_ID == f.SITE_ID && s.HSG_ID == f.HSG_ID && s.BRDR_FML_ID == f.BRDR_FML_ID && s.LOST_DT == f.LOST_DT).FirstOrDefault();
                         if (hist == null)
                         {
                                 BRDR_FRRW_HIST bf = new BRDR_FRRW_HIST();
@@ -116,7 +116,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                 bf.RCRD_DT = DateTime.Now;
                                 bf.LOST_DT = f.LOST_DT;
                                 bf.BRDR_FML_ID = f.BRDR_FML_ID;
-                                int pg = hsg_db.AVY_BRDR_FRRW.Where(s => s.SITE_ID == f.SITE_ID && s.HSG_ID == f.HSG_ID).Sum(x => x.PIGLT_NET).Value;
+                                int pg = hsg_db.AVY_BRDR_FRRW.Where(s => s.SITE_ID == f.SITE_ID && s.HSG_ID == f.HSG_ID && s.BRDR_FML_ID == f.BRDR_FML_ID).Sum(x => x.PIGLT_NET).Value;
                                 bf.PIGLT_QTY = pg;
                                 bf.CAUS_1 = f.CAUS_1;
                                 bf.CAUS_1_DIE_QTY = f.CAUS_1_DIE_QTY;
@@ -133,7 +133,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         }
                         else
                         {
-                                int pg = hsg_db.AVY_BRDR_FRRW.Where(s => s.SITE_ID == f.SITE_ID && s.HSG_ID == f.HSG_ID).Sum(x => x.PIGLT_NET).Value;
+                                int pg = hsg_db.AVY_BRDR_FRRW.Where(s => s.SITE_ID == f.SITE_ID && s.HSG_ID == f.HSG_ID && s.BRDR_FML_ID == f.BRDR_FML_ID).Sum(x => x.PIGLT_NET).Value;
                                 hist.PIGLT_QTY = pg;
                                 hist.CAUS_1 = f.CAUS_1;
                                 hist.CAUS_1_DIE_QTY = f.CAUS_1_DIE_QTY;
