@@ -177,6 +177,9 @@ namespace WelnoMex.Tests
                     Assert.Contains((object[])frrw["brds_lst"], b => ((dynamic)b)["BRDR_ID"] == sows[0] && ((dynamic)b)["GND"] == "B");
                     Assert.True(Check("HSGFRRDT01_REVERT_CHECK_FRRW", ("SITE_ID", "S01"), ("HSG_ID", house), ("GND", "P"), ("MVMT_DT", Day), ("BRDR_ID", sows[0])));
                 }, house);
+            // The reverted sow is pregnant again, so her farrowing can be recorded anew.
+            var list = (object[])Site.Parse(site.Post(Frr + "HSGFRRDT01_SELECT_BRDR_FRRW", ("SITE_ID", "S01"), ("HSG_ID", house), ("FRRW_DT", Day)))["brds_lst"];
+            Assert.Contains(list, b => ((dynamic)b)["BRDR_ID"] == sows[1] && ((dynamic)b)["GND"] == "P");
         }
 
         [Fact]

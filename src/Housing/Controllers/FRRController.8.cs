@@ -41,9 +41,18 @@ namespace WelnoMex.Areas.Housing.Controllers
                             frrw_result_p.NET_QTY = frrw_result_p.NET_QTY + 1;
                             hsg_db.Entry(frrw_result_p).State = EntityState.Modified;
 
+                            // The sow is pregnant again, as before the farrowing that is reverted.
+                            var sow = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_FML_ID).FirstOrDefault();
+                            if (sow != null)
+                            {
+                                sow.GND = "P";
+                                mas_db.Entry(sow).State = EntityState.Modified;
+                            }
+
                             hsg_db.AVY_BRDR_FRRW.Remove(item);
                         }
                         hsg_db.SaveChanges();
+                        mas_db.SaveChanges();
                     }
                 }
                 else if (AVY_BRDR_FRRW == null && AVY_BRDR_FRRW_DEL != null)
@@ -70,9 +79,18 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                             hsg_db.Entry(frrw_result_p).State = EntityState.Modified;
 
+                            // The sow is pregnant again, as before the farrowing that is reverted.
+                            var sow = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_FML_ID).FirstOrDefault();
+                            if (sow != null)
+                            {
+                                sow.GND = "P";
+                                mas_db.Entry(sow).State = EntityState.Modified;
+                            }
+
                             hsg_db.AVY_BRDR_FRRW.Remove(item);
                         }
                         hsg_db.SaveChanges();
+                        mas_db.SaveChanges();
                     }
                 }
                 if (TXN_HSG_FRRW != null)
