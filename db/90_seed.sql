@@ -17,3 +17,13 @@ FROM (VALUES ('S01'), ('S02')) AS s(site_id),
              ('R', 'Replacement', '5'), ('RB', 'Replacement breeder', '6'), ('AI', 'Boar stud', '7')) AS t(code, nm, seq);
 
 INSERT INTO mas_usr (usr_id, site_id) VALUES (1, 'S01'), (1, 'S02');
+
+-- The gender codes that the code uses (GND of breeders and of the daily sheets' rows).
+INSERT INTO mas_gnd (gnd, gnd_desc) VALUES
+    ('F', 'Female'), ('M', 'Male'), ('X', 'Inseminated sow'), ('P', 'Pregnant sow'),
+    ('B', 'Sow that has farrowed'), ('C', 'Piglets');
+
+-- Breeder statuses of an insemination (AVY_BRDR_INSMN.BRDR_ST): 6 when recorded, 7, 8 or 9 after a status change.
+INSERT INTO mas_brdr_st (st, des, st_grp, strt_dt) VALUES
+    (6, 'Inseminated', 'INSMN', '2000-01-01'), (7, 'Status change 7', 'INSMN', '2000-01-01'),
+    (8, 'Status change 8', 'INSMN', '2000-01-01'), (9, 'Status change 9', 'INSMN', '2000-01-01');

@@ -152,14 +152,21 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
-        public async Task TemplateDownloadHasTheImportHeaders()
+        public async Task TemplateDownloadHasTheImportHeadersAndOutlivesItsImport()
         {
-            var site = new Site();
-            var response = site.GetResponse(Bps + "DownloadAttachFile?FileNM=BRDBPSDT04_Template.xlsx");
-            Assert.Equal("application/vnd.ms-excel", response.Content.Headers.ContentType.MediaType);
-            using (var zip = new ZipArchive(await response.Content.ReadAsStreamAsync()))
-            using (var sheet = new StreamReader(zip.GetEntry("xl/worksheets/sheet1.xml").Open()))
-                Assert.Equal(Headers, Regex.Matches(sheet.ReadToEnd(), "<t>(.*?)</t>").Cast<Match>().Select(m => m.Groups[1].Value));
+            var site = new Site().SignIn();
+            for (var i = 0; i < 2; i++)
+            {
+                var response = site.GetResponse(Bps + "DownloadAttachFile?FileNM=BRDBPSDT04_Template.xlsx");
+                Assert.Equal("application/vnd.ms-excel", response.Content.Headers.ContentType.MediaType);
+                var file = await response.Content.ReadAsByteArrayAsync();
+                using (var zip = new ZipArchive(new MemoryStream(file)))
+                using (var sheet = new StreamReader(zip.GetEntry("xl/worksheets/sheet1.xml").Open()))
+                    Assert.Equal(Headers, Regex.Matches(sheet.ReadToEnd(), "<t>(.*?)</t>").Cast<Match>().Select(m => m.Groups[1].Value));
+                // The downloaded template imported under its own name: the upload must not replace or delete it.
+                site.Send(Bps + "BRDBPSDT04_Check_Upload", new MultipartFormDataContent { { new ByteArrayContent(file), "excelfile", "BRDBPSDT04_Template.xlsx" } });
+                site.Post(Bps + "BRDBPSDT04_INSERT");
+            }
             Assert.Equal(404, (int)site.GetResponse(Bps + "DownloadAttachFile?FileNM=../Web.config").StatusCode);
         }
     }

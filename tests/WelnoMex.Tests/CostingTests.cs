@@ -27,6 +27,7 @@ namespace WelnoMex.Tests
                 Assert.Contains("/Costing/RPT/" + page, home);
                 Assert.Contains("name=\"searchSiteId\"", site.Get("Costing/RPT/" + page));
             }
+            Assert.Contains("/Costing/Costing/Index", site.Get(""));
             Assert.Contains("/Costing/Home/Index", site.Get("Costing/Costing/Index"));
         }
 

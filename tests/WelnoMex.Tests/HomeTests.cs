@@ -8,7 +8,7 @@ namespace WelnoMex.Tests
         public void HomePageLinksTheAreaStartPages()
         {
             var page = new Site().Get("");
-            foreach (var area in new[] { "Master", "Breeding", "Depreciation", "Costing" })
+            foreach (var area in new[] { "Master", "Breeding", "Depreciation" })
             {
                 Assert.Contains("/" + area + "/Home/Index", page);
                 Assert.Contains("<title>" + area, new Site().Get(area + "/Home/Index"));

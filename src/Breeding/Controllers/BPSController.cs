@@ -247,7 +247,7 @@ namespace WelnoMex.Areas.Breeding.Controllers
         {
             if (excelfile.FileName.EndsWith("xls") || excelfile.FileName.EndsWith("xlsx"))
             {
-                string path = Server.MapPath("~/Areas/Breeding/AttachFile/" + Path.GetFileName(excelfile.FileName));
+                string path = Server.MapPath("~/Areas/Breeding/AttachFile/" + Guid.NewGuid() + Path.GetExtension(excelfile.FileName));
                 if (System.IO.File.Exists(path))
                 {
                     System.IO.File.Delete(path);

@@ -35,8 +35,6 @@ namespace WelnoMex.App_Start
             }
         }
 
-        private WELNOMEX_DBEntities db = new WELNOMEX_DBEntities();
-
         public override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             // A missing or zero user id counts as signed out.
@@ -49,7 +47,9 @@ namespace WelnoMex.App_Start
 
                 int user_id = Convert.ToInt32(HttpContext.Current.Session["user_id"]);
                 // Recomputed on every action, so access changes apply on the next request.
-                SITE_ID_ACCESS = db.MAS_USR.Where(s => s.USR_ID == user_id).Select(s => s.SITE_ID).ToArray();
+                // MVC shares one filter between requests: each request opens its own context.
+                using (var db = new WELNOMEX_DBEntities())
+                    SITE_ID_ACCESS = db.MAS_USR.Where(s => s.USR_ID == user_id).Select(s => s.SITE_ID).ToArray();
 
                 base.OnActionExecuting(filterContext);
             }
