@@ -35,8 +35,18 @@ namespace WelnoMex.Tests
             DOC_CODE = t.Doc, SITE_ID = "S01", HSG_ID = from, DEST_HSG_ID = to, BRDR_ID = brdr, MVMT_DT = t.Date, NEW_ARRV_DT = "2024-01-10"
         };
 
-        /// <summary>Two gilts (gender B) standing in S01-R1, moved to the mating house S01-A1 on a day of their own.</summary>
-        Transfer Record()
+        static void Gilt(string b)
+        {
+            Db.Execute("INSERT INTO mas_brdr_all (brdr_id, brdr_tp, gnd, crt_dt) VALUES (@p0, 'PS', 'B', now())", b);
+            Db.Execute("INSERT INTO brdr_mvmt (mvmt_tp, brdr_id, brdr_tp, site_id, hsg_id, new_arrv_dt, mvmt_dt, actv_st, crt_usr_id, crt_dt) " +
+                       "VALUES (0, @p0, 'PS', 'S01', 'S01-R1', '2024-01-10', '2024-01-10', 0, 1, now())", b);
+        }
+
+        /// <summary>
+        /// Two gilts (gender B) standing in S01-R1, moved to the mating house S01-A1 on a day of their own, whose sheet rows
+        /// (10 and 5 standing) are saved that day, or the day before when `savedBefore`.
+        /// </summary>
+        Transfer Record(bool savedBefore = false)
         {
             var tag = Guid.NewGuid().ToString("N").Substring(0, 8);
             var t = new Transfer
@@ -44,26 +54,23 @@ namespace WelnoMex.Tests
                 Date = new DateTime(2100, 1, 1).AddDays(new Random().Next(300000)).ToString("yyyy-MM-dd"),
                 Breeders = new[] { "G" + tag + "1", "G" + tag + "2" }
             };
-            foreach (var b in t.Breeders)
-            {
-                Db.Execute("INSERT INTO mas_brdr_all (brdr_id, brdr_tp, gnd, crt_dt) VALUES (@p0, 'PS', 'B', now())", b);
-                Db.Execute("INSERT INTO brdr_mvmt (mvmt_tp, brdr_id, brdr_tp, site_id, hsg_id, new_arrv_dt, mvmt_dt, actv_st, crt_usr_id, crt_dt) " +
-                           "VALUES (0, @p0, 'PS', 'S01', 'S01-R1', '2024-01-10', '2024-01-10', 0, 1, now())", b);
-            }
+            foreach (var b in t.Breeders) Gilt(b);
+            var sheet = savedBefore ? DateTime.Parse(t.Date).AddDays(-1).ToString("yyyy-MM-dd") : t.Date;
             Db.Execute("INSERT INTO txn_hsg_rplcmt (usr_id, site_id, hsg_id, txn_dt, rcrd_dt, gnd, new_arrv_dt, new_arrv_qty, tfr_qty, net_qty) " +
-                       "VALUES (1, 'S01', 'S01-R1', @p0::timestamp, now(), 'B', '2024-01-10', 10, 0, 10)", t.Date);
+                       "VALUES (1, 'S01', 'S01-R1', @p0::timestamp, now(), 'B', '2024-01-10', 10, 0, 10)", sheet);
             Db.Execute("INSERT INTO txn_hsg_mate (usr_id, site_id, hsg_id, txn_dt, rcrd_dt, gnd, fm_rplcmt_qty, tfr_qty, net_qty) " +
-                       "VALUES (1, 'S01', 'S01-A1', @p0::timestamp, now(), 'X', 0, 0, 5)", t.Date);
+                       "VALUES (1, 'S01', 'S01-A1', @p0::timestamp, now(), 'X', 0, 0, 5)", sheet);
 
             var page = site.Get("Transfer/MVT/TFRMVTDT02");
             t.Doc = page.Split(new[] { "name=\"DOC_CODE\" value=\"" }, StringSplitOptions.None)[1].Split('"')[0];
-            var saved = site.PostJson("Transfer/MVT/TFRMVTDT02_MVMT_INSERT", new
-            {
-                BRDR_MVMT = t.Breeders.Select(b => Row(t, b, "S01-R1", "S01-A1")).ToArray(), FORM_HSG_TP = "R", TO_HSG_TP = "A"
-            });
-            Assert.Equal(t.Doc, Site.Parse(saved));
+            Assert.Equal(t.Doc, Site.Parse(Save(t)));
             return t;
         }
+
+        string Save(Transfer t) => site.PostJson("Transfer/MVT/TFRMVTDT02_MVMT_INSERT", new
+        {
+            BRDR_MVMT = t.Breeders.Select(b => Row(t, b, "S01-R1", "S01-A1")).ToArray(), FORM_HSG_TP = "R", TO_HSG_TP = "A"
+        });
 
         dynamic[] Rows(string path, string key, params (string, string)[] fields) =>
             ((object[])Site.Parse(site.Post(path, fields))[key]).Cast<dynamic>().ToArray();
@@ -109,6 +116,14 @@ namespace WelnoMex.Tests
             Assert.Equal(7, Stock("txn_hsg_mate", "S01-A1", t.Date));
             Assert.Equal(0L, Scalar("SELECT count(*) FROM txn_hsg_rplcmt WHERE hsg_id = 'S01-A1' AND txn_dt = @p0::timestamp", t.Date));
             Assert.Equal(2L, Scalar("SELECT count(*) FROM brdr_mvmt WHERE doc_code = @p0", t.Doc));
+        }
+
+        [Fact]
+        public void ATransferOnADayWithoutSheetRowsStartsBothHousesFromTheirBalance()
+        {
+            var t = Record(savedBefore: true);
+            Assert.Equal(8, Stock("txn_hsg_rplcmt", "S01-R1", t.Date));
+            Assert.Equal(7, Stock("txn_hsg_mate", "S01-A1", t.Date));
         }
 
         [Fact]

@@ -239,200 +239,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
                 foreach (var field in BRDR_MVMT)
                 {
-                    {
-                        var MAS_BRDR_ALL = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == field.BRDR_ID).FirstOrDefault();
-                        // The gender before the move: the farrowing branch below writes "P" on this same tracked breeder.
-                        var GND = MAS_BRDR_ALL.GND;
-                        var GND_A = GND == "B" ? "X" : GND;
-                        var GND_B = GND == "X" ? "P" : GND;
-                        if (TO_HSG_TP == "R")
-                        {
-                            var DATA_R = hsg_db.TXN_HSG_RPLCMT
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT == field.MVMT_DT)
-                                .FirstOrDefault();
-                            if (DATA_R == null)
-                            {
-                                TXN_HSG_RPLCMT R_DATA = new TXN_HSG_RPLCMT();
-
-                                R_DATA.USR_ID = 1;
-                                R_DATA.SITE_ID = field.SITE_ID;
-                                R_DATA.HSG_ID = field.DEST_HSG_ID;
-                                R_DATA.TXN_DT = field.MVMT_DT;
-                                R_DATA.RCRD_DT = DateTime.Now;
-                                R_DATA.GND = MAS_BRDR_ALL.GND;
-                                R_DATA.NEW_ARRV_DT = field.NEW_ARRV_DT;
-                                R_DATA.NEW_ARRV_QTY = 1;
-                                R_DATA.NET_QTY = 1;
-                                hsg_db.Entry(R_DATA).State = EntityState.Added;
-                                hsg_db.SaveChanges();
-                            }
-                            else
-                            {
-                                DATA_R.NEW_ARRV_QTY = DATA_R.NEW_ARRV_QTY + 1;
-                                DATA_R.NET_QTY = DATA_R.NET_QTY + 1;
-                                DATA_R.UDT_USR_ID = 1;
-                                DATA_R.UDT_DT = DateTime.Now;
-                                hsg_db.Entry(DATA_R).State = EntityState.Modified;
-                                hsg_db.SaveChanges();
-                            }
-
-                        }
-
-                        if (TO_HSG_TP == "A")
-                        {
-                            var DATA_A = hsg_db.TXN_HSG_MATE
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == GND_A && s.TXN_DT == field.MVMT_DT)
-                                .FirstOrDefault();
-                            if (DATA_A == null)
-                            {
-                                TXN_HSG_MATE A_DATA = new TXN_HSG_MATE();
-
-                                A_DATA.USR_ID = 1;
-                                A_DATA.SITE_ID = field.SITE_ID;
-                                A_DATA.HSG_ID = field.DEST_HSG_ID;
-                                A_DATA.TXN_DT = field.MVMT_DT;
-                                A_DATA.RCRD_DT = DateTime.Now;
-                                A_DATA.GND = MAS_BRDR_ALL.GND == "B" ? "X" : MAS_BRDR_ALL.GND;
-                                A_DATA.FM_RPLCMT_QTY = 1;
-                                A_DATA.NET_QTY = 1;
-                                hsg_db.Entry(A_DATA).State = EntityState.Added;
-                                hsg_db.SaveChanges();
-                            }
-                            else
-                            {
-                                DATA_A.FM_RPLCMT_QTY = DATA_A.FM_RPLCMT_QTY + 1;
-                                DATA_A.NET_QTY = DATA_A.NET_QTY + 1;
-                                DATA_A.UDT_USR_ID = 1;
-                                DATA_A.UDT_DT = DateTime.Now;
-                                hsg_db.Entry(DATA_A).State = EntityState.Modified;
-                                hsg_db.SaveChanges();
-                            }
-
-                        }
-                        if (TO_HSG_TP == "B")
-                        {
-                            var DATA_B = hsg_db.TXN_HSG_FRRW
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == GND_B && s.TXN_DT == field.MVMT_DT)
-                                .FirstOrDefault();
-                            if (DATA_B == null)
-                            {
-                                TXN_HSG_FRRW B_DATA = new TXN_HSG_FRRW();
-                                B_DATA.USR_ID = 1;
-                                B_DATA.SITE_ID = field.SITE_ID;
-                                B_DATA.HSG_ID = field.DEST_HSG_ID;
-                                B_DATA.TXN_DT = field.MVMT_DT;
-                                B_DATA.RCRD_DT = DateTime.Now;
-                                B_DATA.GND = MAS_BRDR_ALL.GND == "X" ? "P" : MAS_BRDR_ALL.GND;
-                                B_DATA.FROM_HSG_MATE_QTY = 1;
-                                B_DATA.NET_QTY = 1;
-                                hsg_db.Entry(B_DATA).State = EntityState.Added;
-                                hsg_db.SaveChanges();
-                            }
-                            else
-                            {
-                                DATA_B.FROM_HSG_MATE_QTY = DATA_B.FROM_HSG_MATE_QTY + 1;
-                                DATA_B.NET_QTY = DATA_B.NET_QTY + 1;
-                                DATA_B.UDT_USR_ID = 1;
-                                DATA_B.UDT_DT = DateTime.Now;
-                                hsg_db.Entry(DATA_B).State = EntityState.Modified;
-                                hsg_db.SaveChanges();
-
-                            }
-                            var MAS_BRDR = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == field.BRDR_ID).FirstOrDefault();
-                            if (MAS_BRDR != null)
-                            {
-                                MAS_BRDR.GND = "P";
-                                mas_db.Entry(MAS_BRDR).State = EntityState.Modified;
-                                mas_db.SaveChanges();
-                            }
-                        }
-
-                        if (FORM_HSG_TP == "R")
-                        {
-                            var DATA_R = hsg_db.TXN_HSG_RPLCMT
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT == field.MVMT_DT)
-                                .FirstOrDefault();
-
-                            if (DATA_R != null)
-                            {
-                                DATA_R.TFR_QTY = Convert.ToInt32(DATA_R.TFR_QTY) + 1;
-                                DATA_R.NET_QTY = Convert.ToInt32(DATA_R.NET_QTY) - 1;
-
-                                DATA_R.UDT_USR_ID = 1;
-                                DATA_R.UDT_DT = DateTime.Now;
-
-                                hsg_db.Entry(DATA_R).State = EntityState.Modified;
-                                hsg_db.SaveChanges();
-                            }
-                        }
-                        if (FORM_HSG_TP == "A")
-                        {
-                            var DATA_A = hsg_db.TXN_HSG_MATE
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.TXN_DT == field.MVMT_DT)
-                                .FirstOrDefault();
-
-                            if (DATA_A != null)
-                            {
-                                DATA_A.TFR_QTY = Convert.ToInt32(DATA_A.TFR_QTY) + 1;
-                                DATA_A.NET_QTY = Convert.ToInt32(DATA_A.NET_QTY) - 1;
-                                DATA_A.UDT_USR_ID = 1;
-                                DATA_A.UDT_DT = DateTime.Now;
-                                hsg_db.Entry(DATA_A).State = EntityState.Modified;
-                                hsg_db.SaveChanges();
-                            }
-                        }
-                        if (FORM_HSG_TP == "B")
-                        {
-                            var DATA_B = hsg_db.TXN_HSG_FRRW
-                                .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.TXN_DT == field.MVMT_DT)
-                                .FirstOrDefault();
-                            if (DATA_B != null)
-                            {
-                                DATA_B.TFR_QTY = Convert.ToInt32(DATA_B.TFR_QTY) + 1;
-                                DATA_B.NET_QTY = Convert.ToInt32(DATA_B.NET_QTY) - 1;
-                                DATA_B.UDT_USR_ID = 1;
-                                DATA_B.UDT_DT = DateTime.Now;
-                                hsg_db.Entry(DATA_B).State = EntityState.Modified;
-                                hsg_db.SaveChanges();
-                            }
-                        }
-                    }
-
-                    if (TO_HSG_TP == "AI")
-                    {
-                        var DATA_AI_BRDR_M = hsg_db.TXN_HSG_BRDR_M
-                            .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.TXN_DT == field.MVMT_DT)
-                            .FirstOrDefault();
-                        if (DATA_AI_BRDR_M == null)
-                        {
-                            TXN_HSG_BRDR_M DATA_TXN = new TXN_HSG_BRDR_M();
-
-                            DATA_TXN.USR_ID = 1;
-                            DATA_TXN.TXN_DT = field.MVMT_DT;
-                            DATA_TXN.RCRD_DT = field.MVMT_DT;
-                            DATA_TXN.BRDR_TP = "";
-                            DATA_TXN.SITE_ID = field.SITE_ID;
-                            DATA_TXN.HSG_ID = field.DEST_HSG_ID;
-                            DATA_TXN.NEW_ARRV_QTY = 1;
-                            DATA_TXN.NEW_ARRV_DT = field.MVMT_DT;
-                            DATA_TXN.NET_QTY = 1;
-
-                            hsg_db.Entry(DATA_TXN).State = EntityState.Added;
-                            hsg_db.SaveChanges();
-                        }
-                        else
-                        {
-                            DATA_AI_BRDR_M.NEW_ARRV_QTY = Convert.ToInt32(DATA_AI_BRDR_M.NEW_ARRV_QTY) + 1;
-                            DATA_AI_BRDR_M.NET_QTY = Convert.ToInt32(DATA_AI_BRDR_M.NET_QTY) + 1;
-
-                            hsg_db.Entry(DATA_AI_BRDR_M).State = EntityState.Modified;
-                            hsg_db.SaveChanges();
-                        }
-
-
-                    }
-
-
+                    MVMT_STOCK(field, FORM_HSG_TP, TO_HSG_TP);
                 }
 
                 return Json(docCode);
@@ -440,6 +247,264 @@ namespace WelnoMex.Areas.Transfer.Controllers
             catch (Exception)
             {
                 throw;
+            }
+        }
+
+        /// <summary>
+        /// The daily sheets of both houses for one breeder moved: the source house of type FORM_HSG_TP and the
+        /// destination of type TO_HSG_TP, on the movement day. A day row made here starts from the house's balance (the
+        /// NET_QTY of its latest earlier row for that gender, as the daily sheets carry it), plus or less the move.
+        /// </summary>
+        private void MVMT_STOCK(BRDR_MVMT field, string FORM_HSG_TP, string TO_HSG_TP)
+        {
+            {
+                var MAS_BRDR_ALL = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == field.BRDR_ID).FirstOrDefault();
+                // The gender before the move: the farrowing branch below writes "P" on this same tracked breeder.
+                var GND = MAS_BRDR_ALL.GND;
+                var GND_A = GND == "B" ? "X" : GND;
+                var GND_B = GND == "X" ? "P" : GND;
+                if (TO_HSG_TP == "R")
+                {
+                    var DATA_R = hsg_db.TXN_HSG_RPLCMT
+                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT == field.MVMT_DT)
+                        .FirstOrDefault();
+                    if (DATA_R == null)
+                    {
+                        TXN_HSG_RPLCMT R_DATA = new TXN_HSG_RPLCMT();
+
+                        R_DATA.USR_ID = 1;
+                        R_DATA.SITE_ID = field.SITE_ID;
+                        R_DATA.HSG_ID = field.DEST_HSG_ID;
+                        R_DATA.TXN_DT = field.MVMT_DT;
+                        R_DATA.RCRD_DT = DateTime.Now;
+                        R_DATA.GND = MAS_BRDR_ALL.GND;
+                        R_DATA.NEW_ARRV_DT = field.NEW_ARRV_DT;
+                        R_DATA.NEW_ARRV_QTY = 1;
+                        R_DATA.NET_QTY = Convert.ToInt32(hsg_db.TXN_HSG_RPLCMT
+                            .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == MAS_BRDR_ALL.GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT < field.MVMT_DT)
+                            .OrderByDescending(s => s.TXN_DT).Select(s => s.NET_QTY).FirstOrDefault()) + 1;
+                        hsg_db.Entry(R_DATA).State = EntityState.Added;
+                        hsg_db.SaveChanges();
+                    }
+                    else
+                    {
+                        DATA_R.NEW_ARRV_QTY = DATA_R.NEW_ARRV_QTY + 1;
+                        DATA_R.NET_QTY = DATA_R.NET_QTY + 1;
+                        DATA_R.UDT_USR_ID = 1;
+                        DATA_R.UDT_DT = DateTime.Now;
+                        hsg_db.Entry(DATA_R).State = EntityState.Modified;
+                        hsg_db.SaveChanges();
+                    }
+
+                }
+
+                if (TO_HSG_TP == "A")
+                {
+                    var DATA_A = hsg_db.TXN_HSG_MATE
+                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == GND_A && s.TXN_DT == field.MVMT_DT)
+                        .FirstOrDefault();
+                    if (DATA_A == null)
+                    {
+                        TXN_HSG_MATE A_DATA = new TXN_HSG_MATE();
+
+                        A_DATA.USR_ID = 1;
+                        A_DATA.SITE_ID = field.SITE_ID;
+                        A_DATA.HSG_ID = field.DEST_HSG_ID;
+                        A_DATA.TXN_DT = field.MVMT_DT;
+                        A_DATA.RCRD_DT = DateTime.Now;
+                        A_DATA.GND = MAS_BRDR_ALL.GND == "B" ? "X" : MAS_BRDR_ALL.GND;
+                        A_DATA.FM_RPLCMT_QTY = 1;
+                        A_DATA.NET_QTY = Convert.ToInt32(hsg_db.TXN_HSG_MATE
+                            .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == GND_A && s.TXN_DT < field.MVMT_DT)
+                            .OrderByDescending(s => s.TXN_DT).Select(s => s.NET_QTY).FirstOrDefault()) + 1;
+                        hsg_db.Entry(A_DATA).State = EntityState.Added;
+                        hsg_db.SaveChanges();
+                    }
+                    else
+                    {
+                        DATA_A.FM_RPLCMT_QTY = DATA_A.FM_RPLCMT_QTY + 1;
+                        DATA_A.NET_QTY = DATA_A.NET_QTY + 1;
+                        DATA_A.UDT_USR_ID = 1;
+                        DATA_A.UDT_DT = DateTime.Now;
+                        hsg_db.Entry(DATA_A).State = EntityState.Modified;
+                        hsg_db.SaveChanges();
+                    }
+
+                }
+                if (TO_HSG_TP == "B")
+                {
+                    var DATA_B = hsg_db.TXN_HSG_FRRW
+                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == GND_B && s.TXN_DT == field.MVMT_DT)
+                        .FirstOrDefault();
+                    if (DATA_B == null)
+                    {
+                        TXN_HSG_FRRW B_DATA = new TXN_HSG_FRRW();
+                        B_DATA.USR_ID = 1;
+                        B_DATA.SITE_ID = field.SITE_ID;
+                        B_DATA.HSG_ID = field.DEST_HSG_ID;
+                        B_DATA.TXN_DT = field.MVMT_DT;
+                        B_DATA.RCRD_DT = DateTime.Now;
+                        B_DATA.GND = MAS_BRDR_ALL.GND == "X" ? "P" : MAS_BRDR_ALL.GND;
+                        B_DATA.FROM_HSG_MATE_QTY = 1;
+                        B_DATA.NET_QTY = Convert.ToInt32(hsg_db.TXN_HSG_FRRW
+                            .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.GND == GND_B && s.TXN_DT < field.MVMT_DT)
+                            .OrderByDescending(s => s.TXN_DT).Select(s => s.NET_QTY).FirstOrDefault()) + 1;
+                        hsg_db.Entry(B_DATA).State = EntityState.Added;
+                        hsg_db.SaveChanges();
+                    }
+                    else
+                    {
+                        DATA_B.FROM_HSG_MATE_QTY = DATA_B.FROM_HSG_MATE_QTY + 1;
+                        DATA_B.NET_QTY = DATA_B.NET_QTY + 1;
+                        DATA_B.UDT_USR_ID = 1;
+                        DATA_B.UDT_DT = DateTime.Now;
+                        hsg_db.Entry(DATA_B).State = EntityState.Modified;
+                        hsg_db.SaveChanges();
+
+                    }
+                    var MAS_BRDR = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == field.BRDR_ID).FirstOrDefault();
+                    if (MAS_BRDR != null)
+                    {
+                        MAS_BRDR.GND = "P";
+                        mas_db.Entry(MAS_BRDR).State = EntityState.Modified;
+                        mas_db.SaveChanges();
+                    }
+                }
+
+                if (FORM_HSG_TP == "R")
+                {
+                    var DATA_R = hsg_db.TXN_HSG_RPLCMT
+                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT == field.MVMT_DT)
+                        .FirstOrDefault();
+
+                    if (DATA_R != null)
+                    {
+                        DATA_R.TFR_QTY = Convert.ToInt32(DATA_R.TFR_QTY) + 1;
+                        DATA_R.NET_QTY = Convert.ToInt32(DATA_R.NET_QTY) - 1;
+
+                        DATA_R.UDT_USR_ID = 1;
+                        DATA_R.UDT_DT = DateTime.Now;
+
+                        hsg_db.Entry(DATA_R).State = EntityState.Modified;
+                        hsg_db.SaveChanges();
+                    }
+                    else
+                    {
+                        TXN_HSG_RPLCMT R_DATA = new TXN_HSG_RPLCMT();
+                        R_DATA.USR_ID = 1;
+                        R_DATA.SITE_ID = field.SITE_ID;
+                        R_DATA.HSG_ID = field.HSG_ID;
+                        R_DATA.TXN_DT = field.MVMT_DT;
+                        R_DATA.RCRD_DT = DateTime.Now;
+                        R_DATA.GND = GND;
+                        R_DATA.NEW_ARRV_DT = field.NEW_ARRV_DT;
+                        R_DATA.TFR_QTY = 1;
+                        R_DATA.NET_QTY = Convert.ToInt32(hsg_db.TXN_HSG_RPLCMT
+                            .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.TXN_DT < field.MVMT_DT)
+                            .OrderByDescending(s => s.TXN_DT).Select(s => s.NET_QTY).FirstOrDefault()) - 1;
+                        hsg_db.Entry(R_DATA).State = EntityState.Added;
+                        hsg_db.SaveChanges();
+                    }
+                }
+                if (FORM_HSG_TP == "A")
+                {
+                    var DATA_A = hsg_db.TXN_HSG_MATE
+                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.TXN_DT == field.MVMT_DT)
+                        .FirstOrDefault();
+
+                    if (DATA_A != null)
+                    {
+                        DATA_A.TFR_QTY = Convert.ToInt32(DATA_A.TFR_QTY) + 1;
+                        DATA_A.NET_QTY = Convert.ToInt32(DATA_A.NET_QTY) - 1;
+                        DATA_A.UDT_USR_ID = 1;
+                        DATA_A.UDT_DT = DateTime.Now;
+                        hsg_db.Entry(DATA_A).State = EntityState.Modified;
+                        hsg_db.SaveChanges();
+                    }
+                    else
+                    {
+                        TXN_HSG_MATE A_DATA = new TXN_HSG_MATE();
+                        A_DATA.USR_ID = 1;
+                        A_DATA.SITE_ID = field.SITE_ID;
+                        A_DATA.HSG_ID = field.HSG_ID;
+                        A_DATA.TXN_DT = field.MVMT_DT;
+                        A_DATA.RCRD_DT = DateTime.Now;
+                        A_DATA.GND = GND;
+                        A_DATA.TFR_QTY = 1;
+                        A_DATA.NET_QTY = Convert.ToInt32(hsg_db.TXN_HSG_MATE
+                            .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.TXN_DT < field.MVMT_DT)
+                            .OrderByDescending(s => s.TXN_DT).Select(s => s.NET_QTY).FirstOrDefault()) - 1;
+                        hsg_db.Entry(A_DATA).State = EntityState.Added;
+                        hsg_db.SaveChanges();
+                    }
+                }
+                if (FORM_HSG_TP == "B")
+                {
+                    var DATA_B = hsg_db.TXN_HSG_FRRW
+                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.TXN_DT == field.MVMT_DT)
+                        .FirstOrDefault();
+                    if (DATA_B != null)
+                    {
+                        DATA_B.TFR_QTY = Convert.ToInt32(DATA_B.TFR_QTY) + 1;
+                        DATA_B.NET_QTY = Convert.ToInt32(DATA_B.NET_QTY) - 1;
+                        DATA_B.UDT_USR_ID = 1;
+                        DATA_B.UDT_DT = DateTime.Now;
+                        hsg_db.Entry(DATA_B).State = EntityState.Modified;
+                        hsg_db.SaveChanges();
+                    }
+                    else
+                    {
+                        TXN_HSG_FRRW B_DATA = new TXN_HSG_FRRW();
+                        B_DATA.USR_ID = 1;
+                        B_DATA.SITE_ID = field.SITE_ID;
+                        B_DATA.HSG_ID = field.HSG_ID;
+                        B_DATA.TXN_DT = field.MVMT_DT;
+                        B_DATA.RCRD_DT = DateTime.Now;
+                        B_DATA.GND = GND;
+                        B_DATA.TFR_QTY = 1;
+                        B_DATA.NET_QTY = Convert.ToInt32(hsg_db.TXN_HSG_FRRW
+                            .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.GND == GND && s.TXN_DT < field.MVMT_DT)
+                            .OrderByDescending(s => s.TXN_DT).Select(s => s.NET_QTY).FirstOrDefault()) - 1;
+                        hsg_db.Entry(B_DATA).State = EntityState.Added;
+                        hsg_db.SaveChanges();
+                    }
+                }
+            }
+
+            if (TO_HSG_TP == "AI")
+            {
+                var DATA_AI_BRDR_M = hsg_db.TXN_HSG_BRDR_M
+                    .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.TXN_DT == field.MVMT_DT)
+                    .FirstOrDefault();
+                if (DATA_AI_BRDR_M == null)
+                {
+                    TXN_HSG_BRDR_M DATA_TXN = new TXN_HSG_BRDR_M();
+
+                    DATA_TXN.USR_ID = 1;
+                    DATA_TXN.TXN_DT = field.MVMT_DT;
+                    DATA_TXN.RCRD_DT = field.MVMT_DT;
+                    DATA_TXN.BRDR_TP = "";
+                    DATA_TXN.SITE_ID = field.SITE_ID;
+                    DATA_TXN.HSG_ID = field.DEST_HSG_ID;
+                    DATA_TXN.NEW_ARRV_QTY = 1;
+                    DATA_TXN.NEW_ARRV_DT = field.MVMT_DT;
+                    DATA_TXN.NET_QTY = Convert.ToInt32(hsg_db.TXN_HSG_BRDR_M
+                        .Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.TXN_DT < field.MVMT_DT)
+                        .OrderByDescending(s => s.TXN_DT).Select(s => s.NET_QTY).FirstOrDefault()) + 1;
+
+                    hsg_db.Entry(DATA_TXN).State = EntityState.Added;
+                    hsg_db.SaveChanges();
+                }
+                else
+                {
+                    DATA_AI_BRDR_M.NEW_ARRV_QTY = Convert.ToInt32(DATA_AI_BRDR_M.NEW_ARRV_QTY) + 1;
+                    DATA_AI_BRDR_M.NET_QTY = Convert.ToInt32(DATA_AI_BRDR_M.NET_QTY) + 1;
+
+                    hsg_db.Entry(DATA_AI_BRDR_M).State = EntityState.Modified;
+                    hsg_db.SaveChanges();
+                }
+
+
             }
         }
 
