@@ -127,6 +127,15 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void SavingATransferAgainCountsNoBreederTwice()
+        {
+            var t = Record();
+            Save(t);
+            Assert.Equal(8, Stock("txn_hsg_rplcmt", "S01-R1", t.Date));
+            Assert.Equal(7, Stock("txn_hsg_mate", "S01-A1", t.Date));
+        }
+
+        [Fact]
         public void TransfersAreFoundBySiteNumberAndDate()
         {
             var t = Record();

@@ -182,6 +182,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
         {
             try
             {
+                var brdrList = new List<string>();
                 var docCode = "";
                 foreach (var field in BRDR_MVMT)
                 {
@@ -191,6 +192,8 @@ namespace WelnoMex.Areas.Transfer.Controllers
                         .FirstOrDefault();
                     if (TO_DEST == null)
                     {
+                        brdrList.Add(field.BRDR_ID);
+
                         WelnoMex.Areas.Transfer.Models.BRDR_MVMT DATA = new WelnoMex.Areas.Transfer.Models.BRDR_MVMT();
                         var MAS_BRDR_ALL = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == field.BRDR_ID).FirstOrDefault();
 
@@ -239,6 +242,8 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
                 foreach (var field in BRDR_MVMT)
                 {
+                    // Only the breeders that this save moved: one moved already was counted when it was saved first.
+                    if (!brdrList.Contains(field.BRDR_ID)) continue;
                     MVMT_STOCK(field, FORM_HSG_TP, TO_HSG_TP);
                 }
 
