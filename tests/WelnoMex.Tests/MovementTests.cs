@@ -136,6 +136,21 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void ABreederAddedToATransferMovesBothHousesByTheirTypes()
+        {
+            var t = Record();
+            var page = site.Get("Transfer/MVT/TFRMVTDT03?DOC_CODE=" + t.Doc);
+            Assert.Matches("name=\"MVMT_DT\"[^>]* readonly", page);
+            Assert.Matches("name=\"NEW_ARRV_DT\"[^>]* readonly", page);
+            var added = "G" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            Gilt(added);
+            site.PostJson("Transfer/MVT/TFRMVTDT03_MVMT_INSERT", new { BRDR_MVMT = t.Breeders.Concat(new[] { added }).Select(b => Row(t, b, "S01-R1", "S01-A1")).ToArray() });
+            Assert.Equal(7, Stock("txn_hsg_rplcmt", "S01-R1", t.Date));
+            Assert.Equal(8, Stock("txn_hsg_mate", "S01-A1", t.Date));
+            Assert.Equal(0L, Scalar("SELECT count(*) FROM txn_hsg_brdr_m WHERE hsg_id = 'S01-A1' AND txn_dt = @p0::timestamp", t.Date));
+        }
+
+        [Fact]
         public void TransfersAreFoundBySiteNumberAndDate()
         {
             var t = Record();
