@@ -139,6 +139,17 @@ namespace WelnoMex.Tests
             Assert.Equal(4500m, (decimal)((dynamic)Assert.Single(Search(("searchSALno", doc))))["NET_PRC_AMT"]);
         }
 
+        [Theory]
+        [InlineData(2, "WNNG", "AVY_SALES_FOTR_WNNG", "S01-B1")]
+        [InlineData(3, "NRS", "AVY_SALE_FOTR_NRSRY", "S01-C1")]
+        public void EditRemovingEveryLineSavesTheSaleWithoutLines(int type, string action, string footer, string house)
+        {
+            var doc = Sell(type, "3000", 0, (house, "2"));
+            Assert.Equal("\"\"", site.Post(Sal + "TFRSALDT03_UPDATE_" + action, ("AVY_SALES_HDR.SALE_DOC_ID", doc), ("AVY_SALES_HDR.SITE_ID", "S01"),
+                ("AVY_SALES_HDR.SALE_DT", Date), ("AVY_SALES_HDR.CST_ID", "A" + u), (footer + ".SALE_DOC_ID", doc), (footer + ".NET_AMT", "0")));
+            Assert.Empty(Load(action + "_DETAIL", doc));
+        }
+
         [Fact]
         public void WeaningDeliveryNoteHoldsTheDocumentAndItsTotalInWords()
         {

@@ -601,7 +601,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 tfr_db.Entry(_pp).State = EntityState.Modified;
                 tfr_db.SaveChanges();
 
-                foreach (var field in AVY_SALES_DTL)
+                foreach (var field in AVY_SALES_DTL ?? new List<AVY_SALES_DTL>())
                 {
                     if (field.HSG_ID != null && field.PD_AMT > 0 && field.PD_WGHT > 0)
                     {
@@ -747,7 +747,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 tfr_db.Entry(_pp).State = EntityState.Modified;
                 tfr_db.SaveChanges();
 
-                foreach (var field in AVY_SALES_DTL)
+                foreach (var field in AVY_SALES_DTL ?? new List<AVY_SALES_DTL>())
                 {
                     if (field.HSG_ID != null && field.PD_AMT > 0 && field.PD_WGHT > 0)
                     {
