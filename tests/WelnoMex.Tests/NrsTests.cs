@@ -112,6 +112,15 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void WholeSaveSellingOutABatchOnALaterDayEmptiesTheHouse()
+        {
+            Save("HSGNRSDT01_INSERT_RECEIVE", new { TXN_HSG_NRSRY = new[] { Row("S01-C1", day, ("NEW_ARRV_QTY", 20), ("NET_AMT", 20)) } });
+            Save("HSGNRSDT01_INSERT", new { TXN_HSG_NRSRY = new[] { Row("S01-C1", day.AddDays(2), ("SALE_TOT", 20), ("NET_AMT", 0)) },
+                HSG_TEMP_HMD = new[] { new { SITE_ID = "S01", HSG_ID = "S01-C1", TXN_DT = D(day.AddDays(2)) } } });
+            Assert.Null(Assert.Single(Sheet(day.AddDays(3), "S01-C1"))["GEN"]);
+        }
+
+        [Fact]
         public void ReceiptShowsInTheSheetAndSavingAgainUpdatesIt()
         {
             Save("HSGNRSDT01_INSERT_RECEIVE", new { TXN_HSG_NRSRY = new[] { Row("S01-C1", day, ("NEW_ARRV_QTY", 60), ("NET_AMT", 60)) } });

@@ -182,7 +182,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                             && s.GEN == field.GEN)
                                             .FirstOrDefault();
 
-                    if (check_duplicate == null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0))
+                    if (check_duplicate == null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0 || field.DIED_TOT > 0 || field.DSCRD_TOT > 0 || field.SALE_TOT > 0 || field.TFR_QTY > 0))
                     {
                         TXN_HSG_NRSRY map = new TXN_HSG_NRSRY();
 
@@ -233,7 +233,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                         hsg_db.Entry(map).State = System.Data.Entity.EntityState.Added;
                         hsg_db.SaveChanges();
-                    }else if (check_duplicate != null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0))
+                    }else if (check_duplicate != null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0 || field.DIED_TOT > 0 || field.DSCRD_TOT > 0 || field.SALE_TOT > 0 || field.TFR_QTY > 0))
                     {
                         check_duplicate.RCRD_DT = DateTime.Now;
 
@@ -410,7 +410,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                             && s.GEN == field.GEN)
                                             .FirstOrDefault();
 
-                    if (check_duplicate == null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0))
+                    if (check_duplicate == null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0 || field.DIED_TOT > 0 || field.DSCRD_TOT > 0 || field.SALE_TOT > 0 || field.TFR_QTY > 0))
                     {
                         TXN_HSG_NRSRY map = new TXN_HSG_NRSRY();
 
@@ -445,7 +445,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         hsg_db.Entry(map).State = System.Data.Entity.EntityState.Added;
                         hsg_db.SaveChanges();
                     }
-                    else if (check_duplicate != null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0))
+                    else if (check_duplicate != null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0 || field.DIED_TOT > 0 || field.DSCRD_TOT > 0 || field.SALE_TOT > 0 || field.TFR_QTY > 0))
                     {
                         check_duplicate.RCRD_DT = DateTime.Now;
 
@@ -500,7 +500,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                             && s.GEN == field.GEN)
                                             .FirstOrDefault();
 
-                    if (check_duplicate == null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0))
+                    if (check_duplicate == null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0 || field.DIED_TOT > 0 || field.DSCRD_TOT > 0 || field.SALE_TOT > 0 || field.TFR_QTY > 0))
                     {
                         TXN_HSG_NRSRY map = new TXN_HSG_NRSRY();
 
@@ -535,7 +535,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         hsg_db.Entry(map).State = System.Data.Entity.EntityState.Added;
                         hsg_db.SaveChanges();
                     }
-                    else if (check_duplicate != null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0))
+                    else if (check_duplicate != null && (field.NET_AMT > 0 || field.NEW_ARRV_QTY > 0 || field.DIED_TOT > 0 || field.DSCRD_TOT > 0 || field.SALE_TOT > 0 || field.TFR_QTY > 0))
                     {
                         check_duplicate.RCRD_DT = DateTime.Now;
 
