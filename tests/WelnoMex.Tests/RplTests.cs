@@ -191,6 +191,20 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void LossOfTheBatchsLastBreederIsStoredAndRevertable()
+        {
+            var arrv = NewDay();
+            var day = arrv.AddDays(1);
+            var id = Receive(arrv, 1)[0];
+            var before = Sheet("S01-R1", arrv, day);
+            Lose(arrv, day, new[] { (id, 0) }, Txn("S01-R1", arrv, day, ("DIED_TOT", 1), ("DSCRD_TOT", 0), ("NET_QTY", 0)));
+            Assert.Equal("1,0,0,0,1,0,0", Sheet("S01-R1", arrv, day));
+            Assert.Equal("none", Sheet("S01-R1", arrv, day.AddDays(1)));
+            Lose(arrv, day, new (string, int)[0]);
+            Assert.Equal(before, Sheet("S01-R1", arrv, day));
+        }
+
+        [Fact]
         public void SavingTheLossListWithoutABreederGivesItBack()
         {
             var arrv = NewDay();

@@ -678,7 +678,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                 {
                     foreach (var item in TXN_HSG_RPLCMT)
                     {
-                        if (item.NET_QTY > 0)
+                        if (item.NET_QTY >= 0)
                         {
                             var chk = hsg_db.TXN_HSG_RPLCMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == item.GND && s.TXN_DT == item.TXN_DT && s.NEW_ARRV_DT == item.NEW_ARRV_DT).FirstOrDefault();
                             if (chk == null)
