@@ -205,6 +205,23 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void MovementAndLossListAndSaveBreedersThatArrivedDaysBefore()
+        {
+            var arrv = NewDay();
+            var day = arrv.AddDays(5);
+            var ids = Receive(arrv, 3);
+            Assert.Equal(ids, Ids(Movement(arrv, day)["data4"]));
+            Move(arrv, day, ids.Take(1).ToArray(), Txn("S01-R1", arrv, day, ("TFR_QTY", 1), ("NET_QTY", 2)), Txn("S01-R2", arrv, day, ("RCV_QTY", 1), ("NET_QTY", 1)));
+            Assert.Equal(ids.Skip(1), Ids(Movement(arrv, day.AddDays(1))["data4"]));
+            Move(arrv, day, new string[0]);
+            Assert.Equal(ids, Ids(Losses(arrv, day)["data4"]));
+            Lose(arrv, day, new[] { (ids[1], 0) }, Txn("S01-R1", arrv, day, ("DIED_TOT", 1), ("NET_QTY", 2)));
+            Assert.Equal(new[] { ids[0], ids[2] }, Ids(Losses(arrv, day.AddDays(1))["data4"]));
+            Lose(arrv, day, new (string, int)[0]);
+            Assert.Equal(ids, Ids(Losses(arrv, day.AddDays(1))["data4"]));
+        }
+
+        [Fact]
         public void SavingTheLossListWithoutABreederGivesItBack()
         {
             var arrv = NewDay();

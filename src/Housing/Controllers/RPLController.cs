@@ -84,10 +84,9 @@ namespace WelnoMex.Areas.Housing.Controllers
                                 HSG_ID = data.DEST_HSG_ID
                             }).ToList();
 
-                var pre_date = search.MVMT_DT.AddDays(-1);
                 var mvmt = (from data in hsg_db.V_HSGRPLDT01_BRDR_LIST
                             where data.SITE_ID == search.SITE_ID && search.HSG_ID == data.HSG_ID && search.NEW_DT == data.NEW_ARRV_DT
-                            && (data.MVMT_DT == search.MVMT_DT || data.MVMT_DT == pre_date) && data.ACTV_ST == 0
+                            && data.MVMT_DT <= search.MVMT_DT && data.ACTV_ST == 0
                             && search.GND == data.GND
                             select new
                             {
@@ -143,10 +142,9 @@ namespace WelnoMex.Areas.Housing.Controllers
             };
             try
             {
-                var pre_date = search.LOST_DT.AddDays(-1);
                 var mvmt = (from data in hsg_db.V_HSGRPLDT01_BRDR_LIST
                             where data.SITE_ID == search.SITE_ID && search.HSG_ID == data.HSG_ID && search.NEW_DT == data.NEW_ARRV_DT
-                            && (data.MVMT_DT == search.LOST_DT || data.MVMT_DT == pre_date) && search.GND == data.GND && data.ACTV_ST == 0
+                            && data.MVMT_DT <= search.LOST_DT && search.GND == data.GND && data.ACTV_ST == 0
                             select new
                             {
                                 BRDR_ID = data.BRDR_ID
@@ -485,9 +483,8 @@ namespace WelnoMex.Areas.Housing.Controllers
                                 tfr_db.SaveChanges();
                             }
 
-                            var previous_dt = item.MVMT_DT.AddDays(-1);
                             var chk3 = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.BRDR_ID == item.BRDR_ID
-                            && s.MVMT_DT == previous_dt && s.NEW_ARRV_DT == item.NEW_ARRV_DT && s.ACTV_ST == 0).FirstOrDefault();
+                            && s.MVMT_DT < item.MVMT_DT && s.NEW_ARRV_DT == item.NEW_ARRV_DT && s.ACTV_ST == 0).OrderByDescending(s => s.MVMT_DT).FirstOrDefault();
                             if (chk3 != null)
                             {
                                 chk3.ACTV_ST = 1;
@@ -720,9 +717,8 @@ namespace WelnoMex.Areas.Housing.Controllers
                     foreach (var item in BRDR_LOST)
                     {
                         {
-                            var previous_dt = item.LOST_DT.AddDays(-1);
                             var chk3 = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID
-                            && s.MVMT_DT == previous_dt && s.ACTV_ST == 0).ToList();
+                            && s.MVMT_DT < item.LOST_DT && s.ACTV_ST == 0).OrderByDescending(s => s.MVMT_DT).ToList();
                             if (chk3 != null)
                             {
                                 foreach (var mvmt in chk3)
