@@ -12,7 +12,7 @@ namespace WelnoMex.Tests
     public class FrrTests
     {
         readonly Site site = new Site().SignIn();
-        const string Frr = "Housing/FRR/", Before = "2024-05-09", Day = "2024-05-10";
+        const string Frr = "Housing/FRR/", Early = "2024-05-07", Before = "2024-05-09", Day = "2024-05-10";
 
         /// <summary>A new farrowing house of S01, added on the Master house page.</summary>
         string NewHouse()
@@ -39,14 +39,14 @@ namespace WelnoMex.Tests
 
         static object Del(string house, string date) => new Dictionary<string, object> { ["SITE_ID"] = "S01", ["HSG_ID"] = house, [date] = Day };
 
-        /// <summary>A new house where new sows arrive the day before (moved in from another new house).</summary>
-        (string house, string[] sows) Arrived(int n, string type = "PS")
+        /// <summary>A new house where new sows arrive the day before, or on an earlier day (moved in from another new house).</summary>
+        (string house, string[] sows) Arrived(int n, string type = "PS", string day = Before)
         {
             string yard = NewHouse(), house = NewHouse();
             var sows = NewSows(n, type);
-            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", sows.Select(s => Move(yard, house, s, Before)).ToArray(), Del(yard, "MVMT_DT"), new
+            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", sows.Select(s => Move(yard, house, s, day)).ToArray(), Del(yard, "MVMT_DT"), new
             {
-                TXN_HSG_FRRW_INCREASE = new[] { new { SITE_ID = "S01", HSG_ID = house, GND = "P", TXN_DT = Before, RCV_QTY = n, NET_QTY = n } }
+                TXN_HSG_FRRW_INCREASE = new[] { new { SITE_ID = "S01", HSG_ID = house, GND = "P", TXN_DT = day, RCV_QTY = n, NET_QTY = n } }
             });
             return (house, sows);
         }
@@ -59,6 +59,10 @@ namespace WelnoMex.Tests
             "FRRW_QTY", "BRN_NET_QTY", "TFR_QTY", "RCV_QTY", "DIED_TOT", "DSCRD_TOT", "WN_QTY", "NET_QTY" }.Select(c => r[c]))));
 
         int Qty(string house, string gnd, string column) => (int)Rows("HSGFRRDT01_SELECT", ("searchHousingId", house), ("searchDate", Day)).Single(r => r["GND"] == gnd)[column];
+
+        /// <summary>The sows of the house on the day after, as the loss dialog lists them.</summary>
+        string[] Residents(string house) => ((object[])Site.Parse(site.Post(Frr + "HSGFRRDT01_SELECT_BRDRLOST", ("SITE_ID", "S01"), ("HSG_ID", house),
+            ("LOST_DT", "2024-05-11"), ("GND", "P")))["get_new_data"]).Select(b => (string)((dynamic)b)["BRDR_ID"]).OrderBy(s => s).ToArray();
 
         bool Check(string action, params (string, string)[] fields) => (bool)Site.Parse(site.Post(Frr + action, fields));
 
@@ -156,6 +160,27 @@ namespace WelnoMex.Tests
                         ("LOST_DT", Day), ("GND", "P")))["get_brdr_lost"]).Length);
                     Assert.True(Check("HSGFRRDT01_REVERT_CHECK_LOST", ("SITE_ID", "S01"), ("HSG_ID", house), ("GND", "P"), ("MVMT_DT", Day), ("BRDR_ID", sows[0]), ("LOST_TP", "0")));
                 }, house);
+        }
+
+        /// <summary>A move out and a loss of breeders that arrived three days before the day: each leaves the breeder in one house,
+        /// and each reverts.</summary>
+        [Fact]
+        public void MoveOutAndLossOfSowsThatArrivedDaysBeforeLeaveTheHouseAndRevert()
+        {
+            var (house, sows) = Arrived(3, day: Early);
+            var dest = NewHouse();
+            var none = Sheet(house, dest);
+            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", new[] { Move(house, dest, sows[0], Day) }, Del(house, "MVMT_DT"), new {
+                TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { TFR_QTY = 1, NET_QTY = 2 }), TXN_HSG_FRRW_INCREASE = Daily(dest, "P", new { RCV_QTY = 1, NET_QTY = 1 }) });
+            Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", new[] { new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = sows[1], LOST_DT = Day, LOST_TP = 0, CAUS_1 = "X" } },
+                Del(house, "LOST_DT"), new { TXN_HSG_FRRW = Daily(house, "P", new { NET_QTY = 1 }), TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { DIED_TOT = 1, NET_QTY = 1 }) });
+            Assert.Equal(new[] { sows[2] }, Residents(house));
+            Assert.Equal(new[] { sows[0] }, Residents(dest));
+            Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", new object[0], Del(house, "LOST_DT"));
+            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", new object[0], Del(house, "MVMT_DT"));
+            Assert.Equal(sows.OrderBy(s => s), Residents(house));
+            Assert.Empty(Residents(dest));
+            Assert.Equal(none, Sheet(house, dest));
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace WelnoMex.Tests
     /// </summary>
     public class MatTests
     {
-        const string Mat = "Housing/MAT/", Before = "2024-05-09", D = "2024-05-10", After = "2024-05-11";
+        const string Mat = "Housing/MAT/", Early = "2024-05-07", Before = "2024-05-09", D = "2024-05-10", After = "2024-05-11";
         readonly Site site = new Site().SignIn();
 
         string House()
@@ -20,16 +20,16 @@ namespace WelnoMex.Tests
             return id;
         }
 
-        /// <summary>Breeders (master rows, which no job here writes) moved into the house on the day before D.</summary>
-        string[] Arrive(string house, string gnd, int count, string type = "PS")
+        /// <summary>Breeders (master rows, which no job here writes) moved into the house on the day before D, or on an earlier day.</summary>
+        string[] Arrive(string house, string gnd, int count, string type = "PS", string day = Before)
         {
             var ids = Enumerable.Range(0, count).Select(i => gnd + Guid.NewGuid().ToString("N").Substring(0, 8)).ToArray();
             foreach (var id in ids)
                 Db.Execute("INSERT INTO mas_brdr_all (brdr_id, brdr_tp, gnd, crt_dt) VALUES (@p0, @p1, @p2, now())", id, type, gnd);
             Post("HSGMATDT01_MVMT_INSERT", new
             {
-                BRDR_MVMT = ids.Select(id => new { SITE_ID = "S01", HSG_ID = house + "-IN", BRDR_ID = id, MVMT_DT = Before, DEST_HSG_ID = house, NEW_ARRV_DT = Before }),
-                TXN_HSG_MATE_INCREASE = new[] { new { SITE_ID = "S01", HSG_ID = house, GND = gnd, TXN_DT = Before, RCV_QTY = count, NET_QTY = count } }
+                BRDR_MVMT = ids.Select(id => new { SITE_ID = "S01", HSG_ID = house + "-IN", BRDR_ID = id, MVMT_DT = day, DEST_HSG_ID = house, NEW_ARRV_DT = Before }),
+                TXN_HSG_MATE_INCREASE = new[] { new { SITE_ID = "S01", HSG_ID = house, GND = gnd, TXN_DT = day, RCV_QTY = count, NET_QTY = count } }
             });
             return ids;
         }
@@ -120,6 +120,17 @@ namespace WelnoMex.Tests
             Assert.Equal(0, Post("HSGMATDT01_BRDR_MVMT_DETAIL", new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = id })["data"]["ACTV_ST"]);
         }
 
+        /// <summary>The F breeders of the house on the day after D, as the loss dialog lists them.</summary>
+        string[] Residents(string house) => ((object[])Post("HSGMATDT01_SELECT_BRDRLOST", new { SITE_ID = "S01", HSG_ID = house, LOST_DT = After, GND = "F" })["get_new_data"])
+            .Select(b => (string)((dynamic)b)["BRDR_ID"]).OrderBy(i => i).ToArray();
+
+        static object Move(string from, string to, string id) => new { SITE_ID = "S01", HSG_ID = from, BRDR_ID = id, MVMT_DT = D, DEST_HSG_ID = to, NEW_ARRV_DT = Before };
+
+        static object MoveDel(string house) => new { SITE_ID = "S01", HSG_ID = house, MVMT_DT = D };
+
+        /// <summary>A house's F row on D, for the move save's lists (the reduce list takes TFR_QTY, the increase list RCV_QTY).</summary>
+        static object[] Daily(string house, int tfr, int rcv, int net) => new[] { new { SITE_ID = "S01", HSG_ID = house, GND = "F", TXN_DT = D, TFR_QTY = tfr, RCV_QTY = rcv, NET_QTY = net } };
+
         object Loss(string house, string id, int type) => new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = id, LOST_DT = D, LOST_TP = type, CAUS_1 = "Leg" };
 
         object LossDel(string house) => new { SITE_ID = "S01", HSG_ID = house, LOST_DT = D };
@@ -151,6 +162,30 @@ namespace WelnoMex.Tests
             var f = Row(house, "F");
             Assert.Equal(new object[] { 0, 1, 2 }, new object[] { f["DIED_TOT"], f["DSCRD_TOT"], f["NET_QTY"] });
             Assert.Equal(0, Post("HSGMATDT01_BRDR_MVMT_DETAIL", new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = ids[0] })["data"]["ACTV_ST"]);
+        }
+
+        /// <summary>A move out and a loss of breeders that arrived three days before the day: each leaves the breeder in one house,
+        /// and each reverts.</summary>
+        [Fact]
+        public void MoveOutAndLossOfBreedersThatArrivedDaysBeforeLeaveTheHouseAndRevert()
+        {
+            string house = House(), dest = House();
+            var ids = Arrive(house, "F", 3, day: Early);
+            SavedThenReverted(new[] { house, dest }, () =>
+            {
+                Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT = new[] { Move(house, dest, ids[0]) }, TXN_HSG_MATE_REDUCE = Daily(house, 1, 0, 2),
+                    TXN_HSG_MATE_INCREASE = Daily(dest, 0, 1, 1), BRDR_MVMT_DEL = MoveDel(house) });
+                var counts = new[] { new { SITE_ID = "S01", HSG_ID = house, GND = "F", TXN_DT = D, DIED_TOT = 1, DSCRD_TOT = 0, NET_QTY = 1 } };
+                Post("HSGMATDT01_LOST_INSERT", new { TXN_HSG_MATE = counts, BRDR_LOST = new[] { Loss(house, ids[1], 0) }, TXN_HSG_MATE_REDUCE = counts, BRDR_LOST_DEL = LossDel(house) });
+                Assert.Equal(new[] { ids[2] }, Residents(house));
+                Assert.Equal(new[] { ids[0] }, Residents(dest));
+            }, () =>
+            {
+                Post("HSGMATDT01_LOST_INSERT", new { BRDR_LOST_DEL = LossDel(house) });
+                Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT_DEL = MoveDel(house) });
+            });
+            Assert.Equal(ids.OrderBy(i => i), Residents(house));
+            Assert.Empty(Residents(dest));
         }
 
         object Insmn(string house, string sow, string boar) => new { SITE_ID = "S01", HSG_ID = house, INSMN_DT = D, AVY_BRDR_INSMN_ID = 1, BRDR_FML_ID = sow, GGP_F = 0, BRDR_ML_ID = boar };

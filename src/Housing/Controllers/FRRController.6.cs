@@ -186,7 +186,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                             var previous_dt = item.MVMT_DT.AddDays(-1);
                             var Ex_MVMT_SRC = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID
                             && s.HSG_ID == item.HSG_ID
-                            && s.BRDR_ID == item.BRDR_ID && s.MVMT_DT == previous_dt && s.NEW_ARRV_DT == item.NEW_ARRV_DT && s.ACTV_ST == 0).FirstOrDefault();
+                            && s.BRDR_ID == item.BRDR_ID && s.MVMT_DT <= previous_dt && s.NEW_ARRV_DT == item.NEW_ARRV_DT && s.ACTV_ST == 0).OrderByDescending(s => s.MVMT_DT).FirstOrDefault();
 
                             if (Ex_MVMT_SRC != null)
                             {

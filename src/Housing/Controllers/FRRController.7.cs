@@ -153,7 +153,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                     {
                         DateTime previous_dt = item.LOST_DT.AddDays(-1);
 
-                        var mvmt = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.MVMT_DT == previous_dt && s.ACTV_ST == 0).ToList();
+                        var mvmt = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.MVMT_DT <= previous_dt && s.ACTV_ST == 0).ToList();
                         if (mvmt != null)
                         {
                             foreach (var subitem in mvmt)

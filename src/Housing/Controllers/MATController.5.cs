@@ -150,7 +150,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                         DateTime previous_dt = field.MVMT_DT.AddDays(-1);
                         // 調更前個案
-                        BRDR_MVMT previous = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.BRDR_ID == field.BRDR_ID && s.MVMT_DT == previous_dt && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.ACTV_ST == 0).FirstOrDefault();
+                        BRDR_MVMT previous = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.BRDR_ID == field.BRDR_ID && s.MVMT_DT <= previous_dt && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.ACTV_ST == 0).OrderByDescending(s => s.MVMT_DT).FirstOrDefault();
                         if (previous != null)
                         {
                             previous.ACTV_ST = 1;

@@ -224,7 +224,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         var previous_dt = item.LOST_DT.AddDays(-1);
 
                         var mvmt_max = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID
-                                  && s.HSG_ID == item.HSG_ID && s.MVMT_DT == previous_dt && s.ACTV_ST == 0 ).ToList();
+                                  && s.HSG_ID == item.HSG_ID && s.MVMT_DT <= previous_dt && s.ACTV_ST == 0 ).ToList();
 
                         if (mvmt_max != null)
                         {
