@@ -183,6 +183,25 @@ namespace WelnoMex.Tests
             Assert.Equal(none, Sheet(house, dest));
         }
 
+        /// <summary>Saving a house's moves reverts only that house's moves of the day: to two destinations, and beside another
+        /// house's moves into the same destination.</summary>
+        [Fact]
+        public void MoveRevertsTouchOnlyTheEditedHousesMoves()
+        {
+            var (house, sows) = Arrived(2, day: Early);
+            var (other, others) = Arrived(1, day: Early);
+            string dest = NewHouse(), dest2 = NewHouse();
+            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", new[] { Move(house, dest, sows[0], Day), Move(house, dest2, sows[1], Day) }, Del(house, "MVMT_DT"));
+            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", new object[0], Del(house, "MVMT_DT"));
+            Assert.Equal(sows.OrderBy(s => s), Residents(house));
+            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", new[] { Move(other, dest, others[0], Day) }, Del(other, "MVMT_DT"), new {
+                TXN_HSG_FRRW_REDUCE = Daily(other, "P", new { TFR_QTY = 1, NET_QTY = 0 }), TXN_HSG_FRRW_INCREASE = Daily(dest, "P", new { RCV_QTY = 1, NET_QTY = 1 }) });
+            SaveThenRevert("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", Del(house, "MVMT_DT"), Move(house, dest, sows[0], Day), Move(house, dest, sows[1], Day),
+                l => new { TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { TFR_QTY = l.Length, NET_QTY = 2 - l.Length }),
+                           TXN_HSG_FRRW_INCREASE = Daily(dest, "P", new { RCV_QTY = 1 + l.Length, NET_QTY = 1 + l.Length }) },
+                n => Assert.Equal(n + 1, Residents(dest).Length), house, other, dest);
+        }
+
         [Fact]
         public void FarrowingsSavedAndReverted()
         {

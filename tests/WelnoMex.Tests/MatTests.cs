@@ -188,6 +188,28 @@ namespace WelnoMex.Tests
             Assert.Empty(Residents(dest));
         }
 
+        /// <summary>Saving a house's moves reverts only that house's moves of the day: to two destinations, and beside another
+        /// house's moves into the same destination.</summary>
+        [Fact]
+        public void MoveRevertsTouchOnlyTheEditedHousesMoves()
+        {
+            string house = House(), other = House(), dest = House(), dest2 = House();
+            var ids = Arrive(house, "F", 2, day: Early);
+            var others = Arrive(other, "F", 1, day: Early);
+            Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT = new[] { Move(house, dest, ids[0]), Move(house, dest2, ids[1]) }, BRDR_MVMT_DEL = MoveDel(house) });
+            Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT_DEL = MoveDel(house) });
+            Assert.Equal(ids.OrderBy(i => i), Residents(house));
+            Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT = new[] { Move(other, dest, others[0]) }, TXN_HSG_MATE_REDUCE = Daily(other, 1, 0, 0),
+                TXN_HSG_MATE_INCREASE = Daily(dest, 0, 1, 1), BRDR_MVMT_DEL = MoveDel(other) });
+            SavedThenReverted(new[] { house, other, dest }, () => Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT = ids.Select(i => Move(house, dest, i)),
+                TXN_HSG_MATE_REDUCE = Daily(house, 2, 0, 0), TXN_HSG_MATE_INCREASE = Daily(dest, 0, 3, 3), BRDR_MVMT_DEL = MoveDel(house) }), () =>
+            {
+                Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT = new[] { Move(house, dest, ids[0]) }, BRDR_MVMT_DEL = MoveDel(house) });
+                Assert.Equal(new[] { ids[0], others[0] }.OrderBy(i => i), Residents(dest));
+                Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT_DEL = MoveDel(house) });
+            });
+        }
+
         object Insmn(string house, string sow, string boar) => new { SITE_ID = "S01", HSG_ID = house, INSMN_DT = D, AVY_BRDR_INSMN_ID = 1, BRDR_FML_ID = sow, GGP_F = 0, BRDR_ML_ID = boar };
 
         /// <summary>The insemination save of the sows: the X row gains them and the F row loses them.</summary>

@@ -25,7 +25,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                 if (BRDR_MVMT != null && BRDR_MVMT_DEL != null && ORIGIN_BRDR_MVMT != null)
                 {
                     var find_for_revert = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == BRDR_MVMT_DEL.SITE_ID
-                        && s.HSG_ID == ORIGIN_BRDR_MVMT.DEST_HSG_ID && s.MVMT_DT == BRDR_MVMT_DEL.MVMT_DT && s.ACTV_ST == 0).ToList();
+                        && tfr_db.BRDR_MVMT.Any(o => o.SITE_ID == s.SITE_ID && o.HSG_ID == BRDR_MVMT_DEL.HSG_ID && o.DEST_HSG_ID == s.HSG_ID && o.BRDR_ID == s.BRDR_ID && o.DEST_HSG_DT == BRDR_MVMT_DEL.MVMT_DT && o.ACTV_ST == 2) && s.MVMT_DT == BRDR_MVMT_DEL.MVMT_DT && s.ACTV_ST == 0).ToList();
 
                     var find_diff_for_revert = find_for_revert.Where(a => !BRDR_MVMT.Any(s => s.BRDR_ID == a.BRDR_ID)).ToList();
 
@@ -83,7 +83,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                 {
                     DateTime forward_dt = BRDR_MVMT_DEL.MVMT_DT.AddDays(1);
                     var find_for_revert = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == BRDR_MVMT_DEL.SITE_ID
-                        && s.HSG_ID == ORIGIN_BRDR_MVMT.DEST_HSG_ID
+                        && tfr_db.BRDR_MVMT.Any(o => o.SITE_ID == s.SITE_ID && o.HSG_ID == BRDR_MVMT_DEL.HSG_ID && o.DEST_HSG_ID == s.HSG_ID && o.BRDR_ID == s.BRDR_ID && o.DEST_HSG_DT == BRDR_MVMT_DEL.MVMT_DT && o.ACTV_ST == 2)
                         && ((s.MVMT_DT == BRDR_MVMT_DEL.MVMT_DT) || (s.MVMT_DT == forward_dt)) && (s.ACTV_ST == 0 || s.ACTV_ST == 1)).ToList();
 
                     if (find_for_revert.Count() > 0)
