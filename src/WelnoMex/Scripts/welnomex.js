@@ -24,6 +24,9 @@ var welnomex = (function () {
         return m ? new Date(+m[1]).toISOString().substring(0, 10) : String(v);
     }
 
+    // The average of a morning and an evening reading; with one reading, that reading; with none, null.
+    function avg(a, b) { return a === null || b === null ? (a === null ? b : a) : Math.round((a + b) / 2); }
+
     function table(rows, link) {
         var t = document.createElement("table");
         if (!rows.length) { t.textContent = "No rows."; return t; }
@@ -64,5 +67,5 @@ var welnomex = (function () {
         post(form.getAttribute("data-action"), data).then(function (answer) { show(form, answer); });
     });
 
-    return { post: post, table: table, text: text };
+    return { post: post, table: table, text: text, avg: avg };
 })();
