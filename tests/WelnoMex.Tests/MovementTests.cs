@@ -87,6 +87,19 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void ATransferOfASiteOutsideTheUsersAccessIsRefused()
+        {
+            // User 2 works on S02 only.
+            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (2, 'S02') ON CONFLICT DO NOTHING");
+            var t = new Transfer { Doc = "TRSS0199-9999", Date = "2099-12-31", Breeders = new[] { "G" + Guid.NewGuid().ToString("N").Substring(0, 8) } };
+            Gilt(t.Breeders[0]);
+            var other = new Site().SignIn("2");
+            Assert.Throws<Exception>(() => other.PostJson("Transfer/MVT/TFRMVTDT02_MVMT_INSERT",
+                new { BRDR_MVMT = new[] { Row(t, t.Breeders[0], "S01-R1", "S01-A1") }, FORM_HSG_TP = "R", TO_HSG_TP = "A" }));
+            Assert.Equal(0L, Scalar("SELECT count(*) FROM brdr_mvmt WHERE brdr_id = @p0 AND hsg_id = 'S01-A1'", t.Breeders[0]));
+        }
+
+        [Fact]
         public void RecordingATransferMovesTheBreedersAndBothHousesStock()
         {
             var t = Record();

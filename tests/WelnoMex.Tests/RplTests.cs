@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Xunit;
 
 namespace WelnoMex.Tests
@@ -78,6 +79,16 @@ namespace WelnoMex.Tests
             TXN_HSG_RPLCMT_REDUCE = totals,
             BRDR_LOST_DEL = new { SITE_ID = "S01", HSG_ID = "S01-R1", LOST_DT = D(day), NEW_ARRV_DT = D(arrv) }
         }));
+
+        [Fact]
+        public void SheetSaveAnswersPostOnly()
+        {
+            var day = NewDay();
+            var row = "TXN_HSG_RPLCMT[0].";
+            Assert.Equal(HttpStatusCode.NotFound, site.GetResponse(R + "HSGRPLDT01_INSERT?" + row + "SITE_ID=S01&" + row + "HSG_ID=S01-R1&" + row + "GND=F&" +
+                row + "TXN_DT=" + D(day) + "&" + row + "NEW_ARRV_DT=" + D(day) + "&" + row + "NET_QTY=4").StatusCode);
+            Assert.Equal("none", Sheet("S01-R1", day, day));
+        }
 
         [Fact]
         public void SheetSavesTheStockAndClimateAndCarriesTheBalanceToTheNextDay()

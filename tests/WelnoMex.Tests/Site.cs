@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using Xunit;
 
@@ -58,9 +59,18 @@ namespace WelnoMex.Tests
 
         public static dynamic Parse(string json) => Json.DeserializeObject(json);
 
+        /// <summary>Sends from now on the sign-in page's anti-forgery token in a header, as the pages' script does.</summary>
+        public Site WithToken()
+        {
+            var token = Regex.Match(Get("Authen/Login"), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
+            Http.DefaultRequestHeaders.Add("RequestVerificationToken", token);
+            return this;
+        }
+
         /// <summary>Signs in with a user id of the seed (MAS_USR).</summary>
         public Site SignIn(string userId = "1")
         {
+            WithToken();
             Post("Authen/Login", ("user_id", userId));
             return this;
         }

@@ -238,6 +238,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                 throw;
             }
         }
+        [HttpPost]
         public ActionResult HSGRPLDT01_INSERT(List<TXN_HSG_RPLCMT> TXN_HSG_RPLCMT, List<HSG_TEMP_HMD> HSG_TEMP_HMD)
         {
             try
@@ -325,6 +326,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult HSGRPLDT01_MVMT_INSERT(
             List<BRDR_MVMT> BRDR_MVMT,
             List<TXN_HSG_RPLCMT> TXN_HSG_RPLCMT_INCREASE,
@@ -593,6 +595,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult HSGRPLDT01_LOST_INSERT(
             List<TXN_HSG_RPLCMT> TXN_HSG_RPLCMT,
             List<BRDR_LOST> BRDR_LOST,
@@ -923,6 +926,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult HSGRPLDT01_RECEIVE(
             List<TXN_HSG_RPLCMT> TXN_HSG_RPLCMT,
             List<BRDR_MVMT> BRDR_MVMT

@@ -178,10 +178,14 @@ namespace WelnoMex.Areas.Transfer.Controllers
             }
 
         }
+        [HttpPost]
         public ActionResult TFRMVTDT02_MVMT_INSERT(List<BRDR_MVMT> BRDR_MVMT, string FORM_HSG_TP, string TO_HSG_TP)
         {
             try
             {
+                // Only the sites that the user may work on.
+                if (BRDR_MVMT.Any(s => !SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(s.SITE_ID)))
+                    return new HttpStatusCodeResult(403);
                 var brdrList = new List<string>();
                 var docCode = "";
                 foreach (var field in BRDR_MVMT)
@@ -610,10 +614,14 @@ namespace WelnoMex.Areas.Transfer.Controllers
             }
 
         }
+        [HttpPost]
         public ActionResult TFRMVTDT03_MVMT_INSERT(List<BRDR_MVMT> BRDR_MVMT)
         {
             try
             {
+                // Only the sites that the user may work on.
+                if (BRDR_MVMT.Any(s => !SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(s.SITE_ID)))
+                    return new HttpStatusCodeResult(403);
                 var brdrList = new List<string>();
                 var DOC_CODE = "";
                 foreach (var field in BRDR_MVMT)

@@ -2,11 +2,13 @@
 // action and shows the answer in the element named by data-result: the rows under the JSON key
 // named by data-rows as a table (with an edit link from data-link, "{FIELD}" filled from the row),
 // else the answer itself. welnomex.post(url, data, asJson) is there for pages that post a list.
+// Each post sends the page's anti-forgery token in a header.
 var welnomex = (function () {
     function post(url, data, asJson) {
-        var options = { method: "POST", credentials: "same-origin" };
+        var token = document.querySelector("input[name=__RequestVerificationToken]").value;
+        var options = { method: "POST", credentials: "same-origin", headers: { "RequestVerificationToken": token } };
         if (asJson) {
-            options.headers = { "Content-Type": "application/json" };
+            options.headers["Content-Type"] = "application/json";
             options.body = JSON.stringify(data);
         } else {
             options.body = data;
