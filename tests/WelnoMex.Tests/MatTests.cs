@@ -82,6 +82,11 @@ namespace WelnoMex.Tests
             f = Row(house, "F");
             Assert.Equal(new object[] { 1, 3, 30, 32, 70, 70 }, new object[] { f["FM_RPLCMT_QTY"], f["NET_QTY"], f["TEMP_MNNG"], f["TEMP_AVG"], f["HMD_MNNG"], f["HMD_AVG"] });
             Assert.Equal(3, Sheet(house, After)[0]["BALANCE_QTY"]);
+
+            // Saved again with changed quantities: the day's row takes them all.
+            Post("HSGMATDT01_INSERT", new { TXN_HSG_MATE = new[] { new { SITE_ID = "S01", HSG_ID = house, GND = "F", TXN_DT = D, NET_QTY = 5, FM_FRRW_QTY = 1, FM_RPLCMT_QTY = 2 } } });
+            f = Row(house, "F");
+            Assert.Equal(new object[] { 1, 2, 5 }, new object[] { f["FM_FRRW_QTY"], f["FM_RPLCMT_QTY"], f["NET_QTY"] });
         }
 
         [Fact]

@@ -100,6 +100,8 @@ namespace WelnoMex.Areas.Housing.Controllers
                                 HSG_MAT.SITE_ID = item.SITE_ID;
                                 HSG_MAT.HSG_ID = item.HSG_ID;
                                 HSG_MAT.TXN_DT = item.TXN_DT;
+                                HSG_MAT.FM_FRRW_QTY = item.FM_FRRW_QTY;
+                                HSG_MAT.FM_RPLCMT_QTY = item.FM_RPLCMT_QTY;
                                 HSG_MAT.NET_QTY = item.NET_QTY;
                                 HSG_MAT.UDT_USR_ID = 1;
                                 HSG_MAT.UDT_DT = DateTime.Now;
