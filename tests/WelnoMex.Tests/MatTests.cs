@@ -169,6 +169,22 @@ namespace WelnoMex.Tests
             Assert.Equal(0, Post("HSGMATDT01_BRDR_MVMT_DETAIL", new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = ids[0] })["data"]["ACTV_ST"]);
         }
 
+        /// <summary>A loss saved on a day without a movement row of its breeder (here one that arrives the day after) is
+        /// reverted as the others are: when the day's list drops it, and when the list is cleared.</summary>
+        [Fact]
+        public void LossWithoutAMovementRowOfItsDayReverts()
+        {
+            string house = House(), id = Arrive(house, "F", 3)[0], late = Arrive(house, "F", 1, day: After)[0];
+            var counts = new[] { new { SITE_ID = "S01", HSG_ID = house, GND = "F", TXN_DT = D, DIED_TOT = 1, DSCRD_TOT = 1, NET_QTY = 1 } };
+            var both = new { TXN_HSG_MATE = counts, BRDR_LOST = new[] { Loss(house, id, 0), Loss(house, late, 1) }, TXN_HSG_MATE_REDUCE = counts, BRDR_LOST_DEL = LossDel(house) };
+            Post("HSGMATDT01_LOST_INSERT", both);
+            Post("HSGMATDT01_LOST_INSERT", new { BRDR_LOST = new[] { Loss(house, id, 0) }, BRDR_LOST_DEL = LossDel(house) });
+            Post("HSGMATDT01_LOST_INSERT", both);
+            Post("HSGMATDT01_LOST_INSERT", new { BRDR_LOST_DEL = LossDel(house) });
+            Assert.Empty((object[])Post("HSGMATDT01_SELECT_BRDRLOST", new { SITE_ID = "S01", HSG_ID = house, LOST_DT = D, GND = "F" })["get_brdr_lost"]);
+            Assert.Contains(id, Residents(house));
+        }
+
         /// <summary>A move out and a loss of breeders that arrived three days before the day: each leaves the breeder in one house,
         /// and each reverts.</summary>
         [Fact]

@@ -101,8 +101,11 @@ namespace WelnoMex.Areas.Housing.Controllers
                             var d_mvmt = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID
                             && s.BRDR_ID == item.BRDR_ID && s.MVMT_DT == item.LOST_DT && (s.ACTV_ST == 3 || s.ACTV_ST == 4)).FirstOrDefault();
 
-                            d_mvmt.ACTV_ST = 0;
-                            tfr_db.Entry(d_mvmt).State = System.Data.Entity.EntityState.Modified;
+                            if (d_mvmt != null)
+                            {
+                                d_mvmt.ACTV_ST = 0;
+                                tfr_db.Entry(d_mvmt).State = System.Data.Entity.EntityState.Modified;
+                            }
                             tfr_db.BRDR_LOST.Remove(item);
                         }
 
@@ -156,8 +159,11 @@ namespace WelnoMex.Areas.Housing.Controllers
                             var d_mvmt = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID
                             && s.BRDR_ID == item.BRDR_ID && s.MVMT_DT == item.LOST_DT && (s.ACTV_ST == 3 || s.ACTV_ST == 4)).FirstOrDefault();
 
-                            d_mvmt.ACTV_ST = 0;
-                            tfr_db.Entry(d_mvmt).State = System.Data.Entity.EntityState.Modified;
+                            if (d_mvmt != null)
+                            {
+                                d_mvmt.ACTV_ST = 0;
+                                tfr_db.Entry(d_mvmt).State = System.Data.Entity.EntityState.Modified;
+                            }
 
                             tfr_db.BRDR_LOST.Remove(item);
                         }
