@@ -49,8 +49,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                     Dels.NET_QTY = Dels.NET_QTY + 1;
                                     hsg_db.Entry(Dels).State = EntityState.Modified;
                                 }
-                                var Forwards = hsg_db.TXN_HSG_MATE.Where(s => s.SITE_ID == REVERT_BRDR_MVMT.SITE_ID && s.HSG_ID == REVERT_BRDR_MVMT.DEST_HSG_ID && s.GND == GND.GND && s.TXN_DT > REVERT_BRDR_MVMT.MVMT_DT).FirstOrDefault();
-                                if (Forwards != null)
+                                foreach (var Forwards in hsg_db.TXN_HSG_MATE.Where(s => s.SITE_ID == REVERT_BRDR_MVMT.SITE_ID && s.HSG_ID == REVERT_BRDR_MVMT.DEST_HSG_ID && s.GND == GND.GND && s.TXN_DT > REVERT_BRDR_MVMT.MVMT_DT).ToList())
                                 {
                                     Forwards.NET_QTY = Forwards.NET_QTY - 1;
                                     hsg_db.Entry(Forwards).State = EntityState.Modified;
@@ -92,8 +91,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                     Dels.NET_QTY = Dels.NET_QTY + 1;
                                     hsg_db.Entry(Dels).State = EntityState.Modified;
                                 }
-                                var Forwards = hsg_db.TXN_HSG_MATE.Where(s => s.SITE_ID == REVERT_BRDR_MVMT.SITE_ID && s.HSG_ID == REVERT_BRDR_MVMT.DEST_HSG_ID && s.GND == GND.GND && s.TXN_DT > REVERT_BRDR_MVMT.MVMT_DT).FirstOrDefault();
-                                if (Forwards != null)
+                                foreach (var Forwards in hsg_db.TXN_HSG_MATE.Where(s => s.SITE_ID == REVERT_BRDR_MVMT.SITE_ID && s.HSG_ID == REVERT_BRDR_MVMT.DEST_HSG_ID && s.GND == GND.GND && s.TXN_DT > REVERT_BRDR_MVMT.MVMT_DT).ToList())
                                 {
                                     Forwards.NET_QTY = Forwards.NET_QTY - 1;
                                     hsg_db.Entry(Forwards).State = EntityState.Modified;
@@ -157,6 +155,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                             previous.UDT_USR_ID = 1;
                             previous.UDT_DT = DateTime.Now;
                             tfr_db.Entry(previous).State = EntityState.Modified;
+                            tfr_db.SaveChanges();
                         }
 
                         BRDR_MVMT dest_chk = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.DEST_HSG_ID && s.BRDR_ID == field.BRDR_ID && s.NEW_ARRV_DT == field.NEW_ARRV_DT && s.MVMT_DT == field.MVMT_DT && s.MVMT_TP == 0).FirstOrDefault();
