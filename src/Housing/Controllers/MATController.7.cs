@@ -322,7 +322,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                 }
 
                 bool W_STATUS = true;
-                var BRDR_MVMTS = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == SITE_ID && s.HSG_ID == HSG_ID && s.BRDR_ID == BRDR_ID && s.MVMT_DT > MVMT_DT && s.ACTV_ST != 3 && s.ACTV_ST != 4).FirstOrDefault();
+                var BRDR_MVMTS = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == SITE_ID && s.HSG_ID == HSG_ID && s.BRDR_ID == BRDR_ID && s.MVMT_DT > MVMT_DT && s.ACTV_ST != LOST_TP).FirstOrDefault();
                 if (BRDR_MVMTS != null && BRDR_ID != "")
                 {
                     W_STATUS = false;
