@@ -82,6 +82,11 @@ namespace WelnoMex.Tests
             f = Row(house, "F");
             Assert.Equal(new object[] { 1, 3, 30, 32, 70, 70 }, new object[] { f["FM_RPLCMT_QTY"], f["NET_QTY"], f["TEMP_MNNG"], f["TEMP_AVG"], f["HMD_MNNG"], f["HMD_AVG"] });
             Assert.Equal(3, Sheet(house, After)[0]["BALANCE_QTY"]);
+
+            // Saved again with changed quantities: the day's row takes them all.
+            Post("HSGMATDT01_INSERT", new { TXN_HSG_MATE = new[] { new { SITE_ID = "S01", HSG_ID = house, GND = "F", TXN_DT = D, NET_QTY = 5, FM_FRRW_QTY = 1, FM_RPLCMT_QTY = 2 } } });
+            f = Row(house, "F");
+            Assert.Equal(new object[] { 1, 2, 5 }, new object[] { f["FM_FRRW_QTY"], f["FM_RPLCMT_QTY"], f["NET_QTY"] });
         }
 
         [Fact]
@@ -162,6 +167,22 @@ namespace WelnoMex.Tests
             var f = Row(house, "F");
             Assert.Equal(new object[] { 0, 1, 2 }, new object[] { f["DIED_TOT"], f["DSCRD_TOT"], f["NET_QTY"] });
             Assert.Equal(0, Post("HSGMATDT01_BRDR_MVMT_DETAIL", new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = ids[0] })["data"]["ACTV_ST"]);
+        }
+
+        /// <summary>A loss saved on a day without a movement row of its breeder (here one that arrives the day after) is
+        /// reverted as the others are: when the day's list drops it, and when the list is cleared.</summary>
+        [Fact]
+        public void LossWithoutAMovementRowOfItsDayReverts()
+        {
+            string house = House(), id = Arrive(house, "F", 3)[0], late = Arrive(house, "F", 1, day: After)[0];
+            var counts = new[] { new { SITE_ID = "S01", HSG_ID = house, GND = "F", TXN_DT = D, DIED_TOT = 1, DSCRD_TOT = 1, NET_QTY = 1 } };
+            var both = new { TXN_HSG_MATE = counts, BRDR_LOST = new[] { Loss(house, id, 0), Loss(house, late, 1) }, TXN_HSG_MATE_REDUCE = counts, BRDR_LOST_DEL = LossDel(house) };
+            Post("HSGMATDT01_LOST_INSERT", both);
+            Post("HSGMATDT01_LOST_INSERT", new { BRDR_LOST = new[] { Loss(house, id, 0) }, BRDR_LOST_DEL = LossDel(house) });
+            Post("HSGMATDT01_LOST_INSERT", both);
+            Post("HSGMATDT01_LOST_INSERT", new { BRDR_LOST_DEL = LossDel(house) });
+            Assert.Empty((object[])Post("HSGMATDT01_SELECT_BRDRLOST", new { SITE_ID = "S01", HSG_ID = house, LOST_DT = D, GND = "F" })["get_brdr_lost"]);
+            Assert.Contains(id, Residents(house));
         }
 
         /// <summary>A move out and a loss of breeders that arrived three days before the day: each leaves the breeder in one house,
