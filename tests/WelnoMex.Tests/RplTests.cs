@@ -98,6 +98,8 @@ namespace WelnoMex.Tests
             var next = Row("S01-R1", day, day.AddDays(1));
             Assert.Null(next["HSG_RPLCMT_SK"]);
             Assert.Equal("4,0,0,0,0,0,4", Sheet("S01-R1", day, day.AddDays(1)));
+            Assert.Equal("\"\"", Json("HSGRPLDT01_INSERT", new { TXN_HSG_RPLCMT = new[] { Txn("S01-R1", day, day.AddDays(1), ("NET_QTY", 3)) } }));
+            Assert.Equal("4,0,0,0,0,0,3", Sheet("S01-R1", day, day.AddDays(1)));
         }
 
         [Fact]
@@ -137,6 +139,8 @@ namespace WelnoMex.Tests
             var ids = Receive(arrv, 3);
             Assert.True(Check("ADD_CHECK_MVMT", ("TXN_DT", D(day)), ("NEW_ARRV_DT", D(arrv))));
             Assert.Equal(ids, Ids(Movement(arrv, day)["data4"]));
+            Assert.Equal("\"\"", Json("HSGRPLDT01_MVMT_INSERT", new { TXN_HSG_RPLCMT_REDUCE = new[] { Txn("S01-R1", arrv, day, ("NET_QTY", 3)) }, BRDR_MVMT_DEL = (object)null }));
+            Assert.Equal("3,0,0,0,0,0,3", Sheet("S01-R1", arrv, day));
             Move(arrv, day, ids.Take(1).ToArray(), Txn("S01-R1", arrv, day, ("TFR_QTY", 1), ("NET_QTY", 2)), Txn("S01-R2", arrv, day, ("RCV_QTY", 1), ("NET_QTY", 1)));
             var moved = Movement(arrv, day);
             Assert.Equal(new[] { ids[0] }, Ids(moved["brdr_info"]));
@@ -235,6 +239,11 @@ namespace WelnoMex.Tests
             Assert.Equal(before, Sheet("S01-R1", arrv, day));
             Assert.Empty(Losses(arrv, day)["lost"]);
             Assert.Equal(ids, Ids(Losses(arrv, day)["data4"]));
+            // A loss saved without the day's stock row is given back all the same.
+            Lose(arrv, day.AddDays(1), new[] { (ids[2], 1) });
+            Lose(arrv, day.AddDays(1), new (string, int)[0]);
+            Assert.Empty(Losses(arrv, day.AddDays(1))["lost"]);
+            Assert.Equal(ids, Ids(Losses(arrv, day.AddDays(1))["data4"]));
         }
     }
 }

@@ -281,7 +281,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                     }
                 }
 
-                foreach (var item in HSG_TEMP_HMD)
+                foreach (var item in HSG_TEMP_HMD ?? new List<HSG_TEMP_HMD>())
                 {
                     var chk1 = hsg_db.HSG_TEMP_HMD.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.TXN_DT == item.TXN_DT).FirstOrDefault();
                     if (chk1 == null)
@@ -335,7 +335,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             try
             {
 
-                var ORIGIN_BRDR_MVMT = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == BRDR_MVMT_DEL.SITE_ID && s.HSG_ID == BRDR_MVMT_DEL.HSG_ID && s.DEST_HSG_DT == BRDR_MVMT_DEL.MVMT_DT
+                var ORIGIN_BRDR_MVMT = BRDR_MVMT_DEL == null ? null : tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == BRDR_MVMT_DEL.SITE_ID && s.HSG_ID == BRDR_MVMT_DEL.HSG_ID && s.DEST_HSG_DT == BRDR_MVMT_DEL.MVMT_DT
                  && s.NEW_ARRV_DT == BRDR_MVMT_DEL.NEW_ARRV_DT && s.ACTV_ST == 2).FirstOrDefault();
 
                 if (BRDR_MVMT != null && BRDR_MVMT_DEL != null && ORIGIN_BRDR_MVMT != null)
@@ -616,21 +616,30 @@ namespace WelnoMex.Areas.Housing.Controllers
                             {
                                 var REVERT_TXN_HSG_RPLCMT = hsg_db.TXN_HSG_RPLCMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == GND.GND && s.TXN_DT == item.LOST_DT && s.NEW_ARRV_DT == BRDR_LOST_DEL.NEW_ARRV_DT).FirstOrDefault();
 
-                                REVERT_TXN_HSG_RPLCMT.DIED_TOT -= 1;
-                                REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
-                                hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
+                                if (REVERT_TXN_HSG_RPLCMT != null)
+                                {
+                                    REVERT_TXN_HSG_RPLCMT.DIED_TOT -= 1;
+                                    REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
+                                    hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
+                                }
                             }
                             else if (item.LOST_TP == 1)
                             {
                                 var REVERT_TXN_HSG_RPLCMT = hsg_db.TXN_HSG_RPLCMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == GND.GND && s.TXN_DT == item.LOST_DT && s.NEW_ARRV_DT == BRDR_LOST_DEL.NEW_ARRV_DT).FirstOrDefault();
-                                REVERT_TXN_HSG_RPLCMT.DSCRD_TOT -= 1;
-                                REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
-                                hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
+                                if (REVERT_TXN_HSG_RPLCMT != null)
+                                {
+                                    REVERT_TXN_HSG_RPLCMT.DSCRD_TOT -= 1;
+                                    REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
+                                    hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
+                                }
                             }
 
                             var REVERT_BRDR_MVMT = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.BRDR_ID == item.BRDR_ID && s.MVMT_DT == item.LOST_DT && s.NEW_ARRV_DT == item.NEW_ARRV_DT && (s.ACTV_ST == 3 || s.ACTV_ST == 4)).FirstOrDefault();
-                            REVERT_BRDR_MVMT.ACTV_ST = 0;
-                            tfr_db.Entry(REVERT_BRDR_MVMT).State = System.Data.Entity.EntityState.Modified;
+                            if (REVERT_BRDR_MVMT != null)
+                            {
+                                REVERT_BRDR_MVMT.ACTV_ST = 0;
+                                tfr_db.Entry(REVERT_BRDR_MVMT).State = System.Data.Entity.EntityState.Modified;
+                            }
                             tfr_db.BRDR_LOST.Remove(item);
                         }
                         hsg_db.SaveChanges();
@@ -649,21 +658,30 @@ namespace WelnoMex.Areas.Housing.Controllers
                             {
                                 var REVERT_TXN_HSG_RPLCMT = hsg_db.TXN_HSG_RPLCMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == GND.GND && s.TXN_DT == item.LOST_DT && s.NEW_ARRV_DT == BRDR_LOST_DEL.NEW_ARRV_DT).FirstOrDefault();
 
-                                REVERT_TXN_HSG_RPLCMT.DIED_TOT -= 1;
-                                REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
-                                hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
+                                if (REVERT_TXN_HSG_RPLCMT != null)
+                                {
+                                    REVERT_TXN_HSG_RPLCMT.DIED_TOT -= 1;
+                                    REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
+                                    hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
+                                }
                             }
                             else if (item.LOST_TP == 1)
                             {
                                 var REVERT_TXN_HSG_RPLCMT = hsg_db.TXN_HSG_RPLCMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == GND.GND && s.TXN_DT == item.LOST_DT && s.NEW_ARRV_DT == BRDR_LOST_DEL.NEW_ARRV_DT).FirstOrDefault();
-                                REVERT_TXN_HSG_RPLCMT.DSCRD_TOT -= 1;
-                                REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
-                                hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
+                                if (REVERT_TXN_HSG_RPLCMT != null)
+                                {
+                                    REVERT_TXN_HSG_RPLCMT.DSCRD_TOT -= 1;
+                                    REVERT_TXN_HSG_RPLCMT.NET_QTY += 1;
+                                    hsg_db.Entry(REVERT_TXN_HSG_RPLCMT).State = System.Data.Entity.EntityState.Modified;
+                                }
                             }
 
                             var REVERT_BRDR_MVMT = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.BRDR_ID == item.BRDR_ID && s.MVMT_DT == item.LOST_DT && s.NEW_ARRV_DT == item.NEW_ARRV_DT && (s.ACTV_ST == 3 || s.ACTV_ST == 4)).FirstOrDefault();
-                            REVERT_BRDR_MVMT.ACTV_ST = 0;
-                            tfr_db.Entry(REVERT_BRDR_MVMT).State = System.Data.Entity.EntityState.Modified;
+                            if (REVERT_BRDR_MVMT != null)
+                            {
+                                REVERT_BRDR_MVMT.ACTV_ST = 0;
+                                tfr_db.Entry(REVERT_BRDR_MVMT).State = System.Data.Entity.EntityState.Modified;
+                            }
                             tfr_db.BRDR_LOST.Remove(item);
                         }
                         hsg_db.SaveChanges();
@@ -1012,6 +1030,17 @@ namespace WelnoMex.Areas.Housing.Controllers
             {
                 throw;
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                mas_db.Dispose();
+                hsg_db.Dispose();
+                tfr_db.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }
