@@ -72,12 +72,13 @@ namespace WelnoMex.Tests
                 site.PostJson("Housing/TST/QLYTSTDT01_INSERT", new
                 {
                     AVY_QLY_TST_PGGRY = new[] { new { SITE_ID = "S01", HSG_ID = house, QLY_TST_TP = "PD0142", DT_QLY_TST = "2024-05-01",
-                        WK = "18", WGHT_RNG_AMT_1 = 1, WGHT_RNG_AMT_7 = last, ABRM_TP_AMT_12 = 12, REM = "ok" } }
+                        WK = "18", WGHT_RNG_AMT_1 = 1, WGHT_RNG_AMT_7 = last, NET_TOT_AMT = last, ABRM_TP_AMT_12 = 12, ABRM_TP_AMT_13 = 13,
+                        ABRM_TP_AMT_14 = 14, ABRM_TP_TOT_AMT = 3, REM = "ok" } }
                 });
             var row = Load();
             Assert.NotNull(row["AVY_QLY_TST_PGGRY_SK"]);
-            Assert.Equal(new object[] { "18", 1, 70, 12, "ok" },
-                new[] { row["WK"], row["WGHT_RNG_AMT_1"], row["WGHT_RNG_AMT_7"], row["ABRM_TP_AMT_12"], row["REM"] });
+            Assert.Equal(new object[] { "18", 1, 70, 70, 12, 13, 14, 3, "ok" }, new[] { row["WK"], row["WGHT_RNG_AMT_1"], row["WGHT_RNG_AMT_7"],
+                row["NET_TOT_AMT"], row["ABRM_TP_AMT_12"], row["ABRM_TP_AMT_13"], row["ABRM_TP_AMT_14"], row["ABRM_TP_TOT_AMT"], row["REM"] });
         }
 
         [Fact]

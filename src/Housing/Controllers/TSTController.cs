@@ -107,6 +107,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         data.NOT_QUL_CAUS_AMT_9 = field.NOT_QUL_CAUS_AMT_9;
                         data.NOT_QUL_CAUS_AMT_10 = field.NOT_QUL_CAUS_AMT_10;
                         data.NOT_QUL_TOT_AMT = field.NOT_QUL_TOT_AMT;
+                        data.NET_TOT_AMT = field.NET_TOT_AMT;
 
                         if (field.QLY_TST_TP == "PD0122" || field.QLY_TST_TP == "PD0142")
                         {
@@ -124,8 +125,11 @@ namespace WelnoMex.Areas.Housing.Controllers
                             {
                                 data.ABRM_TP_AMT_11 = field.ABRM_TP_AMT_11;
                                 data.ABRM_TP_AMT_12 = field.ABRM_TP_AMT_12;
+                                data.ABRM_TP_AMT_13 = field.ABRM_TP_AMT_13;
+                                data.ABRM_TP_AMT_14 = field.ABRM_TP_AMT_14;
                             }
                             data.ABRM_TOT_AMT = field.ABRM_TOT_AMT;
+                            data.ABRM_TP_TOT_AMT = field.ABRM_TP_TOT_AMT;
                             data.REM = field.REM;
                         }
 
@@ -162,6 +166,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         getRowOrFirst.NOT_QUL_CAUS_AMT_9 = field.NOT_QUL_CAUS_AMT_9;
                         getRowOrFirst.NOT_QUL_CAUS_AMT_10 = field.NOT_QUL_CAUS_AMT_10;
                         getRowOrFirst.NOT_QUL_TOT_AMT = field.NOT_QUL_TOT_AMT;
+                        getRowOrFirst.NET_TOT_AMT = field.NET_TOT_AMT;
 
                         if (field.QLY_TST_TP == "PD0122" || field.QLY_TST_TP == "PD0142")
                         {
@@ -179,10 +184,16 @@ namespace WelnoMex.Areas.Housing.Controllers
                             {
                                 getRowOrFirst.ABRM_TP_AMT_11 = field.ABRM_TP_AMT_11;
                                 getRowOrFirst.ABRM_TP_AMT_12 = field.ABRM_TP_AMT_12;
+                                getRowOrFirst.ABRM_TP_AMT_13 = field.ABRM_TP_AMT_13;
+                                getRowOrFirst.ABRM_TP_AMT_14 = field.ABRM_TP_AMT_14;
                             }
                             getRowOrFirst.ABRM_TOT_AMT = field.ABRM_TOT_AMT;
+                            getRowOrFirst.ABRM_TP_TOT_AMT = field.ABRM_TP_TOT_AMT;
                             getRowOrFirst.REM = field.REM;
                         }
+
+                        getRowOrFirst.UDT_USR_ID = 1;
+                        getRowOrFirst.UDT_DT = DateTime.Now;
 
                         hsg_db.Entry(getRowOrFirst).State = System.Data.Entity.EntityState.Modified;
                         hsg_db.SaveChanges();
