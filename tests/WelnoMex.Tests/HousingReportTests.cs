@@ -58,10 +58,14 @@ namespace WelnoMex.Tests
             Assert.Equal(2, html.Split(new[] { "<td>" + house + "</td>" }, StringSplitOptions.None).Length - 1);
             var parameter = html.Substring(html.IndexOf("<h2>Parameter</h2>"));
             Assert.Contains("&#3615;&#3634;&#3619;&#3660;&#3617; 1", parameter);
+            r = site.GetResponse("Housing/RPT/NRSRPT01/EXCEL?searchSiteId=S01&searchHousingId=" + house);
+            html = await r.Content.ReadAsStringAsync();
+            Assert.True(r.IsSuccessStatusCode, html);
+            Assert.Equal(3, html.Split(new[] { "<td>" + house + "</td>" }, StringSplitOptions.None).Length - 1);
         }
 
         [Fact]
-        public void QualityTestSheetKeepsAllSevenWeightRangesWhenSavedAndSavedAgain()
+        public void QualityTestSheetKeepsEveryValueWhenSavedAndSavedAgain()
         {
             Assert.Contains("PD0142", site.Get("Housing/TST/QLYTSTDT01"));
             var house = Unique();

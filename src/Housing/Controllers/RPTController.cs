@@ -762,10 +762,9 @@ namespace WelnoMex.Areas.Housing.Controllers {
                 new Parameter{DATE_TO= System.DateTime.Now},
                 new Parameter{SITE_NM = null}
             };
-            // These casts throw InvalidOperationException when the matching date is null. In
-            // practice, both dates must be supplied for this export.
-            newParam[0].DATE_FROM = (System.DateTime)searchDateFrom;
-            newParam[0].DATE_TO = (System.DateTime)searchDateTo;
+            // A date that is not supplied stays null, as its filter is skipped above.
+            newParam[0].DATE_FROM = searchDateFrom;
+            newParam[0].DATE_TO = searchDateTo;
             // Uses the SITE_NM_TH column of the first matching site as the report's site name.
             newParam[0].SITE_NM = param.Count > 0 ? param[0].SITE_NM_TH : null;
 
@@ -869,9 +868,9 @@ namespace WelnoMex.Areas.Housing.Controllers {
         /// </summary>
         public class Parameter
         {
-            public DateTime DATE_FROM { get; set; }
+            public DateTime? DATE_FROM { get; set; }
 
-            public DateTime DATE_TO { get; set; }
+            public DateTime? DATE_TO { get; set; }
 
             public string SITE_NM { get; set; }
         }
