@@ -30,5 +30,14 @@ namespace WelnoMex.Areas.Housing.Controllers
                                         .ToList().Select(s => s.SumNetQty).Sum();
             return View();
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                hsg_db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }
