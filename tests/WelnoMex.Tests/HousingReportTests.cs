@@ -58,10 +58,14 @@ namespace WelnoMex.Tests
             Assert.Equal(2, html.Split(new[] { "<td>" + house + "</td>" }, StringSplitOptions.None).Length - 1);
             var parameter = html.Substring(html.IndexOf("<h2>Parameter</h2>"));
             Assert.Contains("&#3615;&#3634;&#3619;&#3660;&#3617; 1", parameter);
+            r = site.GetResponse("Housing/RPT/NRSRPT01/EXCEL?searchSiteId=S01&searchHousingId=" + house);
+            html = await r.Content.ReadAsStringAsync();
+            Assert.True(r.IsSuccessStatusCode, html);
+            Assert.Equal(3, html.Split(new[] { "<td>" + house + "</td>" }, StringSplitOptions.None).Length - 1);
         }
 
         [Fact]
-        public void QualityTestSheetKeepsAllSevenWeightRangesWhenSavedAndSavedAgain()
+        public void QualityTestSheetKeepsEveryValueWhenSavedAndSavedAgain()
         {
             Assert.Contains("PD0142", site.Get("Housing/TST/QLYTSTDT01"));
             var house = Unique();
@@ -72,12 +76,13 @@ namespace WelnoMex.Tests
                 site.PostJson("Housing/TST/QLYTSTDT01_INSERT", new
                 {
                     AVY_QLY_TST_PGGRY = new[] { new { SITE_ID = "S01", HSG_ID = house, QLY_TST_TP = "PD0142", DT_QLY_TST = "2024-05-01",
-                        WK = "18", WGHT_RNG_AMT_1 = 1, WGHT_RNG_AMT_7 = last, ABRM_TP_AMT_12 = 12, REM = "ok" } }
+                        WK = "18", WGHT_RNG_AMT_1 = 1, WGHT_RNG_AMT_7 = last, NET_TOT_AMT = last, ABRM_TP_AMT_12 = 12, ABRM_TP_AMT_13 = 13,
+                        ABRM_TP_AMT_14 = 14, ABRM_TP_TOT_AMT = 3, REM = "ok" } }
                 });
             var row = Load();
             Assert.NotNull(row["AVY_QLY_TST_PGGRY_SK"]);
-            Assert.Equal(new object[] { "18", 1, 70, 12, "ok" },
-                new[] { row["WK"], row["WGHT_RNG_AMT_1"], row["WGHT_RNG_AMT_7"], row["ABRM_TP_AMT_12"], row["REM"] });
+            Assert.Equal(new object[] { "18", 1, 70, 70, 12, 13, 14, 3, "ok" }, new[] { row["WK"], row["WGHT_RNG_AMT_1"], row["WGHT_RNG_AMT_7"],
+                row["NET_TOT_AMT"], row["ABRM_TP_AMT_12"], row["ABRM_TP_AMT_13"], row["ABRM_TP_AMT_14"], row["ABRM_TP_TOT_AMT"], row["REM"] });
         }
 
         [Fact]
