@@ -123,11 +123,11 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
-        public void EditChangesALineRemovesTheOtherAndEveryDiscount()
+        public void EditChangesTheDateTheSiteAndALineRemovesTheOtherAndEveryDiscount()
         {
             var doc = Sell(2, "3000", 1, ("S01-B1", "2"), ("S01-B1", "3"));
             var f = new List<(string, string)> {
-                ("AVY_SALES_HDR.SALE_DOC_ID", doc), ("AVY_SALES_HDR.SITE_ID", "S01"), ("AVY_SALES_HDR.SALE_DT", Date),
+                ("AVY_SALES_HDR.SALE_DOC_ID", doc), ("AVY_SALES_HDR.SITE_ID", "S02"), ("AVY_SALES_HDR.SALE_DT", "2024-05-09"),
                 ("AVY_SALES_HDR.PD_TP", "2"), ("AVY_SALES_HDR.CST_ID", "A" + u), ("AVY_SALES_FOTR_WNNG.SALE_DOC_ID", doc),
                 ("AVY_SALES_FOTR_WNNG.NET_AMT", "4500") };
             f.AddRange(Line(0, doc, "S01-B1", "7"));
@@ -136,7 +136,10 @@ namespace WelnoMex.Tests
             Assert.Equal(7, Assert.Single(Load("WNNG_DETAIL", doc))["PD_AMT"]);
             Assert.Empty(Load("FDCN", doc));
             Assert.Equal(4500m, (decimal)Load("WNNG_FOOTER", doc)["NET_AMT"]);
-            Assert.Equal(4500m, (decimal)((dynamic)Assert.Single(Search(("searchSALno", doc))))["NET_PRC_AMT"]);
+            Assert.Equal(4500m, (decimal)((dynamic)Assert.Single(Search(("searchSALno", doc), ("searchSiteid", "S02"), ("searchDateForm", "2024-05-09"))))["NET_PRC_AMT"]);
+            var page = site.Get(Sal + "TFRSALDT03?SALE_DOC_ID=" + doc);
+            Assert.Contains("<option value=\"S02\" selected=\"selected\">", page);
+            Assert.Contains("type=\"date\" value=\"2024-05-09\" />", page);
         }
 
         [Theory]

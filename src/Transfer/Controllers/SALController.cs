@@ -584,7 +584,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
 
 
-                var _pp = tfr_db.AVY_SALES_HDR.Where(s => s.SITE_ID == AVY_SALES_HDR.SITE_ID && s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID && s.SALE_DT == AVY_SALES_HDR.SALE_DT).FirstOrDefault();
+                var _pp = tfr_db.AVY_SALES_HDR.Where(s => s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID).FirstOrDefault();
                 _pp.SALE_DOC_ID = AVY_SALES_HDR.SALE_DOC_ID;
                 _pp.SITE_ID = AVY_SALES_HDR.SITE_ID;
                 _pp.USR_ID = AVY_SALES_HDR.USR_ID == 0 ? 1 : AVY_SALES_HDR.USR_ID;
@@ -730,7 +730,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
 
 
-                var _pp = tfr_db.AVY_SALES_HDR.Where(s => s.SITE_ID == AVY_SALES_HDR.SITE_ID && s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID && s.SALE_DT == AVY_SALES_HDR.SALE_DT).FirstOrDefault();
+                var _pp = tfr_db.AVY_SALES_HDR.Where(s => s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID).FirstOrDefault();
                 _pp.SALE_DOC_ID = AVY_SALES_HDR.SALE_DOC_ID;
                 _pp.SITE_ID = AVY_SALES_HDR.SITE_ID;
                 _pp.USR_ID = AVY_SALES_HDR.USR_ID == 0 ? 1 : AVY_SALES_HDR.USR_ID;
