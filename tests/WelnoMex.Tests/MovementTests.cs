@@ -159,6 +159,12 @@ namespace WelnoMex.Tests
             Assert.Equal(t.Doc, Assert.Single(found)["DOC_CODE"]);
             Assert.Empty(Rows("Transfer/MVT/TFRMVTDT01_SELECT", "data", ("searchSiteid", "S02"), ("searchMVtno", t.Doc)));
             Assert.Empty(Rows("Transfer/MVT/TFRMVTDT01_SELECT", "data", ("searchMVtno", t.Doc), ("searchDateTo", "2099-12-31")));
+            // A user of S02 alone does not find it, with no site chosen or with S01.
+            var user = new Random().Next(1000, int.MaxValue);
+            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S02')", user);
+            var other = new Site().SignIn(user.ToString());
+            foreach (var sites in new[] { "", "&searchSiteid=S01" })
+                Assert.Empty((object[])Site.Parse(other.Post("Transfer/MVT/TFRMVTDT01_SELECT?searchMVtno=" + t.Doc + sites))["data"]);
             Assert.Single(Rows("Transfer/RPT/TFRRPTDT01_SELECT", "data", ("searchSiteid", "ALL"), ("searchMVtno", t.Doc), ("searchDateForm", t.Date)));
         }
 

@@ -59,9 +59,10 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 var query = @"SELECT * FROM V_TFRMVTDT01 WHERE 1=1";
                 var parameters = new List<object>();
 
+                searchSiteid = searchSiteid ?? SessionTimeoutAttribute.SITE_ID_ACCESS;
                 if (searchSiteid != null)
                 {
-                    var siteIds = string.Join(",", searchSiteid).Split(',');
+                    var siteIds = string.Join(",", searchSiteid).Split(',').Where(s => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(s)).DefaultIfEmpty("").ToArray();
                     var siteNames = new List<string>();
                     for (int i = 0; i < siteIds.Length; i++)
                     {

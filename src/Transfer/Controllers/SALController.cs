@@ -39,6 +39,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
             {
                 string query = "SELECT * FROM V_TFRSALDT01 WHERE 1=1";
                 var parameters = new List<object>();
+                searchSiteid = (searchSiteid ?? SessionTimeoutAttribute.SITE_ID_ACCESS).Where(s => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(s)).ToArray();
                 if (searchSiteid != null)
                 {
                     query = query + " AND SITE_ID IN(" + AddSqlParameters(searchSiteid, parameters) + ")";
