@@ -61,11 +61,12 @@ namespace WelnoMex.Tests
             Db.Execute("INSERT INTO txn_hsg_mate (usr_id, site_id, hsg_id, txn_dt, rcrd_dt, gnd, fm_rplcmt_qty, tfr_qty, net_qty) " +
                        "VALUES (1, 'S01', 'S01-A1', @p0::timestamp, now(), 'X', 0, 0, 5)", sheet);
 
-            var page = site.Get("Transfer/MVT/TFRMVTDT02");
-            t.Doc = page.Split(new[] { "name=\"DOC_CODE\" value=\"" }, StringSplitOptions.None)[1].Split('"')[0];
+            t.Doc = Proposed();
             Assert.Equal(t.Doc, Site.Parse(Save(t)));
             return t;
         }
+
+        string Proposed() => site.Get("Transfer/MVT/TFRMVTDT02").Split(new[] { "name=\"DOC_CODE\" value=\"" }, StringSplitOptions.None)[1].Split('"')[0];
 
         string Save(Transfer t) => site.PostJson("Transfer/MVT/TFRMVTDT02_MVMT_INSERT", new
         {
@@ -116,6 +117,19 @@ namespace WelnoMex.Tests
             Assert.Equal(7, Stock("txn_hsg_mate", "S01-A1", t.Date));
             Assert.Equal(0L, Scalar("SELECT count(*) FROM txn_hsg_rplcmt WHERE hsg_id = 'S01-A1' AND txn_dt = @p0::timestamp", t.Date));
             Assert.Equal(2L, Scalar("SELECT count(*) FROM brdr_mvmt WHERE doc_code = @p0", t.Doc));
+        }
+
+        [Fact]
+        public void TheProposedNumberIsThisYearsOfTheFirstSite()
+        {
+            var first = Proposed().Substring(3, 3);
+            var lastYear = DateTime.Now.AddYears(-1).ToString("yy");
+            foreach (var s in new[] { first, first == "S01" ? "S02" : "S01" })
+            {
+                Db.Execute("INSERT INTO brdr_mvmt (doc_code, mvmt_tp, brdr_id, brdr_tp, site_id, hsg_id, new_arrv_dt, mvmt_dt, actv_st, crt_usr_id, crt_dt) " +
+                           "VALUES ('TRS' || @p0 || @p1 || '-0001', 1, 'N' || @p0, 'PS', @p0, @p0 || '-R1', '2024-01-10', '2024-01-10', 2, 1, now())", s, lastYear);
+                Assert.StartsWith("TRS" + first + DateTime.Now.ToString("yy") + "-", Proposed());
+            }
         }
 
         [Fact]

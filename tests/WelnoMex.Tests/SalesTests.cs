@@ -110,6 +110,18 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void TheProposedNumberIsThisYearsOfTheFirstSite()
+        {
+            var first = Proposed().Substring(2, 3);
+            var lastYear = DateTime.Now.AddYears(-1).ToString("yy");
+            foreach (var s in new[] { first, first == "S01" ? "S02" : "S01" })
+            {
+                Db.Execute("INSERT INTO avy_sales_hdr (sale_doc_id, site_id, usr_id, rcrd_dt, sale_dt, pd_tp) VALUES ('DO' || @p0 || @p1 || '-0001', @p0, 1, now(), now(), 2)", s, lastYear);
+                Assert.StartsWith("DO" + first + DateTime.Now.ToString("yy") + "-", Proposed());
+            }
+        }
+
+        [Fact]
         public void NurserySaleKeepsItsFooterPostedUnderTheNameTheActionBinds()
         {
             Assert.Contains("\"HSG_ID\":\"S01-C1\"", site.Get(Sal + "Get_Housing?selectID=3"));

@@ -112,7 +112,8 @@ namespace WelnoMex.Areas.Transfer.Controllers
             ViewBag.searchDateTo = searchDateTo;
 
             var docs = "";
-            var lastdoc = tfr_db.BRDR_MVMT.Where(data => data.MVMT_TP == 1 && SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(data.SITE_ID)).OrderByDescending(s => s.BRDR_MVMT_SK).FirstOrDefault();
+            var prefix = "TRS" + SessionTimeoutAttribute.SITE_ID_ACCESS[0] + DateTime.Now.ToString("yy");
+            var lastdoc = tfr_db.BRDR_MVMT.Where(data => data.MVMT_TP == 1 && SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(data.SITE_ID) && data.DOC_CODE.StartsWith(prefix)).OrderByDescending(s => s.BRDR_MVMT_SK).FirstOrDefault();
             if (lastdoc != null)
             {
                 var sites = mas_db.MAS_SITE.Where(s => s.SITE_ID == lastdoc.SITE_ID).FirstOrDefault();

@@ -108,7 +108,8 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
             //For Get New Id Generate
             string SALE_DOC_ID = "";
-            var lastdoc = tfr_db.AVY_SALES_HDR.Where(data => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(data.SITE_ID)).OrderByDescending(s => s.AVY_SALE_HDR_SK).FirstOrDefault();
+            string prefix = "DO" + SessionTimeoutAttribute.SITE_ID_ACCESS[0].ToString() + DateTime.Now.ToString("yy");
+            var lastdoc = tfr_db.AVY_SALES_HDR.Where(data => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(data.SITE_ID) && data.SALE_DOC_ID.StartsWith(prefix)).OrderByDescending(s => s.AVY_SALE_HDR_SK).FirstOrDefault();
             if (lastdoc != null)
             {
                 
