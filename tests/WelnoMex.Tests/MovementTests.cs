@@ -35,11 +35,22 @@ namespace WelnoMex.Tests
             DOC_CODE = t.Doc, SITE_ID = "S01", HSG_ID = from, DEST_HSG_ID = to, BRDR_ID = brdr, MVMT_DT = t.Date, NEW_ARRV_DT = "2024-01-10"
         };
 
-        static void Gilt(string b)
+        static void Gilt(string b, string gnd = "B", string house = "S01-R1")
         {
-            Db.Execute("INSERT INTO mas_brdr_all (brdr_id, brdr_tp, gnd, crt_dt) VALUES (@p0, 'PS', 'B', now())", b);
+            Db.Execute("INSERT INTO mas_brdr_all (brdr_id, brdr_tp, gnd, crt_dt) VALUES (@p0, 'PS', @p1, now())", b, gnd);
             Db.Execute("INSERT INTO brdr_mvmt (mvmt_tp, brdr_id, brdr_tp, site_id, hsg_id, new_arrv_dt, mvmt_dt, actv_st, crt_usr_id, crt_dt) " +
-                       "VALUES (0, @p0, 'PS', 'S01', 'S01-R1', '2024-01-10', '2024-01-10', 0, 1, now())", b);
+                       "VALUES (0, @p0, 'PS', 'S01', @p1, '2024-01-10', '2024-01-10', 0, 1, now())", b, house);
+        }
+
+        /// <summary>A new breeder of gender `gnd` standing in `from`, moved on a day of its own to `to`; that day.</summary>
+        string Move(string gnd, string from, string to, string fromTp, string toTp, Action<string> sheets)
+        {
+            var t = new Transfer { Doc = Proposed(), Date = new DateTime(2100, 1, 1).AddDays(new Random().Next(300000)).ToString("yyyy-MM-dd") };
+            var b = "G" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            Gilt(b, gnd, from);
+            sheets(t.Date);
+            site.PostJson("Transfer/MVT/TFRMVTDT02_MVMT_INSERT", new { BRDR_MVMT = new[] { Row(t, b, from, to) }, FORM_HSG_TP = fromTp, TO_HSG_TP = toTp });
+            return t.Date;
         }
 
         /// <summary>
@@ -162,6 +173,25 @@ namespace WelnoMex.Tests
             Assert.Equal(7, Stock("txn_hsg_rplcmt", "S01-R1", t.Date));
             Assert.Equal(8, Stock("txn_hsg_mate", "S01-A1", t.Date));
             Assert.Equal(0L, Scalar("SELECT count(*) FROM txn_hsg_brdr_m WHERE hsg_id = 'S01-A1' AND txn_dt = @p0::timestamp", t.Date));
+        }
+
+        [Fact]
+        public void AnInseminatedSowMovedToFarrowingLeavesTheMatingHouseAndBecomesPregnant()
+        {
+            var day = Move("X", "S01-A1", "S01-B1", "A", "B", d => Db.Execute("INSERT INTO txn_hsg_mate (usr_id, site_id, hsg_id, txn_dt, rcrd_dt, gnd, net_qty) " +
+                "VALUES (1, 'S01', 'S01-A1', @p0::timestamp, now(), 'X', 5)", d));
+            Assert.Equal(4, Convert.ToInt32(Scalar("SELECT net_qty FROM txn_hsg_mate WHERE hsg_id = 'S01-A1' AND gnd = 'X' AND txn_dt = @p0::timestamp", day)));
+            Assert.Equal(0L, Scalar("SELECT count(*) FROM txn_hsg_mate WHERE hsg_id = 'S01-A1' AND gnd <> 'X' AND txn_dt = @p0::timestamp", day));
+            Assert.Equal("P", Scalar("SELECT gnd FROM txn_hsg_frrw WHERE hsg_id = 'S01-B1' AND txn_dt = @p0::timestamp", day));
+        }
+
+        [Fact]
+        public void ABoarMovedToTheStudIsCountedInTheStudOfItsSiteAndTheSourceRowStays()
+        {
+            var day = Move("M", "S01-R1", "S01-AI1", "R", "AI", d => Db.Execute("INSERT INTO txn_hsg_brdr_m (usr_id, site_id, hsg_id, txn_dt, rcrd_dt, new_arrv_qty, net_qty) " +
+                "VALUES (1, 'S01', 'S01-R1', @p0::timestamp, now(), 0, 6)", d));
+            Assert.Equal(6, Convert.ToInt32(Scalar("SELECT net_qty FROM txn_hsg_brdr_m WHERE hsg_id = 'S01-R1' AND txn_dt = @p0::timestamp", day)));
+            Assert.Equal("S01 1", Scalar("SELECT site_id || ' ' || new_arrv_qty FROM txn_hsg_brdr_m WHERE hsg_id = 'S01-AI1' AND txn_dt = @p0::timestamp", day));
         }
 
         [Fact]
