@@ -179,6 +179,14 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void ASaleSavedBeforeItsLinesKeepsItsFooter()
+        {
+            var doc = Sell(2, "3000", 0);
+            Assert.Empty(Load("WNNG_DETAIL", doc));
+            Assert.Equal(3000m, (decimal)Load("WNNG_FOOTER", doc)["NET_AMT"]);
+        }
+
+        [Fact]
         public void WeaningDeliveryNoteHoldsTheDocumentAndItsTotalInWords()
         {
             var doc = Sell(2, "21021.50", 1, ("S01-B1", "14"));

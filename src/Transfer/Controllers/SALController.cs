@@ -190,7 +190,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 tfr_db.Entry(_h).State = EntityState.Added;
                 tfr_db.SaveChanges();
 
-                foreach (var field in AVY_SALES_DTL)
+                foreach (var field in AVY_SALES_DTL ?? new List<AVY_SALES_DTL>())
                 {
                     var _d = tfr_db.AVY_SALES_DTL.Where(s => s.SALE_DOC_ID == field.SALE_DOC_ID && s.SEQ == field.SEQ).FirstOrDefault();
                     if (_d == null && field.HSG_ID != "" && field.PD_AMT > 0 && field.PD_WGHT > 0)
@@ -285,7 +285,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 tfr_db.Entry(_h).State = EntityState.Added;
                 tfr_db.SaveChanges();
 
-                foreach (var field in AVY_SALES_DTL)
+                foreach (var field in AVY_SALES_DTL ?? new List<AVY_SALES_DTL>())
                 {
                     var _d = tfr_db.AVY_SALES_DTL.Where(s => s.SALE_DOC_ID == field.SALE_DOC_ID && s.SEQ == field.SEQ).FirstOrDefault();
                     if (_d == null && field.HSG_ID != "" && field.PD_AMT > 0 && field.PD_WGHT > 0)
@@ -379,7 +379,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 tfr_db.Entry(_h).State = EntityState.Added;
                 tfr_db.SaveChanges();
 
-                foreach (var field in AVY_SALES_DTL)
+                foreach (var field in AVY_SALES_DTL ?? new List<AVY_SALES_DTL>())
                 {
                     var _d = tfr_db.AVY_SALES_DTL.Where(s => s.SALE_DOC_ID == field.SALE_DOC_ID && s.SEQ == field.SEQ).FirstOrDefault();
                     if (_d == null && field.HSG_ID != "" && field.PD_AMT > 0 && field.PD_WGHT > 0)
