@@ -537,7 +537,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
             ViewBag.MAS_HSG_TO = mas_db.MAS_HSG.ToList();
             ViewBag.MAS_HSG_CHILD_TO = mas_db.MAS_HSG.Where(s => s.HSG_TP_CODE == "F" || s.HSG_TP_CODE == "C").ToList();
 
-            var brdr_root = tfr_db.BRDR_MVMT.Where(s => s.DOC_CODE == DOC_CODE).FirstOrDefault();
+            var brdr_root = tfr_db.BRDR_MVMT.Where(s => s.DOC_CODE == DOC_CODE).FirstOrDefault() ?? new WelnoMex.Areas.Transfer.Models.BRDR_MVMT();
             var FROM_HSG_ID = tfr_db.BRDR_MVMT
                 .Where(s => s.DEST_HSG_ID == brdr_root.HSG_ID && s.DEST_HSG_DT == brdr_root.MVMT_DT && s.ACTV_ST == 2)
                 .Select(x => x.HSG_ID)

@@ -130,9 +130,9 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
             var list_master = tfr_db.V_TFRMVTDT01.Where(x => x.DOC_CODE == DOC_CODE).FirstOrDefault();
 
-            var tfrmvt = tfr_db.BRDR_MVMT.Where(s => s.DOC_CODE == DOC_CODE).FirstOrDefault();
-            // tfrmvt is null when no BRDR_MVMT row has this DOC_CODE. The lookup below then throws
-            // while the query is being built, before it reaches the database.
+            var tfrmvt = tfr_db.BRDR_MVMT.Where(s => s.DOC_CODE == DOC_CODE).FirstOrDefault() ?? new BRDR_MVMT();
+            // When no BRDR_MVMT row has this DOC_CODE, an empty row stands in: the lookups below then
+            // find nothing, and the page says there is no such document.
             var FROM_HSG_ID = tfr_db.BRDR_MVMT.Where(s => s.DEST_HSG_ID == tfrmvt.HSG_ID && s.DEST_HSG_DT == tfrmvt.MVMT_DT && s.ACTV_ST == 2).Select(x => x.HSG_ID).FirstOrDefault();
             ViewBag.FROM_HSG_TP = mas_db.MAS_HSG.Where(s => s.HSG_ID == FROM_HSG_ID).Select(x => x.HSG_TP_CODE).FirstOrDefault();
             // This lookup filters on this document's own HSG_ID, so the id it returns is that same

@@ -854,6 +854,18 @@ namespace WelnoMex.Areas.Transfer.Controllers
         }
         #endregion
         #endregion
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                norrera_db.Dispose();
+                mas_db.Dispose();
+                hsg_db.Dispose();
+                tfr_db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 
 
