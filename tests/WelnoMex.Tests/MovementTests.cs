@@ -35,11 +35,22 @@ namespace WelnoMex.Tests
             DOC_CODE = t.Doc, SITE_ID = "S01", HSG_ID = from, DEST_HSG_ID = to, BRDR_ID = brdr, MVMT_DT = t.Date, NEW_ARRV_DT = "2024-01-10"
         };
 
-        static void Gilt(string b)
+        static void Gilt(string b, string gnd = "B", string house = "S01-R1")
         {
-            Db.Execute("INSERT INTO mas_brdr_all (brdr_id, brdr_tp, gnd, crt_dt) VALUES (@p0, 'PS', 'B', now())", b);
+            Db.Execute("INSERT INTO mas_brdr_all (brdr_id, brdr_tp, gnd, crt_dt) VALUES (@p0, 'PS', @p1, now())", b, gnd);
             Db.Execute("INSERT INTO brdr_mvmt (mvmt_tp, brdr_id, brdr_tp, site_id, hsg_id, new_arrv_dt, mvmt_dt, actv_st, crt_usr_id, crt_dt) " +
-                       "VALUES (0, @p0, 'PS', 'S01', 'S01-R1', '2024-01-10', '2024-01-10', 0, 1, now())", b);
+                       "VALUES (0, @p0, 'PS', 'S01', @p1, '2024-01-10', '2024-01-10', 0, 1, now())", b, house);
+        }
+
+        /// <summary>A new breeder of gender `gnd` standing in `from`, moved on a day of its own to `to`; that day.</summary>
+        string Move(string gnd, string from, string to, string fromTp, string toTp, Action<string> sheets)
+        {
+            var t = new Transfer { Doc = Proposed(), Date = new DateTime(2100, 1, 1).AddDays(new Random().Next(300000)).ToString("yyyy-MM-dd") };
+            var b = "G" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            Gilt(b, gnd, from);
+            sheets(t.Date);
+            site.PostJson("Transfer/MVT/TFRMVTDT02_MVMT_INSERT", new { BRDR_MVMT = new[] { Row(t, b, from, to) }, FORM_HSG_TP = fromTp, TO_HSG_TP = toTp });
+            return t.Date;
         }
 
         /// <summary>
@@ -61,11 +72,12 @@ namespace WelnoMex.Tests
             Db.Execute("INSERT INTO txn_hsg_mate (usr_id, site_id, hsg_id, txn_dt, rcrd_dt, gnd, fm_rplcmt_qty, tfr_qty, net_qty) " +
                        "VALUES (1, 'S01', 'S01-A1', @p0::timestamp, now(), 'X', 0, 0, 5)", sheet);
 
-            var page = site.Get("Transfer/MVT/TFRMVTDT02");
-            t.Doc = page.Split(new[] { "name=\"DOC_CODE\" value=\"" }, StringSplitOptions.None)[1].Split('"')[0];
+            t.Doc = Proposed();
             Assert.Equal(t.Doc, Site.Parse(Save(t)));
             return t;
         }
+
+        string Proposed() => site.Get("Transfer/MVT/TFRMVTDT02").Split(new[] { "name=\"DOC_CODE\" value=\"" }, StringSplitOptions.None)[1].Split('"')[0];
 
         string Save(Transfer t) => site.PostJson("Transfer/MVT/TFRMVTDT02_MVMT_INSERT", new
         {
@@ -132,6 +144,19 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void TheProposedNumberIsThisYearsOfTheFirstSite()
+        {
+            var first = Proposed().Substring(3, 3);
+            var lastYear = DateTime.Now.AddYears(-1).ToString("yy");
+            foreach (var s in new[] { first, first == "S01" ? "S02" : "S01" })
+            {
+                Db.Execute("INSERT INTO brdr_mvmt (doc_code, mvmt_tp, brdr_id, brdr_tp, site_id, hsg_id, new_arrv_dt, mvmt_dt, actv_st, crt_usr_id, crt_dt) " +
+                           "VALUES ('TRS' || @p0 || @p1 || '-0001', 1, 'N' || @p0, 'PS', @p0, @p0 || '-R1', '2024-01-10', '2024-01-10', 2, 1, now())", s, lastYear);
+                Assert.StartsWith("TRS" + first + DateTime.Now.ToString("yy") + "-", Proposed());
+            }
+        }
+
+        [Fact]
         public void ATransferOnADayWithoutSheetRowsStartsBothHousesFromTheirBalance()
         {
             var t = Record(savedBefore: true);
@@ -164,6 +189,25 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void AnInseminatedSowMovedToFarrowingLeavesTheMatingHouseAndBecomesPregnant()
+        {
+            var day = Move("X", "S01-A1", "S01-B1", "A", "B", d => Db.Execute("INSERT INTO txn_hsg_mate (usr_id, site_id, hsg_id, txn_dt, rcrd_dt, gnd, net_qty) " +
+                "VALUES (1, 'S01', 'S01-A1', @p0::timestamp, now(), 'X', 5)", d));
+            Assert.Equal(4, Convert.ToInt32(Scalar("SELECT net_qty FROM txn_hsg_mate WHERE hsg_id = 'S01-A1' AND gnd = 'X' AND txn_dt = @p0::timestamp", day)));
+            Assert.Equal(0L, Scalar("SELECT count(*) FROM txn_hsg_mate WHERE hsg_id = 'S01-A1' AND gnd <> 'X' AND txn_dt = @p0::timestamp", day));
+            Assert.Equal("P", Scalar("SELECT gnd FROM txn_hsg_frrw WHERE hsg_id = 'S01-B1' AND txn_dt = @p0::timestamp", day));
+        }
+
+        [Fact]
+        public void ABoarMovedToTheStudIsCountedInTheStudOfItsSiteAndTheSourceRowStays()
+        {
+            var day = Move("M", "S01-R1", "S01-AI1", "R", "AI", d => Db.Execute("INSERT INTO txn_hsg_brdr_m (usr_id, site_id, hsg_id, txn_dt, rcrd_dt, new_arrv_qty, net_qty) " +
+                "VALUES (1, 'S01', 'S01-R1', @p0::timestamp, now(), 0, 6)", d));
+            Assert.Equal(6, Convert.ToInt32(Scalar("SELECT net_qty FROM txn_hsg_brdr_m WHERE hsg_id = 'S01-R1' AND txn_dt = @p0::timestamp", day)));
+            Assert.Equal("S01 1", Scalar("SELECT site_id || ' ' || new_arrv_qty FROM txn_hsg_brdr_m WHERE hsg_id = 'S01-AI1' AND txn_dt = @p0::timestamp", day));
+        }
+
+        [Fact]
         public void TransfersAreFoundBySiteNumberAndDate()
         {
             var t = Record();
@@ -172,6 +216,12 @@ namespace WelnoMex.Tests
             Assert.Equal(t.Doc, Assert.Single(found)["DOC_CODE"]);
             Assert.Empty(Rows("Transfer/MVT/TFRMVTDT01_SELECT", "data", ("searchSiteid", "S02"), ("searchMVtno", t.Doc)));
             Assert.Empty(Rows("Transfer/MVT/TFRMVTDT01_SELECT", "data", ("searchMVtno", t.Doc), ("searchDateTo", "2099-12-31")));
+            // A user of S02 alone does not find it, with no site chosen or with S01.
+            var user = new Random().Next(1000, int.MaxValue);
+            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S02')", user);
+            var other = new Site().SignIn(user.ToString());
+            foreach (var sites in new[] { "", "&searchSiteid=S01" })
+                Assert.Empty((object[])Site.Parse(other.Post("Transfer/MVT/TFRMVTDT01_SELECT?searchMVtno=" + t.Doc + sites))["data"]);
             Assert.Single(Rows("Transfer/RPT/TFRRPTDT01_SELECT", "data", ("searchSiteid", "ALL"), ("searchMVtno", t.Doc), ("searchDateForm", t.Date)));
         }
 

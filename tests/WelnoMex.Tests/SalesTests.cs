@@ -81,6 +81,19 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void SearchKeepsToTheUsersSites()
+        {
+            var user = new Random().Next(1000, int.MaxValue);
+            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S01')", user);
+            var doc = Sell(2, "3000", 0, ("S02-B1", "2"));
+            Db.Execute("UPDATE avy_sales_hdr SET site_id = 'S02' WHERE sale_doc_id = @p0", doc);
+            Assert.Single(Search(("searchSALno", doc)));
+            var other = new Site().SignIn(user.ToString());
+            foreach (var sites in new[] { new (string, string)[0], new[] { ("searchSiteid", "S02") } })
+                Assert.Empty((object[])Json(other.Post(Sal + "TFRSALDT01_SELECT", sites.Concat(new[] { ("searchSALno", doc) }).ToArray()))["data"]);
+        }
+
+        [Fact]
         public void WeaningSaleIsSavedWithItsLinesFooterAndDiscountAndTheNextNumberFollows()
         {
             Assert.Contains("\"HSG_ID\":\"S01-B1\"", site.Get(Sal + "Get_Housing?selectID=2"));
@@ -94,6 +107,18 @@ namespace WelnoMex.Tests
             Assert.Equal(1, Assert.Single(Load("FDCN", doc))["DCN_CUST_ID"]);
             var number = int.Parse(doc.Substring(doc.Length - 4));
             Assert.Equal(doc.Substring(0, doc.Length - 4) + (number + 1).ToString("D4"), Proposed());
+        }
+
+        [Fact]
+        public void TheProposedNumberIsThisYearsOfTheFirstSite()
+        {
+            var first = Proposed().Substring(2, 3);
+            var lastYear = DateTime.Now.AddYears(-1).ToString("yy");
+            foreach (var s in new[] { first, first == "S01" ? "S02" : "S01" })
+            {
+                Db.Execute("INSERT INTO avy_sales_hdr (sale_doc_id, site_id, usr_id, rcrd_dt, sale_dt, pd_tp) VALUES ('DO' || @p0 || @p1 || '-0001', @p0, 1, now(), now(), 2)", s, lastYear);
+                Assert.StartsWith("DO" + first + DateTime.Now.ToString("yy") + "-", Proposed());
+            }
         }
 
         [Fact]
@@ -123,11 +148,11 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
-        public void EditChangesALineRemovesTheOtherAndEveryDiscount()
+        public void EditChangesTheDateTheSiteAndALineRemovesTheOtherAndEveryDiscount()
         {
             var doc = Sell(2, "3000", 1, ("S01-B1", "2"), ("S01-B1", "3"));
             var f = new List<(string, string)> {
-                ("AVY_SALES_HDR.SALE_DOC_ID", doc), ("AVY_SALES_HDR.SITE_ID", "S01"), ("AVY_SALES_HDR.SALE_DT", Date),
+                ("AVY_SALES_HDR.SALE_DOC_ID", doc), ("AVY_SALES_HDR.SITE_ID", "S02"), ("AVY_SALES_HDR.SALE_DT", "2024-05-09"),
                 ("AVY_SALES_HDR.PD_TP", "2"), ("AVY_SALES_HDR.CST_ID", "A" + u), ("AVY_SALES_FOTR_WNNG.SALE_DOC_ID", doc),
                 ("AVY_SALES_FOTR_WNNG.NET_AMT", "4500") };
             f.AddRange(Line(0, doc, "S01-B1", "7"));
@@ -136,7 +161,10 @@ namespace WelnoMex.Tests
             Assert.Equal(7, Assert.Single(Load("WNNG_DETAIL", doc))["PD_AMT"]);
             Assert.Empty(Load("FDCN", doc));
             Assert.Equal(4500m, (decimal)Load("WNNG_FOOTER", doc)["NET_AMT"]);
-            Assert.Equal(4500m, (decimal)((dynamic)Assert.Single(Search(("searchSALno", doc))))["NET_PRC_AMT"]);
+            Assert.Equal(4500m, (decimal)((dynamic)Assert.Single(Search(("searchSALno", doc), ("searchSiteid", "S02"), ("searchDateForm", "2024-05-09"))))["NET_PRC_AMT"]);
+            var page = site.Get(Sal + "TFRSALDT03?SALE_DOC_ID=" + doc);
+            Assert.Contains("<option value=\"S02\" selected=\"selected\">", page);
+            Assert.Contains("type=\"date\" value=\"2024-05-09\" />", page);
         }
 
         [Theory]
@@ -148,6 +176,14 @@ namespace WelnoMex.Tests
             Assert.Equal("\"\"", site.Post(Sal + "TFRSALDT03_UPDATE_" + action, ("AVY_SALES_HDR.SALE_DOC_ID", doc), ("AVY_SALES_HDR.SITE_ID", "S01"),
                 ("AVY_SALES_HDR.SALE_DT", Date), ("AVY_SALES_HDR.CST_ID", "A" + u), (footer + ".SALE_DOC_ID", doc), (footer + ".NET_AMT", "0")));
             Assert.Empty(Load(action + "_DETAIL", doc));
+        }
+
+        [Fact]
+        public void ASaleSavedBeforeItsLinesKeepsItsFooter()
+        {
+            var doc = Sell(2, "3000", 0);
+            Assert.Empty(Load("WNNG_DETAIL", doc));
+            Assert.Equal(3000m, (decimal)Load("WNNG_FOOTER", doc)["NET_AMT"]);
         }
 
         [Fact]

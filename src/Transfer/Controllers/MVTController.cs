@@ -59,9 +59,10 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 var query = @"SELECT * FROM V_TFRMVTDT01 WHERE 1=1";
                 var parameters = new List<object>();
 
+                searchSiteid = searchSiteid ?? SessionTimeoutAttribute.SITE_ID_ACCESS;
                 if (searchSiteid != null)
                 {
-                    var siteIds = string.Join(",", searchSiteid).Split(',');
+                    var siteIds = string.Join(",", searchSiteid).Split(',').Where(s => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(s)).DefaultIfEmpty("").ToArray();
                     var siteNames = new List<string>();
                     for (int i = 0; i < siteIds.Length; i++)
                     {
@@ -111,7 +112,8 @@ namespace WelnoMex.Areas.Transfer.Controllers
             ViewBag.searchDateTo = searchDateTo;
 
             var docs = "";
-            var lastdoc = tfr_db.BRDR_MVMT.Where(data => data.MVMT_TP == 1 && SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(data.SITE_ID)).OrderByDescending(s => s.BRDR_MVMT_SK).FirstOrDefault();
+            var prefix = "TRS" + SessionTimeoutAttribute.SITE_ID_ACCESS[0] + DateTime.Now.ToString("yy");
+            var lastdoc = tfr_db.BRDR_MVMT.Where(data => data.MVMT_TP == 1 && SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(data.SITE_ID) && data.DOC_CODE.StartsWith(prefix)).OrderByDescending(s => s.BRDR_MVMT_SK).FirstOrDefault();
             if (lastdoc != null)
             {
                 var sites = mas_db.MAS_SITE.Where(s => s.SITE_ID == lastdoc.SITE_ID).FirstOrDefault();
@@ -539,7 +541,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
             ViewBag.MAS_HSG_TO = mas_db.MAS_HSG.ToList();
             ViewBag.MAS_HSG_CHILD_TO = mas_db.MAS_HSG.Where(s => s.HSG_TP_CODE == "F" || s.HSG_TP_CODE == "C").ToList();
 
-            var brdr_root = tfr_db.BRDR_MVMT.Where(s => s.DOC_CODE == DOC_CODE).FirstOrDefault();
+            var brdr_root = tfr_db.BRDR_MVMT.Where(s => s.DOC_CODE == DOC_CODE).FirstOrDefault() ?? new WelnoMex.Areas.Transfer.Models.BRDR_MVMT();
             var FROM_HSG_ID = tfr_db.BRDR_MVMT
                 .Where(s => s.DEST_HSG_ID == brdr_root.HSG_ID && s.DEST_HSG_DT == brdr_root.MVMT_DT && s.ACTV_ST == 2)
                 .Select(x => x.HSG_ID)

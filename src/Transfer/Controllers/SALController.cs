@@ -39,6 +39,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
             {
                 string query = "SELECT * FROM V_TFRSALDT01 WHERE 1=1";
                 var parameters = new List<object>();
+                searchSiteid = (searchSiteid ?? SessionTimeoutAttribute.SITE_ID_ACCESS).Where(s => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(s)).ToArray();
                 if (searchSiteid != null)
                 {
                     query = query + " AND SITE_ID IN(" + AddSqlParameters(searchSiteid, parameters) + ")";
@@ -107,7 +108,8 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
             //For Get New Id Generate
             string SALE_DOC_ID = "";
-            var lastdoc = tfr_db.AVY_SALES_HDR.Where(data => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(data.SITE_ID)).OrderByDescending(s => s.AVY_SALE_HDR_SK).FirstOrDefault();
+            string prefix = "DO" + SessionTimeoutAttribute.SITE_ID_ACCESS[0].ToString() + DateTime.Now.ToString("yy");
+            var lastdoc = tfr_db.AVY_SALES_HDR.Where(data => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(data.SITE_ID) && data.SALE_DOC_ID.StartsWith(prefix)).OrderByDescending(s => s.AVY_SALE_HDR_SK).FirstOrDefault();
             if (lastdoc != null)
             {
                 
@@ -188,7 +190,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 tfr_db.Entry(_h).State = EntityState.Added;
                 tfr_db.SaveChanges();
 
-                foreach (var field in AVY_SALES_DTL)
+                foreach (var field in AVY_SALES_DTL ?? new List<AVY_SALES_DTL>())
                 {
                     var _d = tfr_db.AVY_SALES_DTL.Where(s => s.SALE_DOC_ID == field.SALE_DOC_ID && s.SEQ == field.SEQ).FirstOrDefault();
                     if (_d == null && field.HSG_ID != "" && field.PD_AMT > 0 && field.PD_WGHT > 0)
@@ -283,7 +285,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 tfr_db.Entry(_h).State = EntityState.Added;
                 tfr_db.SaveChanges();
 
-                foreach (var field in AVY_SALES_DTL)
+                foreach (var field in AVY_SALES_DTL ?? new List<AVY_SALES_DTL>())
                 {
                     var _d = tfr_db.AVY_SALES_DTL.Where(s => s.SALE_DOC_ID == field.SALE_DOC_ID && s.SEQ == field.SEQ).FirstOrDefault();
                     if (_d == null && field.HSG_ID != "" && field.PD_AMT > 0 && field.PD_WGHT > 0)
@@ -377,7 +379,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
                 tfr_db.Entry(_h).State = EntityState.Added;
                 tfr_db.SaveChanges();
 
-                foreach (var field in AVY_SALES_DTL)
+                foreach (var field in AVY_SALES_DTL ?? new List<AVY_SALES_DTL>())
                 {
                     var _d = tfr_db.AVY_SALES_DTL.Where(s => s.SALE_DOC_ID == field.SALE_DOC_ID && s.SEQ == field.SEQ).FirstOrDefault();
                     if (_d == null && field.HSG_ID != "" && field.PD_AMT > 0 && field.PD_WGHT > 0)
@@ -584,7 +586,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
 
 
-                var _pp = tfr_db.AVY_SALES_HDR.Where(s => s.SITE_ID == AVY_SALES_HDR.SITE_ID && s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID && s.SALE_DT == AVY_SALES_HDR.SALE_DT).FirstOrDefault();
+                var _pp = tfr_db.AVY_SALES_HDR.Where(s => s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID).FirstOrDefault();
                 _pp.SALE_DOC_ID = AVY_SALES_HDR.SALE_DOC_ID;
                 _pp.SITE_ID = AVY_SALES_HDR.SITE_ID;
                 _pp.USR_ID = AVY_SALES_HDR.USR_ID == 0 ? 1 : AVY_SALES_HDR.USR_ID;
@@ -730,7 +732,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
 
 
-                var _pp = tfr_db.AVY_SALES_HDR.Where(s => s.SITE_ID == AVY_SALES_HDR.SITE_ID && s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID && s.SALE_DT == AVY_SALES_HDR.SALE_DT).FirstOrDefault();
+                var _pp = tfr_db.AVY_SALES_HDR.Where(s => s.SALE_DOC_ID == AVY_SALES_HDR.SALE_DOC_ID).FirstOrDefault();
                 _pp.SALE_DOC_ID = AVY_SALES_HDR.SALE_DOC_ID;
                 _pp.SITE_ID = AVY_SALES_HDR.SITE_ID;
                 _pp.USR_ID = AVY_SALES_HDR.USR_ID == 0 ? 1 : AVY_SALES_HDR.USR_ID;
@@ -852,6 +854,18 @@ namespace WelnoMex.Areas.Transfer.Controllers
         }
         #endregion
         #endregion
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                norrera_db.Dispose();
+                mas_db.Dispose();
+                hsg_db.Dispose();
+                tfr_db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 
 
