@@ -152,6 +152,21 @@ namespace WelnoMex.Tests
         }
 
         [Fact]
+        public void ImportReadsAndDeletesOnlyAFileOfItsUploadFolder()
+        {
+            var site = new Site().SignIn();
+            var outside = Path.Combine(Path.GetTempPath(), "ps-" + Guid.NewGuid().ToString("N") + ".xlsx");
+            File.WriteAllText(outside, "not a workbook");
+            try
+            {
+                Assert.Equal(404, (int)site.GetResponse(Bps + "BRDBPSDT04_Verify?filesNM=ps.xlsx&path=" + Uri.EscapeDataString(outside)).StatusCode);
+                Assert.Contains(": 404", Assert.Throws<Exception>(() => site.Post(Bps + "BRDBPSDT04_UPLOAD", ("excelfile", "ps.xlsx"), ("path", outside))).Message);
+                Assert.True(File.Exists(outside));
+            }
+            finally { File.Delete(outside); }
+        }
+
+        [Fact]
         public async Task TemplateDownloadHasTheImportHeadersAndOutlivesItsImport()
         {
             var site = new Site().SignIn();

@@ -283,6 +283,12 @@ namespace WelnoMex.Areas.Breeding.Controllers
 
         public List<MES_UPLOAD> BRDBPSDT04_Verify(string path, string filesNM, string user_id)
         {
+            // Only a file of the upload folder is read and deleted.
+            path = ResolveAttachPath(path);
+            if (path == null)
+            {
+                throw new HttpException(404, "Not Found");
+            }
             string extension = System.IO.Path.GetExtension(filesNM);
             if (extension == ".xlsx" || extension == ".xls")
             {
@@ -793,10 +799,10 @@ namespace WelnoMex.Areas.Breeding.Controllers
 
             if (chk_DupBRDR_ID.Count() > 0)
             {
-                string BRDR_ID_Chk = "";
+                string BRDR_ID_Chk = ", ";
                 foreach (var g in chk_DupBRDR_ID)
                 {
-                    if (!BRDR_ID_Chk.Contains(g.Select(a => a.BRDR_ID).FirstOrDefault()))
+                    if (!BRDR_ID_Chk.Contains(", " + g.Select(a => a.BRDR_ID).FirstOrDefault() + ", "))
                     {
                         BRDR_ID_Chk += g.Select(a => a.BRDR_ID).FirstOrDefault() + ", ";
 
@@ -823,6 +829,11 @@ namespace WelnoMex.Areas.Breeding.Controllers
 
         public List<MES_UPLOAD> BRDBPSDT04_UPLOAD(string excelfile, string path)
         {
+            path = ResolveAttachPath(path);
+            if (path == null)
+            {
+                throw new HttpException(404, "Not Found");
+            }
             dtexcel.Clear();
             alertPS_Chk.Clear();
             //Create connection string
