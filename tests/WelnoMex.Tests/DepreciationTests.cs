@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Npgsql;
 using Xunit;
 
 namespace WelnoMex.Tests
@@ -71,6 +72,14 @@ namespace WelnoMex.Tests
             Assert.Equal(15000m, second["COST_AMT"]);
             Assert.Equal(3000m, second["SCRP_VAL"]);
             Assert.Equal(200, second["BOOK_DT_QTY"]);
+            // The total replacement cost is in no list: read from its table.
+            using (var c = new NpgsqlConnection(Db.ConnectionString))
+            using (var cmd = new NpgsqlCommand("SELECT cost_rp_tot FROM brdr_dprc WHERE brdr_id = @p0", c))
+            {
+                cmd.Parameters.AddWithValue("p0", id);
+                c.Open();
+                Assert.Equal(15000m, cmd.ExecuteScalar());
+            }
         }
 
         [Fact]

@@ -159,6 +159,7 @@ namespace WelnoMex.Areas.Depreciation.Controllers
                     {
                         dprc.COST_AMT = field.COST_AMT;
                         dprc.SCRP_VAL = field.SCRP_VAL;
+                        dprc.COST_RP_TOT = field.COST_RP_TOT;
                         dprc.NET_VAL = field.NET_VAL;
                         dprc.DT = field.DT;
                         dprc.NO_OF_YR_FOR_DPRC_1 = field.NO_OF_YR_FOR_DPRC_1;
@@ -186,6 +187,16 @@ namespace WelnoMex.Areas.Depreciation.Controllers
 
                 throw;
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                mas_db.Dispose();
+                dpc_db.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }
