@@ -73,6 +73,10 @@ namespace WelnoMex.Tests
         [Fact]
         public void CustomerDiscountsAndTheNextDiscountId()
         {
+            // With no discount yet (the rows kept aside meanwhile) the add page opens and proposes 1.
+            Db.Execute("CREATE TABLE dcn_keep_" + u + " AS SELECT * FROM mas_dcn_cust; DELETE FROM mas_dcn_cust");
+            try { Assert.Equal(1, NextId("DCN", "DCN_CUST_ID")); }
+            finally { Db.Execute("INSERT INTO mas_dcn_cust SELECT * FROM dcn_keep_" + u + "; DROP TABLE dcn_keep_" + u); }
             var id = NextId("DCN", "DCN_CUST_ID").Value;
             AddFindEdit("DCN", "DCN_CUST_SK", "SQL", "searchCaseOfDiscount", ("DCN_REM", "R2"), ("CASE_OF_DCN", "K" + u), ("DCN_CUST_ID", id.ToString()), ("TP_PIG", "1"), ("DCN_REM", "R1"));
             Assert.Equal(id + 1, NextId("DCN", "DCN_CUST_ID"));

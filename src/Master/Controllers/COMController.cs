@@ -99,6 +99,15 @@ namespace WelnoMex.Areas.Master.Controllers
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                mas_db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
     }
     
 }

@@ -207,6 +207,15 @@ namespace WelnoMex.Areas.Master.Controllers
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                mas_db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
     }
 
 }

@@ -128,5 +128,14 @@ namespace WelnoMex.Areas.Master.Controllers
                 throw;
             }
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                mas_db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }
