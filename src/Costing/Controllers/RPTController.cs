@@ -225,5 +225,15 @@ namespace WelnoMex.Areas.Costing.Controllers
                 throw;
             }
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                mas_db.Dispose();
+                cos_db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }
