@@ -94,6 +94,7 @@ namespace WelnoMex.Areas.Breeding.Controllers
             return View();
         }
 
+        [HttpPost]
         public ActionResult MASBPSDT02_INSERT(MAS_BRDR_ALL MAS_BRDR_ALL)
         {
             try
@@ -151,6 +152,7 @@ namespace WelnoMex.Areas.Breeding.Controllers
             return View(data);
         }
 
+        [HttpPost]
         public ActionResult MASBPSDT03_UPDATE(MAS_BRDR_ALL MAS_BRDR_ALL)
         {
             try

@@ -17,6 +17,7 @@ namespace WelnoMex.Areas.Housing.Controllers
     public partial class MATController : Controller
     {
         // ############ 倉更作業 ##################
+        [HttpPost]
         public ActionResult HSGMATDT01_MVMT_INSERT(List<BRDR_MVMT> BRDR_MVMT, List<TXN_HSG_MATE> TXN_HSG_MATE_INCREASE, List<TXN_HSG_MATE> TXN_HSG_MATE_REDUCE, BRDR_MVMT BRDR_MVMT_DEL)
         {
             try

@@ -51,6 +51,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }, JsonRequestBehavior.AllowGet);
         }
 
+           [HttpPost]
            public ActionResult HSGMATDT01_LOST_INSERT(List<TXN_HSG_MATE> TXN_HSG_MATE, List<BRDR_LOST> BRDR_LOST, List<TXN_HSG_MATE> TXN_HSG_MATE_REDUCE , BRDR_LOST BRDR_LOST_DEL)
 
         {

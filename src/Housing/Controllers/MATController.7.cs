@@ -12,6 +12,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 {
     public partial class MATController : Controller
     {
+        [HttpPost]
         public ActionResult HSGMATDT01_INSMN_INSERT(List<TXN_HSG_MATE> TXN_HSG_MATE, List<AVY_BRDR_INSMN> AVY_BRDR_INSMN, List<TXN_HSG_MATE> TXN_HSG_MATE_REDUCE, AVY_BRDR_INSMN AVY_BRDR_INSMN_DEL)
         {
             try
@@ -164,6 +165,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult HSGMATDT01_INSMNST_INSERT(List<TXN_HSG_MATE> TXN_HSG_MATE, List<AVY_BRDR_INSMN> AVY_BRDR_INSMN, AVY_BRDR_INSMN AVY_BRDR_INSMN_DEL)
         {
             try

@@ -62,6 +62,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult HSGMATDT01_INSERT(List<TXN_HSG_MATE> TXN_HSG_MATE, List<HSG_TEMP_HMD> HSG_TEMP_HMD)
         {
             try

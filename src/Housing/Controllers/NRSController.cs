@@ -107,6 +107,7 @@ namespace WelnoMex.Areas.Housing.Controllers
         }
 
         // ************************************************************* INSERT   ***********************************************************************************
+        [HttpPost]
         public ActionResult HSGNRSDT01_INSERT_RECEIVE(List<TXN_HSG_NRSRY> TXN_HSG_NRSRY)
         {
             try
@@ -396,6 +397,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult HSGNRSDT01_INSERT_DIE(List<TXN_HSG_NRSRY> TXN_HSG_NRSRY)
         {
             try
@@ -486,6 +488,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult HSGNRSDT01_INSERT_DSC(List<TXN_HSG_NRSRY> TXN_HSG_NRSRY)
         {
             try
@@ -575,6 +578,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult HSGNRSDT01_INSERT_HLT(List<HSG_ALL_HLT_CHK> HSG_ALL_HLT_CHK)
         {
             try

@@ -60,6 +60,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult QLYTSTDT01_INSERT(List<AVY_QLY_TST_PGGRY> AVY_QLY_TST_PGGRY)
         {
             try

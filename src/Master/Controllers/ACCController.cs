@@ -67,6 +67,7 @@ namespace WelnoMex.Areas.Master.Controllers
         /// 계정코드관리 INSERT
         /// </summary>
         /// <returns></returns>
+        [HttpPost]
         public ActionResult MASACCDT02_INSERT(MAS_AC MAS_AC)
         {
             try
@@ -110,6 +111,7 @@ namespace WelnoMex.Areas.Master.Controllers
         /// 계정코드관리 수정
         /// </summary>
         /// <returns></returns>
+        [HttpPost]
         public ActionResult MASACCDT03_UPDATE(MAS_AC MAS_AC)
         {
             try

@@ -69,6 +69,7 @@ namespace WelnoMex.Areas.Master.Controllers
         /// 주소부 INSERT
         /// </summary>
         /// <returns></returns>
+        [HttpPost]
         public ActionResult MASADRDT02_INSERT(MAS_CST_ADR MAS_CST_ADR)
         {
             try
@@ -122,6 +123,7 @@ namespace WelnoMex.Areas.Master.Controllers
         /// 주소부 수정
         /// </summary>
         /// <returns></returns>
+        [HttpPost]
         public ActionResult MASADRDT03_UPDATE(MAS_CST_ADR MAS_CST_ADR)
         {
             try

@@ -65,6 +65,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View();
         }
 
+        [HttpPost]
         public ActionResult MASBGPDT02_INSERT(MAS_BRDR_GGP MAS_BRDR_GGP)
         {
             try
@@ -117,6 +118,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View(db);
         }
 
+        [HttpPost]
         public ActionResult MASBGPDT03_UPDATE(MAS_BRDR_GGP MAS_BRDR_GGP)
         {
             try

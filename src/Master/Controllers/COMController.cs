@@ -49,6 +49,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View();
         }
 
+        [HttpPost]
         public ActionResult MASCOMDT02_INSERT(MAS_COMPANY MAS_COMPANY)
         {
             try
@@ -79,6 +80,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View(MAS_COMPANY);
         }
 
+        [HttpPost]
         public ActionResult MASCOMDT03_UPDATE(MAS_COMPANY MAS_COMPANY)
         {
             try

@@ -47,6 +47,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View();
         }
 
+        [HttpPost]
         public ActionResult MASCSTDT02_INSERT(MAS_CST MAS_CST)
         {
             try
@@ -105,6 +106,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View(MAS_CST);
         }
 
+        [HttpPost]
         public ActionResult MASCSTDT03_UPDATE(MAS_CST MAS_CST)
         {
             try

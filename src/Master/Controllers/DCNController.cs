@@ -63,6 +63,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View();
         }
 
+        [HttpPost]
         public ActionResult MASDCNDT02_INSERT(MAS_DCN_CUST MAS_DCN_CUST)
         {
             try
@@ -118,6 +119,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View(MAS_DCN_CUST);
         }
 
+        [HttpPost]
         public ActionResult MASDCNDT03_UPDATE(MAS_DCN_CUST MAS_DCN_CUST)
         {
             try

@@ -54,6 +54,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View();
         }
 
+        [HttpPost]
         public ActionResult MASDEPDT02_INSERT(MAS_DEPT MAS_DEPT)
         {
             try
@@ -92,6 +93,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View(MAS_DEPT);
         }
 
+        [HttpPost]
         public ActionResult MASDEPDT03_UPDATE(MAS_DEPT MAS_DEPT)
         {
             try

@@ -122,6 +122,7 @@ namespace WelnoMex.Areas.Master.Controllers
 
         /// </summary>
 
+        [HttpPost]
         public ActionResult MASHSGDT02_INSERT(MAS_HSG MAS_HSG)
 
         {
@@ -210,6 +211,7 @@ namespace WelnoMex.Areas.Master.Controllers
 
         /// </summary>
 
+        [HttpPost]
         public ActionResult MASHSGDT03_UPDATE(MAS_HSG MAS_HSG)
 
         {

@@ -104,6 +104,7 @@ namespace WelnoMex.Areas.Master.Controllers
 
         /// <returns>傳出(D)所需資料</returns>
 
+        [HttpPost]
         public ActionResult MASITMDT02_INSERT(MAS_ITM_GRP MAS_ITM_GRP)
 
         {
@@ -173,6 +174,7 @@ namespace WelnoMex.Areas.Master.Controllers
 
         /// <summary>目的：修改商品</summary>
         /// <returns>傳出(D)所需資料</returns>
+        [HttpPost]
         public ActionResult MASITMDT03_UPDATE(MAS_ITM_GRP MAS_ITM_GRP)
 
         {

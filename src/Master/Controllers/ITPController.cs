@@ -52,6 +52,7 @@ namespace WelnoMex.Areas.Master.Controllers
             ViewBag.MAS_ITM_GRP = mas_db.MAS_ITM_GRP.ToList();
             return View();
         }
+        [HttpPost]
         public ActionResult MASITPDT02_INSERT(MAS_ITM MAS_ITM)
         {
             try
@@ -90,6 +91,7 @@ namespace WelnoMex.Areas.Master.Controllers
 
             return View(temp);
         }
+        [HttpPost]
         public ActionResult MASITPDT03_UPDATE(MAS_ITM MAS_ITM)
         {
             try

@@ -67,6 +67,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View();
         }
 
+        [HttpPost]
         public ActionResult MASLOSDT02_INSERT(MAS_LOST_TP MAS_LOST_TP)
         {
             try
@@ -104,6 +105,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View(temp);
         }
 
+        [HttpPost]
         public ActionResult MASLOSDT03_UPDATE(MAS_LOST_TP MAS_LOST_TP)
         {
             try

@@ -61,6 +61,7 @@ namespace WelnoMex.Areas.Master.Controllers
             return View();
         }
 
+        [HttpPost]
         public ActionResult MASSITDT02_INSERT(MAS_SITE MAS_SITE)
         {
             try
@@ -108,6 +109,7 @@ namespace WelnoMex.Areas.Master.Controllers
         }
 
 
+        [HttpPost]
         public ActionResult MASSITDT03_UPDATE(MAS_SITE MAS_SITE)
         {
             try

@@ -169,6 +169,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
         }
 
         #region Insert
+        [HttpPost]
         public ActionResult TFRSALDT02_INSERT_WNNG(AVY_SALES_HDR AVY_SALES_HDR, List<AVY_SALES_DTL> AVY_SALES_DTL, AVY_SALES_FOTR_WNNG AVY_SALES_FOTR_WNNG, List<AVY_SALES_FOTR_DCN> AVY_SALES_FOTR_DCN)
         {
             try
@@ -264,6 +265,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
             }
 
         }
+        [HttpPost]
         public ActionResult TFRSALDT02_INSERT_NRS(AVY_SALES_HDR AVY_SALES_HDR, List<AVY_SALES_DTL> AVY_SALES_DTL, AVY_SALES_FOTR_NRSRY AVY_SALE_FOTR_NRSRY, List<AVY_SALES_FOTR_DCN> AVY_SALES_FOTR_DCN)
         {
             try
@@ -363,6 +365,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
 
         }
 
+        [HttpPost]
         public ActionResult TFRSALDT02_INSERT_BRDR(AVY_SALES_HDR AVY_SALES_HDR, List<AVY_SALES_DTL> AVY_SALES_DTL)
         {
             try
@@ -557,6 +560,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
         }
 
         #region Update
+        [HttpPost]
         public ActionResult TFRSALDT03_UPDATE_WNNG(AVY_SALES_HDR AVY_SALES_HDR, List<AVY_SALES_DTL> AVY_SALES_DTL, AVY_SALES_FOTR_WNNG AVY_SALES_FOTR_WNNG, List<AVY_SALES_FOTR_DCN> AVY_SALES_FOTR_DCN)
         {
             try
@@ -703,6 +707,7 @@ namespace WelnoMex.Areas.Transfer.Controllers
             }
 
         }
+        [HttpPost]
         public ActionResult TFRSALDT03_UPDATE_NRS(AVY_SALES_HDR AVY_SALES_HDR, List<AVY_SALES_DTL> AVY_SALES_DTL, AVY_SALES_FOTR_NRSRY AVY_SALE_FOTR_NRSRY, List<AVY_SALES_FOTR_DCN> AVY_SALES_FOTR_DCN)
         {
             try
