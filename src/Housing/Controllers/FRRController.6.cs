@@ -194,6 +194,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                                 Ex_MVMT_SRC.UDT_USR_ID = 1;
                                 Ex_MVMT_SRC.UDT_DT = DateTime.Now;
                                 tfr_db.Entry(Ex_MVMT_SRC).State = EntityState.Modified;
+                                tfr_db.SaveChanges();
                             }
 
 
