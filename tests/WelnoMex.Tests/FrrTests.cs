@@ -14,11 +14,11 @@ namespace WelnoMex.Tests
         readonly Site site = new Site().SignIn();
         const string Frr = "Housing/FRR/", Early = "2024-05-07", Before = "2024-05-09", Day = "2024-05-10";
 
-        /// <summary>A new farrowing house of S01, added on the Master house page.</summary>
-        string NewHouse()
+        /// <summary>A new farrowing house of S01 (or the site given), added on the Master house page.</summary>
+        string NewHouse(string siteId = "S01")
         {
             var id = "FB" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            site.Post("Master/HSG/MASHSGDT02_INSERT", ("HSG_ID", id), ("SITE_ID", "S01"), ("HSG_TP_CODE", "B"), ("CRT_USR_ID", "1"));
+            site.Post("Master/HSG/MASHSGDT02_INSERT", ("HSG_ID", id), ("SITE_ID", siteId), ("HSG_TP_CODE", "B"), ("CRT_USR_ID", "1"));
             return id;
         }
 
@@ -110,6 +110,24 @@ namespace WelnoMex.Tests
             Assert.Equal((7, 7, 28, 70), ((int)p["FROM_HSG_MATE_QTY"], (int)p["NET_QTY"], (int)p["TEMP_MNNG"], (int)p["HMD_MNNG"]));
             var next = Rows("HSGFRRDT01_SELECT", ("searchHousingId", house), ("searchDate", "2024-05-12"))[0];
             Assert.Equal((7, 0, 7), ((int)next["BALANCE_QTY"], (int)next["FROM_HSG_MATE_QTY"], (int)next["NET_QTY"]));
+        }
+
+        /// <summary>A user of S01 alone neither reads nor writes the sheet of an S02 house.</summary>
+        [Fact]
+        public void SheetKeepsToTheUsersSites()
+        {
+            var user = Math.Abs(Guid.NewGuid().GetHashCode());
+            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S01')", user);
+            var other = new Site().SignIn(user.ToString());
+            var house = NewHouse("S02");
+            Assert.Equal("\"\"", other.PostJson(Frr + "HSGFRRDT01_INSERT", new
+            {
+                TXN_HSG_FRRW = new[] { new { SITE_ID = "S02", HSG_ID = house, GND = "P", TXN_DT = Day, NET_QTY = 7 } },
+                HSG_TEMP_HMD = new[] { new { SITE_ID = "S02", HSG_ID = house, TXN_DT = Day, TEMP_MNNG = 28 } }
+            }));
+            Assert.Empty((object[])Site.Parse(other.Post(Frr + "HSGFRRDT01_SELECT", ("searchSiteId", "S02"), ("searchHousingId", house), ("searchDate", Day)))["data"]);
+            var p = Rows("HSGFRRDT01_SELECT", ("searchHousingId", house), ("searchDate", Day))[0];
+            Assert.Equal((0, null), ((int)p["NET_QTY"], (object)p["TEMP_MNNG"]));
         }
 
         [Fact]

@@ -52,7 +52,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                     date_where = string.Format("{0:yyyy-MM-dd}", searchDate);
                 }
 
-                var HSGFRRDT01 = hsg_db.GET_HSG_FRR(siteId_where, houseId_where, date_where).OrderBy(b => b.HSG_ID).ThenBy(c => c.ORDER_NO).ToList();
+                var HSGFRRDT01 = hsg_db.GET_HSG_FRR(siteId_where, houseId_where, date_where).Where(b => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(b.SITE_ID)).OrderBy(b => b.HSG_ID).ThenBy(c => c.ORDER_NO).ToList();
 
                 return Json(new { data = HSGFRRDT01 }, JsonRequestBehavior.AllowGet);
             }
@@ -68,7 +68,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             {
                 if (TXN_HSG_FRRW != null)
                 {
-                    foreach (var field in TXN_HSG_FRRW)
+                    foreach (var field in TXN_HSG_FRRW.Where(f => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(f.SITE_ID)))
                     {
                         //判斷凈水耗用為0時不添加
                         if (0 < field.NET_QTY)
@@ -118,7 +118,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                 if (HSG_TEMP_HMD != null)
                 {
-                    foreach (var field in HSG_TEMP_HMD)
+                    foreach (var field in HSG_TEMP_HMD.Where(f => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(f.SITE_ID)))
                     {
                         //判斷當天是否有添加過了
                         var q1 = hsg_db.HSG_TEMP_HMD.Where(s => s.SITE_ID == field.SITE_ID && s.HSG_ID == field.HSG_ID && s.TXN_DT == field.TXN_DT).FirstOrDefault();
