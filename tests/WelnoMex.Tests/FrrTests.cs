@@ -264,6 +264,10 @@ namespace WelnoMex.Tests
                     Assert.Equal(new[] { (sows[0], 10, 7), (sows[1], 10, 6) }.Take(n), dt.Select(r => ((string)r["BRDR_FML_ID"], (int)r["PIGLT_QTY"], (int)r["PIGLT_NET"])));
                     Assert.True(Check("HSGFRRDT01_REVERT_CHECK_FRRWL", ("SITE_ID", "S01"), ("HSG_ID", house), ("GND", "C"), ("MVMT_DT", Day), ("BRDR_ID", sows[0])));
                 }, house);
+            // A later farrowing of the sow (no piglet born alive, so no piglet row) stops the revert of her loss too.
+            Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", new[] { new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = "2024-05-11", BRDR_FML_ID = sows[0], PIGLT_TOT = 0 } },
+                new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = "2024-05-11" });
+            Assert.False(Check("HSGFRRDT01_REVERT_CHECK_FRRWL", ("SITE_ID", "S01"), ("HSG_ID", house), ("GND", "C"), ("MVMT_DT", Day), ("BRDR_ID", sows[0])));
         }
     }
 }

@@ -167,11 +167,11 @@ namespace WelnoMex.Areas.Housing.Controllers
                         success = false; //Late Transaction found.
                     }
 
-                    // Matches FRRW_DT exactly, so only an activity row on the same date as MVMT_DT
-                    // blocks. Earlier or later rows do not.
+                    // Uses >= so an activity row on MVMT_DT itself or later blocks, as the history
+                    // check of HSGFRRDT01_REVERT_CHECK_FRRW does.
                     var ckAvyFrrw = hsg_db.AVY_BRDR_FRRW.Where(s => s.SITE_ID == SITE_ID && s.HSG_ID == HSG_ID
                      && s.BRDR_FML_ID == BRDR_ID
-                     && s.FRRW_DT == MVMT_DT).FirstOrDefault();
+                     && s.FRRW_DT >= MVMT_DT).FirstOrDefault();
 
                     if (ckAvyFrrw != null)
                     {
