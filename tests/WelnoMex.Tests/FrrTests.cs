@@ -269,5 +269,23 @@ namespace WelnoMex.Tests
                 new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = "2024-05-11" });
             Assert.False(Check("HSGFRRDT01_REVERT_CHECK_FRRWL", ("SITE_ID", "S01"), ("HSG_ID", house), ("GND", "C"), ("MVMT_DT", Day), ("BRDR_ID", sows[0])));
         }
+
+        /// <summary>A loss of a sow with no movement row in the house, and a piglet loss saved without the day's piglet row:
+        /// each reverts.</summary>
+        [Fact]
+        public void EntriesWithoutTheirMovementOrDailyRowRevert()
+        {
+            var (house, sows) = Arrived(1);
+            Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", new[] { new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = NewSows(1)[0], LOST_DT = Day, LOST_TP = 0, CAUS_1 = "X" } },
+                Del(house, "LOST_DT"), new { TXN_HSG_FRRW = Daily(house, "P", new { NET_QTY = 0 }), TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { DIED_TOT = 1, NET_QTY = 0 }) });
+            Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", new object[0], Del(house, "LOST_DT"));
+            Assert.Equal((0, 1), (Qty(house, "P", "DIED_TOT"), Qty(house, "P", "NET_QTY")));
+            Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", new[] { new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = Before, BRDR_FML_ID = sows[0], PIGLT_TOT = 10 } },
+                new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = Before });
+            Save("HSGFRRDT01_FRRWL_INSERT", "BRDR_FRRW_HIST", new[] { new { SITE_ID = "S01", HSG_ID = house, LOST_DT = Day, BRDR_FML_ID = sows[0], CAUS_1_DIE_QTY = 1 } },
+                Del(house, "LOST_DT"));
+            Save("HSGFRRDT01_FRRWL_INSERT", "BRDR_FRRW_HIST", new object[0], Del(house, "LOST_DT"));
+            Assert.Empty((object[])Site.Parse(site.Post(Frr + "HSGFRRDT01_SELECT_BRDR_FRRWL", ("SITE_ID", "S01"), ("HSG_ID", house), ("LOST_DT", Day), ("GND", "B")))["dt"]);
+        }
     }
 }

@@ -56,8 +56,11 @@ namespace WelnoMex.Areas.Housing.Controllers
                             }
 
                             var mvmt = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.BRDR_ID == item.BRDR_ID && s.MVMT_DT == item.LOST_DT && (s.ACTV_ST == 3 || s.ACTV_ST == 4)).FirstOrDefault();
-                            mvmt.ACTV_ST = 0;
-                            tfr_db.Entry(mvmt).State = System.Data.Entity.EntityState.Modified;
+                            if (mvmt != null)
+                            {
+                                mvmt.ACTV_ST = 0;
+                                tfr_db.Entry(mvmt).State = System.Data.Entity.EntityState.Modified;
+                            }
 
                             tfr_db.BRDR_LOST.Remove(item);
                         }
@@ -98,8 +101,11 @@ namespace WelnoMex.Areas.Housing.Controllers
                             }
 
                             var mvmt = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.BRDR_ID == item.BRDR_ID && s.MVMT_DT == item.LOST_DT && (s.ACTV_ST == 3 || s.ACTV_ST == 4)).FirstOrDefault();
-                            mvmt.ACTV_ST = 0;
-                            tfr_db.Entry(mvmt).State = System.Data.Entity.EntityState.Modified;
+                            if (mvmt != null)
+                            {
+                                mvmt.ACTV_ST = 0;
+                                tfr_db.Entry(mvmt).State = System.Data.Entity.EntityState.Modified;
+                            }
 
                             tfr_db.BRDR_LOST.Remove(item);
                         }

@@ -31,10 +31,13 @@ namespace WelnoMex.Areas.Housing.Controllers
                             var d = hsg_db.TXN_HSG_FRRW.Where(s => s.SITE_ID == i.SITE_ID && s.HSG_ID == i.HSG_ID && s.GND == "C" && s.TXN_DT == i.LOST_DT).FirstOrDefault();
                             var die = Convert.ToInt32(i.CAUS_1_DIE_QTY) + Convert.ToInt32(i.CAUS_2_DIE_QTY) + Convert.ToInt32(i.CAUS_3_DIE_QTY);
                             var dscrd = Convert.ToInt32(i.CAUS_1_DSCRD_QTY) + Convert.ToInt32(i.CAUS_2_DSCRD_QTY) + Convert.ToInt32(i.CAUS_3_DSCRD_QTY);
-                            d.DIED_TOT = d.DIED_TOT - die;
-                            d.DSCRD_TOT = d.DSCRD_TOT - dscrd;
-                            d.NET_QTY = (d.NET_QTY + die) + dscrd;
-                            hsg_db.Entry(d).State = EntityState.Modified;
+                            if (d != null)
+                            {
+                                d.DIED_TOT = d.DIED_TOT - die;
+                                d.DSCRD_TOT = d.DSCRD_TOT - dscrd;
+                                d.NET_QTY = (d.NET_QTY + die) + dscrd;
+                                hsg_db.Entry(d).State = EntityState.Modified;
+                            }
                             hsg_db.BRDR_FRRW_HIST.Remove(i);
                         }
                         hsg_db.SaveChanges();
@@ -50,10 +53,13 @@ namespace WelnoMex.Areas.Housing.Controllers
                             var d = hsg_db.TXN_HSG_FRRW.Where(s => s.SITE_ID == i.SITE_ID && s.HSG_ID == i.HSG_ID && s.GND == "C" && s.TXN_DT == i.LOST_DT).FirstOrDefault();
                             var die = Convert.ToInt32(i.CAUS_1_DIE_QTY) + Convert.ToInt32(i.CAUS_2_DIE_QTY) + Convert.ToInt32(i.CAUS_3_DIE_QTY);
                             var dscrd = Convert.ToInt32(i.CAUS_1_DSCRD_QTY) + Convert.ToInt32(i.CAUS_2_DSCRD_QTY) + Convert.ToInt32(i.CAUS_3_DSCRD_QTY);
-                            d.DIED_TOT = d.DIED_TOT - die;
-                            d.DSCRD_TOT = d.DSCRD_TOT - dscrd;
-                            d.NET_QTY = (d.NET_QTY + die) + dscrd;
-                            hsg_db.Entry(d).State = EntityState.Modified;
+                            if (d != null)
+                            {
+                                d.DIED_TOT = d.DIED_TOT - die;
+                                d.DSCRD_TOT = d.DSCRD_TOT - dscrd;
+                                d.NET_QTY = (d.NET_QTY + die) + dscrd;
+                                hsg_db.Entry(d).State = EntityState.Modified;
+                            }
                             hsg_db.BRDR_FRRW_HIST.Remove(i);
                         }
                         hsg_db.SaveChanges();
