@@ -270,16 +270,21 @@ namespace WelnoMex.Tests
             Assert.False(Check("HSGFRRDT01_REVERT_CHECK_FRRWL", ("SITE_ID", "S01"), ("HSG_ID", house), ("GND", "C"), ("MVMT_DT", Day), ("BRDR_ID", sows[0])));
         }
 
-        /// <summary>A loss of a sow with no movement row in the house, and a piglet loss saved without the day's piglet row:
-        /// each reverts.</summary>
+        /// <summary>A loss of a sow with no movement row in the house, a farrowing with no piglet born alive (so no piglet row)
+        /// and a piglet loss saved without the day's piglet row: each reverts.</summary>
         [Fact]
         public void EntriesWithoutTheirMovementOrDailyRowRevert()
         {
-            var (house, sows) = Arrived(1);
+            var (house, sows) = Arrived(2);
             Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", new[] { new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = NewSows(1)[0], LOST_DT = Day, LOST_TP = 0, CAUS_1 = "X" } },
-                Del(house, "LOST_DT"), new { TXN_HSG_FRRW = Daily(house, "P", new { NET_QTY = 0 }), TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { DIED_TOT = 1, NET_QTY = 0 }) });
+                Del(house, "LOST_DT"), new { TXN_HSG_FRRW = Daily(house, "P", new { NET_QTY = 1 }), TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { DIED_TOT = 1, NET_QTY = 1 }) });
             Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", new object[0], Del(house, "LOST_DT"));
-            Assert.Equal((0, 1), (Qty(house, "P", "DIED_TOT"), Qty(house, "P", "NET_QTY")));
+            Assert.Equal((0, 2), (Qty(house, "P", "DIED_TOT"), Qty(house, "P", "NET_QTY")));
+            Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", new[] { new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = Day, BRDR_FML_ID = sows[1], PIGLT_TOT = 0 } }, Del(house, "FRRW_DT"), new {
+                TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { FRRW_QTY = 1, NET_QTY = 1 }), TXN_HSG_FRRW = Daily(house, "B", new { FRRW_QTY = 1, NET_QTY = 1 }),
+                TXN_HSG_FRRW_CHILD = Daily(house, "C", new { BRN_NET_QTY = 0, NET_QTY = 0 }) });
+            Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", new object[0], Del(house, "FRRW_DT"));
+            Assert.Equal((2, 0), (Qty(house, "P", "NET_QTY"), Qty(house, "B", "NET_QTY")));
             Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", new[] { new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = Before, BRDR_FML_ID = sows[0], PIGLT_TOT = 10 } },
                 new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = Before });
             Save("HSGFRRDT01_FRRWL_INSERT", "BRDR_FRRW_HIST", new[] { new { SITE_ID = "S01", HSG_ID = house, LOST_DT = Day, BRDR_FML_ID = sows[0], CAUS_1_DIE_QTY = 1 } },

@@ -27,9 +27,12 @@ namespace WelnoMex.Areas.Housing.Controllers
                         foreach (var item in avy_brdr_frrw_obj_result)
                         {
                             var frrw_result_b = hsg_db.TXN_HSG_FRRW.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND=="C" && s.TXN_DT == item.FRRW_DT).FirstOrDefault();
-                            frrw_result_b.BRN_NET_QTY = frrw_result_b.BRN_NET_QTY - item.PIGLT_NET;
-                            frrw_result_b.NET_QTY = frrw_result_b.NET_QTY - item.PIGLT_NET;
-                            hsg_db.Entry(frrw_result_b).State = EntityState.Modified;
+                            if (frrw_result_b != null)
+                            {
+                                frrw_result_b.BRN_NET_QTY = frrw_result_b.BRN_NET_QTY - item.PIGLT_NET;
+                                frrw_result_b.NET_QTY = frrw_result_b.NET_QTY - item.PIGLT_NET;
+                                hsg_db.Entry(frrw_result_b).State = EntityState.Modified;
+                            }
 
                             var frrw_result_b1 = hsg_db.TXN_HSG_FRRW.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == "B" && s.TXN_DT == item.FRRW_DT).FirstOrDefault();
                             frrw_result_b1.FRRW_QTY = frrw_result_b1.FRRW_QTY - 1;
@@ -64,9 +67,12 @@ namespace WelnoMex.Areas.Housing.Controllers
                         foreach (var item in avy_brdr_frrw_obj)
                         {
                             var frrw_result = hsg_db.TXN_HSG_FRRW.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == "C" && s.TXN_DT == item.FRRW_DT).FirstOrDefault();
-                            frrw_result.BRN_NET_QTY = frrw_result.BRN_NET_QTY - item.PIGLT_NET;
-                            frrw_result.NET_QTY = frrw_result.NET_QTY - item.PIGLT_NET;
-                            hsg_db.Entry(frrw_result).State = EntityState.Modified;
+                            if (frrw_result != null)
+                            {
+                                frrw_result.BRN_NET_QTY = frrw_result.BRN_NET_QTY - item.PIGLT_NET;
+                                frrw_result.NET_QTY = frrw_result.NET_QTY - item.PIGLT_NET;
+                                hsg_db.Entry(frrw_result).State = EntityState.Modified;
+                            }
 
                             var frrw_result_b = hsg_db.TXN_HSG_FRRW.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.GND == "B" && s.TXN_DT == item.FRRW_DT).FirstOrDefault();
                             frrw_result_b.FRRW_QTY = frrw_result_b.FRRW_QTY - 1;
