@@ -14,11 +14,11 @@ namespace WelnoMex.Tests
         readonly Site site = new Site().SignIn();
         const string Frr = "Housing/FRR/", Early = "2024-05-07", Before = "2024-05-09", Day = "2024-05-10";
 
-        /// <summary>A new farrowing house of S01, added on the Master house page.</summary>
-        string NewHouse()
+        /// <summary>A new farrowing house of S01 (or the site given), added on the Master house page.</summary>
+        string NewHouse(string siteId = "S01")
         {
             var id = "FB" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            site.Post("Master/HSG/MASHSGDT02_INSERT", ("HSG_ID", id), ("SITE_ID", "S01"), ("HSG_TP_CODE", "B"), ("CRT_USR_ID", "1"));
+            site.Post("Master/HSG/MASHSGDT02_INSERT", ("HSG_ID", id), ("SITE_ID", siteId), ("HSG_TP_CODE", "B"), ("CRT_USR_ID", "1"));
             return id;
         }
 
@@ -110,6 +110,24 @@ namespace WelnoMex.Tests
             Assert.Equal((7, 7, 28, 70), ((int)p["FROM_HSG_MATE_QTY"], (int)p["NET_QTY"], (int)p["TEMP_MNNG"], (int)p["HMD_MNNG"]));
             var next = Rows("HSGFRRDT01_SELECT", ("searchHousingId", house), ("searchDate", "2024-05-12"))[0];
             Assert.Equal((7, 0, 7), ((int)next["BALANCE_QTY"], (int)next["FROM_HSG_MATE_QTY"], (int)next["NET_QTY"]));
+        }
+
+        /// <summary>A user of S01 alone neither reads nor writes the sheet of an S02 house.</summary>
+        [Fact]
+        public void SheetKeepsToTheUsersSites()
+        {
+            var user = Math.Abs(Guid.NewGuid().GetHashCode());
+            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S01')", user);
+            var other = new Site().SignIn(user.ToString());
+            var house = NewHouse("S02");
+            Assert.Equal("\"\"", other.PostJson(Frr + "HSGFRRDT01_INSERT", new
+            {
+                TXN_HSG_FRRW = new[] { new { SITE_ID = "S02", HSG_ID = house, GND = "P", TXN_DT = Day, NET_QTY = 7 } },
+                HSG_TEMP_HMD = new[] { new { SITE_ID = "S02", HSG_ID = house, TXN_DT = Day, TEMP_MNNG = 28 } }
+            }));
+            Assert.Empty((object[])Site.Parse(other.Post(Frr + "HSGFRRDT01_SELECT", ("searchSiteId", "S02"), ("searchHousingId", house), ("searchDate", Day)))["data"]);
+            var p = Rows("HSGFRRDT01_SELECT", ("searchHousingId", house), ("searchDate", Day))[0];
+            Assert.Equal((0, null), ((int)p["NET_QTY"], (object)p["TEMP_MNNG"]));
         }
 
         [Fact]
@@ -246,6 +264,33 @@ namespace WelnoMex.Tests
                     Assert.Equal(new[] { (sows[0], 10, 7), (sows[1], 10, 6) }.Take(n), dt.Select(r => ((string)r["BRDR_FML_ID"], (int)r["PIGLT_QTY"], (int)r["PIGLT_NET"])));
                     Assert.True(Check("HSGFRRDT01_REVERT_CHECK_FRRWL", ("SITE_ID", "S01"), ("HSG_ID", house), ("GND", "C"), ("MVMT_DT", Day), ("BRDR_ID", sows[0])));
                 }, house);
+            // A later farrowing of the sow (no piglet born alive, so no piglet row) stops the revert of her loss too.
+            Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", new[] { new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = "2024-05-11", BRDR_FML_ID = sows[0], PIGLT_TOT = 0 } },
+                new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = "2024-05-11" });
+            Assert.False(Check("HSGFRRDT01_REVERT_CHECK_FRRWL", ("SITE_ID", "S01"), ("HSG_ID", house), ("GND", "C"), ("MVMT_DT", Day), ("BRDR_ID", sows[0])));
+        }
+
+        /// <summary>A loss of a sow with no movement row in the house, a farrowing with no piglet born alive (so no piglet row)
+        /// and a piglet loss saved without the day's piglet row: each reverts.</summary>
+        [Fact]
+        public void EntriesWithoutTheirMovementOrDailyRowRevert()
+        {
+            var (house, sows) = Arrived(2);
+            Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", new[] { new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = NewSows(1)[0], LOST_DT = Day, LOST_TP = 0, CAUS_1 = "X" } },
+                Del(house, "LOST_DT"), new { TXN_HSG_FRRW = Daily(house, "P", new { NET_QTY = 1 }), TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { DIED_TOT = 1, NET_QTY = 1 }) });
+            Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", new object[0], Del(house, "LOST_DT"));
+            Assert.Equal((0, 2), (Qty(house, "P", "DIED_TOT"), Qty(house, "P", "NET_QTY")));
+            Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", new[] { new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = Day, BRDR_FML_ID = sows[1], PIGLT_TOT = 0 } }, Del(house, "FRRW_DT"), new {
+                TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { FRRW_QTY = 1, NET_QTY = 1 }), TXN_HSG_FRRW = Daily(house, "B", new { FRRW_QTY = 1, NET_QTY = 1 }),
+                TXN_HSG_FRRW_CHILD = Daily(house, "C", new { BRN_NET_QTY = 0, NET_QTY = 0 }) });
+            Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", new object[0], Del(house, "FRRW_DT"));
+            Assert.Equal((2, 0), (Qty(house, "P", "NET_QTY"), Qty(house, "B", "NET_QTY")));
+            Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", new[] { new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = Before, BRDR_FML_ID = sows[0], PIGLT_TOT = 10 } },
+                new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = Before });
+            Save("HSGFRRDT01_FRRWL_INSERT", "BRDR_FRRW_HIST", new[] { new { SITE_ID = "S01", HSG_ID = house, LOST_DT = Day, BRDR_FML_ID = sows[0], CAUS_1_DIE_QTY = 1 } },
+                Del(house, "LOST_DT"));
+            Save("HSGFRRDT01_FRRWL_INSERT", "BRDR_FRRW_HIST", new object[0], Del(house, "LOST_DT"));
+            Assert.Empty((object[])Site.Parse(site.Post(Frr + "HSGFRRDT01_SELECT_BRDR_FRRWL", ("SITE_ID", "S01"), ("HSG_ID", house), ("LOST_DT", Day), ("GND", "B")))["dt"]);
         }
     }
 }
