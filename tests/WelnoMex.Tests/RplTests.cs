@@ -81,6 +81,26 @@ namespace WelnoMex.Tests
         }));
 
         [Fact]
+        public void SheetsKeepToTheUsersSites()
+        {
+            var user = Math.Abs(Guid.NewGuid().GetHashCode());
+            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S01')", user);
+            var other = new Site().SignIn(user.ToString());
+            var day = NewDay();
+            var txn = Txn("S02-R1", day, day, ("NET_QTY", 4));
+            txn["SITE_ID"] = "S02";
+            other.PostJson(R + "HSGRPLDT01_INSERT", new { TXN_HSG_RPLCMT = new[] { txn } });
+            Func<Site, string, string, object[]> rows = (s, path, field) =>
+                (object[])Site.Parse(s.Post("Housing/" + path, (field, "S02"), ("searchDate", D(day))))["data"];
+            foreach (var (path, field) in new[] { ("RPL/HSGRPLDT01_SELECT", "searchSiteId"), ("MAT/HSGMATDT01_SELECT", "searchSiteId"), ("NRS/HSGNRSDT01_SELECT", "searchSiteid") })
+            {
+                Assert.NotEmpty(rows(site, path, field));
+                Assert.Empty(rows(other, path, field));
+            }
+            Assert.DoesNotContain(rows(site, "RPL/HSGRPLDT01_SELECT", "searchSiteId").Cast<dynamic>(), r => r["UK_KEY"] == "S02|S02-R1|F|" + D(day));
+        }
+
+        [Fact]
         public void SheetSaveAnswersPostOnly()
         {
             var day = NewDay();

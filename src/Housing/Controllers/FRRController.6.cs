@@ -15,6 +15,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 {
     public partial class FRRController : Controller
     {
+        [HttpPost]
         public ActionResult HSGFRRDT01_MVMT_INSERT(List<BRDR_MVMT> BRDR_MVMT, List<TXN_HSG_FRRW> TXN_HSG_FRRW_INCREASE, List<TXN_HSG_FRRW> TXN_HSG_FRRW_REDUCE, BRDR_MVMT BRDR_MVMT_DEL)
         {
             try

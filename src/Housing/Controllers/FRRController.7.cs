@@ -14,6 +14,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 {
     public partial class FRRController : Controller
     {
+        [HttpPost]
         public ActionResult HSGFRRDT01_LOST_INSERT(
            List<TXN_HSG_FRRW> TXN_HSG_FRRW
            , List<BRDR_LOST> BRDR_LOST

@@ -13,6 +13,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 {
     public partial class FRRController : Controller
     {
+        [HttpPost]
         public ActionResult HSGFRRDT01_FRRW_INSERT(List<TXN_HSG_FRRW> TXN_HSG_FRRW, List<AVY_BRDR_FRRW> AVY_BRDR_FRRW, List<TXN_HSG_FRRW> TXN_HSG_FRRW_REDUCE, AVY_BRDR_FRRW AVY_BRDR_FRRW_DEL, List<TXN_HSG_FRRW> TXN_HSG_FRRW_CHILD)
         {
             try

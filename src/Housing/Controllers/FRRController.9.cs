@@ -15,6 +15,7 @@ namespace WelnoMex.Areas.Housing.Controllers
     public partial class FRRController : Controller
     {
         #region Add Frr or Reduce From Mvmt or LOst Module
+        [HttpPost]
         public ActionResult HSGFRRDT01_FRRWL_INSERT(List<TXN_HSG_FRRW> TXN_HSG_FRRW_REDUCE,List<BRDR_FRRW_HIST> BRDR_FRRW_HIST,BRDR_FRRW_HIST BRDR_FRRW_HIST_DEL)
         {
             

@@ -62,6 +62,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult HSGFRRDT01_INSERT(List<TXN_HSG_FRRW> TXN_HSG_FRRW, List<HSG_TEMP_HMD> HSG_TEMP_HMD)
         {
             try

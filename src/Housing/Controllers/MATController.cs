@@ -52,7 +52,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                     dateSearch = String.Format("{0:yyyy-MM-dd}", searchDate);
                 }
 
-                var MAT = hsg_db.GET_HSG_MAT(siteIdSearch, housingIdSearch, dateSearch).OrderBy(b => b.HSG_ID).ThenBy(c => c.ORDER_NO).ToList();
+                var MAT = hsg_db.GET_HSG_MAT(siteIdSearch, housingIdSearch, dateSearch).Where(b => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(b.SITE_ID)).OrderBy(b => b.HSG_ID).ThenBy(c => c.ORDER_NO).ToList();
 
                 return Json(new { data = MAT }, JsonRequestBehavior.AllowGet);
             }
@@ -69,7 +69,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             {
                 if (TXN_HSG_MATE != null)
                 {
-                    foreach (var item in TXN_HSG_MATE)
+                    foreach (var item in TXN_HSG_MATE.Where(f => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(f.SITE_ID)))
                     {
                         if (item.NET_QTY > 0)
                         {
@@ -116,7 +116,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                 if (HSG_TEMP_HMD != null)
                 {
-                    foreach (var row in HSG_TEMP_HMD)
+                    foreach (var row in HSG_TEMP_HMD.Where(f => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(f.SITE_ID)))
                     {
                         var HSG_TEMP_HMD_ROW = hsg_db.HSG_TEMP_HMD.Where(s => s.SITE_ID == row.SITE_ID &&
                                                                            s.HSG_ID == row.HSG_ID &&

@@ -57,7 +57,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                 }
 
                 // 1. call procedure
-                List<GET_HSG_NRS_Result> result = hsg_db.GET_HSG_NRS(SITE_ID_S, HSG_ID_S, SEARCH_DATE).ToList();
+                List<GET_HSG_NRS_Result> result = hsg_db.GET_HSG_NRS(SITE_ID_S, HSG_ID_S, SEARCH_DATE).Where(b => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(b.SITE_ID)).ToList();
 
                 return Json(new { data = result }, JsonRequestBehavior.AllowGet);
             }
@@ -173,7 +173,7 @@ namespace WelnoMex.Areas.Housing.Controllers
         {
             try
             {
-                foreach (TXN_HSG_NRSRY field in TXN_HSG_NRSRY)
+                foreach (TXN_HSG_NRSRY field in TXN_HSG_NRSRY.Where(f => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(f.SITE_ID)))
                 {
                     // CHECK DUPLICATE THE DATA
                     TXN_HSG_NRSRY check_duplicate = hsg_db.TXN_HSG_NRSRY.Where(s 
@@ -286,7 +286,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                 if (HSG_ALL_HLT_CHK != null)
                 {
-                    foreach (HSG_ALL_HLT_CHK field in HSG_ALL_HLT_CHK)
+                    foreach (HSG_ALL_HLT_CHK field in HSG_ALL_HLT_CHK.Where(f => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(f.SITE_ID)))
                     {
                         HSG_ALL_HLT_CHK check_dup = hsg_db.HSG_ALL_HLT_CHK.Where(s
                                                             => s.SITE_ID == field.SITE_ID
@@ -337,7 +337,7 @@ namespace WelnoMex.Areas.Housing.Controllers
 
                 if (HSG_TEMP_HMD != null)
                 {
-                    foreach (HSG_TEMP_HMD field in HSG_TEMP_HMD)
+                    foreach (HSG_TEMP_HMD field in HSG_TEMP_HMD.Where(f => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(f.SITE_ID)))
                     {
                         HSG_TEMP_HMD check_dup = hsg_db.HSG_TEMP_HMD.Where(s
                                                     => s.SITE_ID == field.SITE_ID

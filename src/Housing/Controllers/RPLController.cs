@@ -48,7 +48,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                 {
                     searchDate2 = string.Format("{0:yyyy-MM-dd}", searchDate);
                 }
-                List<GET_HSG_RPL_Result> data = hsg_db.GET_HSG_RPL(searchSiteId2, searchHousingId2, searchDate2).ToList();
+                List<GET_HSG_RPL_Result> data = hsg_db.GET_HSG_RPL(searchSiteId2, searchHousingId2, searchDate2).Where(b => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(b.SITE_ID)).ToList();
                 return Json(new { data }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception)
@@ -245,7 +245,7 @@ namespace WelnoMex.Areas.Housing.Controllers
             {
                 if (TXN_HSG_RPLCMT != null)
                 {
-                    foreach (var item in TXN_HSG_RPLCMT)
+                    foreach (var item in TXN_HSG_RPLCMT.Where(f => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(f.SITE_ID)))
                     {
                         if (item.NET_QTY > 0)
                         {
@@ -282,7 +282,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                     }
                 }
 
-                foreach (var item in HSG_TEMP_HMD ?? new List<HSG_TEMP_HMD>())
+                foreach (var item in (HSG_TEMP_HMD ?? new List<HSG_TEMP_HMD>()).Where(f => SessionTimeoutAttribute.SITE_ID_ACCESS.Contains(f.SITE_ID)))
                 {
                     var chk1 = hsg_db.HSG_TEMP_HMD.Where(s => s.SITE_ID == item.SITE_ID && s.HSG_ID == item.HSG_ID && s.TXN_DT == item.TXN_DT).FirstOrDefault();
                     if (chk1 == null)
