@@ -185,6 +185,24 @@ namespace WelnoMex.Tests
             Assert.Contains(id, Residents(house));
         }
 
+        /// <summary>Saving the F loss and move dialogs, with an entry and then with none, keeps the day's M loss and M move.</summary>
+        [Fact]
+        public void SavingOneGendersLossesAndMovesKeepsTheOtherGenders()
+        {
+            string house = House(), dest = House(), f = Arrive(house, "F", 3)[0];
+            var ms = Arrive(house, "M", 2);
+            Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT = new[] { Move(house, dest, ms[1]) }, BRDR_MVMT_DEL = MoveDel(house) });
+            Func<string, int, object> counts = (gnd, died) => new[] { new { SITE_ID = "S01", HSG_ID = house, GND = gnd, TXN_DT = D, DIED_TOT = died, DSCRD_TOT = 0, NET_QTY = 2 - died } };
+            Post("HSGMATDT01_LOST_INSERT", new { TXN_HSG_MATE = counts("M", 1), BRDR_LOST = new[] { Loss(house, ms[0], 0) }, TXN_HSG_MATE_REDUCE = counts("M", 1), BRDR_LOST_DEL = LossDel(house) });
+            Post("HSGMATDT01_LOST_INSERT", new { TXN_HSG_MATE = counts("F", 1), BRDR_LOST = new[] { Loss(house, f, 0) }, TXN_HSG_MATE_REDUCE = counts("F", 1), BRDR_LOST_DEL = LossDel(house) });
+            Post("HSGMATDT01_LOST_INSERT", new { TXN_HSG_MATE = counts("F", 0), TXN_HSG_MATE_REDUCE = counts("F", 0), BRDR_LOST_DEL = LossDel(house) });
+            Post("HSGMATDT01_MVMT_INSERT", new { BRDR_MVMT = new[] { Move(house, dest, f) }, TXN_HSG_MATE_REDUCE = Daily(house, 1, 0, 2), TXN_HSG_MATE_INCREASE = Daily(dest, 0, 1, 1), BRDR_MVMT_DEL = MoveDel(house) });
+            Post("HSGMATDT01_MVMT_INSERT", new { TXN_HSG_MATE_REDUCE = Daily(house, 0, 0, 3), TXN_HSG_MATE_INCREASE = Daily(dest, 0, 0, 0), BRDR_MVMT_DEL = MoveDel(house) });
+            Assert.Equal(1, Row(house, "M")["DIED_TOT"]);
+            Assert.Single((object[])Post("HSGMATDT01_SELECT_BRDRLOST", new { SITE_ID = "S01", HSG_ID = house, LOST_DT = D, GND = "M" })["get_brdr_lost"]);
+            Assert.Single((object[])Post("HSGMATDT01_SELECT_BRDR_MVMT", new { SITE_ID = "S01", HSG_ID = house, MVMT_DT = D, GND = "M" })["BRDR_MVMT_LIST"]);
+        }
+
         /// <summary>A move out and a loss of breeders that arrived three days before the day: each leaves the breeder in one house,
         /// and each reverts.</summary>
         [Fact]

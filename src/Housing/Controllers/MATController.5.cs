@@ -31,6 +31,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                     {
                         foreach (var item in RevertList)
                         {
+                            if (TXN_HSG_MATE_REDUCE != null && mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_ID).FirstOrDefault().GND != TXN_HSG_MATE_REDUCE[0].GND) continue; // the dialog holds one GND's moves
                             if (item.ACTV_ST == 0)
                             {
                                 var REVERT_BRDR_MVMT = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID && s.DEST_HSG_ID == item.HSG_ID && s.BRDR_ID == item.BRDR_ID && s.DEST_HSG_DT == item.MVMT_DT && s.ACTV_ST == 2).FirstOrDefault();
@@ -73,6 +74,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                     {
                         foreach (var item in BeforeList)
                         {
+                            if (TXN_HSG_MATE_REDUCE != null && mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_ID).FirstOrDefault().GND != TXN_HSG_MATE_REDUCE[0].GND) continue; // the dialog holds one GND's moves
                             if (item.ACTV_ST == 0)
                             {
                                 var REVERT_BRDR_MVMT = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == ORIGIN_BRDR_MVMT.SITE_ID && s.HSG_ID == ORIGIN_BRDR_MVMT.HSG_ID && s.BRDR_ID == item.BRDR_ID && s.MVMT_DT == ORIGIN_BRDR_MVMT.MVMT_DT && s.ACTV_ST == 2).FirstOrDefault();

@@ -70,6 +70,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         foreach (var item in LOST_DEL)
                         {
                             var GND = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_ID).FirstOrDefault();
+                            if (TXN_HSG_MATE_REDUCE != null && GND.GND != TXN_HSG_MATE_REDUCE[0].GND) continue; // the dialog holds one GND's losses
 
 
                             if (item.LOST_TP == 0)
@@ -126,6 +127,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         foreach (var item in item_del)
                         {
                             var GND = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_ID).FirstOrDefault();
+                            if (TXN_HSG_MATE_REDUCE != null && GND.GND != TXN_HSG_MATE_REDUCE[0].GND) continue; // the dialog holds one GND's losses
 
 
                             if (item.LOST_TP == 0)
