@@ -66,8 +66,8 @@ namespace WelnoMex.Tests
 
         bool Check(string action, params (string, string)[] fields) => (bool)Site.Parse(site.Post(Frr + action, fields));
 
-        /// <summary>An entry's save as the page posts it: the day's entries (no list when none: all are reverted), the day to revert, and
-        /// when entries are added the daily rows after them.</summary>
+        /// <summary>An entry's save as the page posts it: the day's entries (no list when none: all are reverted, of the daily row's GND when one is sent), the day to revert, and
+        /// when entries are added (for a move or a loss, always) the daily rows after them.</summary>
         void Save(string action, string list, object[] entries, object del, object counts = null)
         {
             var body = new Dictionary<string, object> { [list + "_DEL"] = del };
@@ -218,6 +218,31 @@ namespace WelnoMex.Tests
                 l => new { TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { TFR_QTY = l.Length, NET_QTY = 2 - l.Length }),
                            TXN_HSG_FRRW_INCREASE = Daily(dest, "P", new { RCV_QTY = 1 + l.Length, NET_QTY = 1 + l.Length }) },
                 n => Assert.Equal(n + 1, Residents(dest).Length), house, other, dest);
+        }
+
+        /// <summary>Saving the P loss and move dialogs, with an entry and then with none, keeps the day's loss and move of the
+        /// house's B sows (sows that farrowed that day).</summary>
+        [Fact]
+        public void SavingThePregnantSowsLossesAndMovesKeepsTheFarrowedSows()
+        {
+            var (house, sows) = Arrived(3);
+            var dest = NewHouse();
+            Save("HSGFRRDT01_FRRW_INSERT", "AVY_BRDR_FRRW", sows.Take(2).Select(s => new { SITE_ID = "S01", HSG_ID = house, FRRW_DT = Day, BRDR_FML_ID = s, PIGLT_TOT = 0 }).ToArray(),
+                Del(house, "FRRW_DT"), new { TXN_HSG_FRRW_REDUCE = Daily(house, "P", new { FRRW_QTY = 2, NET_QTY = 1 }), TXN_HSG_FRRW = Daily(house, "B", new { FRRW_QTY = 2, NET_QTY = 2 }) });
+            object[] Lost(string sow) => new[] { new { SITE_ID = "S01", HSG_ID = house, BRDR_ID = sow, LOST_DT = Day, LOST_TP = 0 } };
+            object Losses(string gnd, int died, int net) => new { TXN_HSG_FRRW = Daily(house, gnd, new { NET_QTY = net }), TXN_HSG_FRRW_REDUCE = Daily(house, gnd, new { DIED_TOT = died, DSCRD_TOT = 0, NET_QTY = net }) };
+            object Moves(string gnd, int moved, int net) => new { TXN_HSG_FRRW_REDUCE = Daily(house, gnd, new { TFR_QTY = moved, NET_QTY = net }),
+                TXN_HSG_FRRW_INCREASE = moved == 0 ? null : Daily(dest, gnd, new { RCV_QTY = 1, NET_QTY = 1 }) };
+            Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", Lost(sows[0]), Del(house, "LOST_DT"), Losses("B", 1, 1));
+            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", new[] { Move(house, dest, sows[1], Day) }, Del(house, "MVMT_DT"), Moves("B", 1, 0));
+            var before = Sheet(house, dest);
+            Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", Lost(sows[2]), Del(house, "LOST_DT"), Losses("P", 1, 0));
+            Save("HSGFRRDT01_LOST_INSERT", "BRDR_LOST", new object[0], Del(house, "LOST_DT"), Losses("P", 0, 1));
+            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", new[] { Move(house, dest, sows[2], Day) }, Del(house, "MVMT_DT"), Moves("P", 1, 0));
+            Save("HSGFRRDT01_MVMT_INSERT", "BRDR_MVMT", new object[0], Del(house, "MVMT_DT"), Moves("P", 0, 1));
+            Assert.Equal(before, Sheet(house, dest));
+            int Saved(string action, string date, string list) => ((object[])Site.Parse(site.Post(Frr + action, ("SITE_ID", "S01"), ("HSG_ID", house), (date, Day), ("GND", "B")))[list]).Length;
+            Assert.Equal((1, 1), (Saved("HSGFRRDT01_SELECT_BRDRLOST", "LOST_DT", "get_brdr_lost"), Saved("HSGFRRDT01_SELECT_BRDR_MVMT", "MVMT_DT", "NEW_ARRV")));
         }
 
         [Fact]

@@ -35,6 +35,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                     {
                         foreach (var item in find_diff_for_revert)
                         {
+                            if (TXN_HSG_FRRW_REDUCE != null && mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_ID).FirstOrDefault().GND != TXN_HSG_FRRW_REDUCE[0].GND) continue; // the dialog holds one GND's moves
                             if (item.ACTV_ST == 0) //this row find and revert to default
                             {
                                 var REVERT_BRDR_MVMT = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == item.SITE_ID
@@ -91,6 +92,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                     {
                         foreach (var item in find_for_revert)
                         {
+                            if (TXN_HSG_FRRW_REDUCE != null && mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_ID).FirstOrDefault().GND != TXN_HSG_FRRW_REDUCE[0].GND) continue; // the dialog holds one GND's moves
                             if (item.ACTV_ST == 0) //this row find and revert to default
                             {
                                 var REVERT_BRDR_MVMT = tfr_db.BRDR_MVMT.Where(s => s.SITE_ID == ORIGIN_BRDR_MVMT.SITE_ID

@@ -36,6 +36,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         foreach (var item in filters_list)
                         {
                             var GND = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_ID).FirstOrDefault();
+                            if (TXN_HSG_FRRW_REDUCE != null && GND.GND != TXN_HSG_FRRW_REDUCE[0].GND) continue; // the dialog holds one GND's losses
 
                             if (item.LOST_TP == 0)
                             {
@@ -81,6 +82,7 @@ namespace WelnoMex.Areas.Housing.Controllers
                         foreach (var item in del_list)
                         {
                             var GND = mas_db.MAS_BRDR_ALL.Where(s => s.BRDR_ID == item.BRDR_ID).FirstOrDefault();
+                            if (TXN_HSG_FRRW_REDUCE != null && GND.GND != TXN_HSG_FRRW_REDUCE[0].GND) continue; // the dialog holds one GND's losses
 
                             if (item.LOST_TP == 0)
                             {
