@@ -116,9 +116,7 @@ namespace WelnoMex.Tests
         [Fact]
         public void SheetKeepsToTheUsersSites()
         {
-            var user = Math.Abs(Guid.NewGuid().GetHashCode());
-            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S01')", user);
-            var other = new Site().SignIn(user.ToString());
+            var other = new Site().SignInOnSite("S01");
             var house = NewHouse("S02");
             Assert.Equal("\"\"", other.PostJson(Frr + "HSGFRRDT01_INSERT", new
             {

@@ -101,11 +101,9 @@ namespace WelnoMex.Tests
         [Fact]
         public void ATransferOfASiteOutsideTheUsersAccessIsRefused()
         {
-            // User 2 works on S02 only.
-            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (2, 'S02') ON CONFLICT DO NOTHING");
             var t = new Transfer { Doc = "TRSS0199-9999", Date = "2099-12-31", Breeders = new[] { "G" + Guid.NewGuid().ToString("N").Substring(0, 8) } };
             Gilt(t.Breeders[0]);
-            var other = new Site().SignIn("2");
+            var other = new Site().SignInOnSite("S02");
             Assert.Throws<Exception>(() => other.PostJson("Transfer/MVT/TFRMVTDT02_MVMT_INSERT",
                 new { BRDR_MVMT = new[] { Row(t, t.Breeders[0], "S01-R1", "S01-A1") }, FORM_HSG_TP = "R", TO_HSG_TP = "A" }));
             Assert.Equal(0L, Scalar("SELECT count(*) FROM brdr_mvmt WHERE brdr_id = @p0 AND hsg_id = 'S01-A1'", t.Breeders[0]));
@@ -217,9 +215,7 @@ namespace WelnoMex.Tests
             Assert.Empty(Rows("Transfer/MVT/TFRMVTDT01_SELECT", "data", ("searchSiteid", "S02"), ("searchMVtno", t.Doc)));
             Assert.Empty(Rows("Transfer/MVT/TFRMVTDT01_SELECT", "data", ("searchMVtno", t.Doc), ("searchDateTo", "2099-12-31")));
             // A user of S02 alone does not find it, with no site chosen or with S01.
-            var user = new Random().Next(1000, int.MaxValue);
-            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S02')", user);
-            var other = new Site().SignIn(user.ToString());
+            var other = new Site().SignInOnSite("S02");
             foreach (var sites in new[] { "", "&searchSiteid=S01" })
                 Assert.Empty((object[])Site.Parse(other.Post("Transfer/MVT/TFRMVTDT01_SELECT?searchMVtno=" + t.Doc + sites))["data"]);
             Assert.Single(Rows("Transfer/RPT/TFRRPTDT01_SELECT", "data", ("searchSiteid", "ALL"), ("searchMVtno", t.Doc), ("searchDateForm", t.Date)));

@@ -83,9 +83,7 @@ namespace WelnoMex.Tests
         [Fact]
         public void SheetsKeepToTheUsersSites()
         {
-            var user = Math.Abs(Guid.NewGuid().GetHashCode());
-            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S01')", user);
-            var other = new Site().SignIn(user.ToString());
+            var other = new Site().SignInOnSite("S01");
             var day = NewDay();
             var txn = Txn("S02-R1", day, day, ("NET_QTY", 4));
             txn["SITE_ID"] = "S02";

@@ -83,12 +83,10 @@ namespace WelnoMex.Tests
         [Fact]
         public void SearchKeepsToTheUsersSites()
         {
-            var user = new Random().Next(1000, int.MaxValue);
-            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, 'S01')", user);
             var doc = Sell(2, "3000", 0, ("S02-B1", "2"));
             Db.Execute("UPDATE avy_sales_hdr SET site_id = 'S02' WHERE sale_doc_id = @p0", doc);
             Assert.Single(Search(("searchSALno", doc)));
-            var other = new Site().SignIn(user.ToString());
+            var other = new Site().SignInOnSite("S01");
             foreach (var sites in new[] { new (string, string)[0], new[] { ("searchSiteid", "S02") } })
                 Assert.Empty((object[])Json(other.Post(Sal + "TFRSALDT01_SELECT", sites.Concat(new[] { ("searchSALno", doc) }).ToArray()))["data"]);
         }

@@ -67,6 +67,14 @@ namespace WelnoMex.Tests
             return this;
         }
 
+        /// <summary>Signs in as a new user (a MAS_USR row written here) who works on the one site given.</summary>
+        public Site SignInOnSite(string siteId)
+        {
+            var user = 1000 + (Guid.NewGuid().GetHashCode() & 0x3fffffff);
+            Db.Execute("INSERT INTO mas_usr (usr_id, site_id) VALUES (@p0, @p1)", user, siteId);
+            return SignIn(user.ToString());
+        }
+
         /// <summary>Signs in with a user id of the seed (MAS_USR).</summary>
         public Site SignIn(string userId = "1")
         {
